@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PlayerSteamVRPlusKinect : PlayerGenerico
+{
+    public override void Vibra(TipoVibracion tipoVibracion)
+    {
+    }
+}

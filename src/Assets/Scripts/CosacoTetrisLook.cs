@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CosacoTetrisLook : MonoBehaviour {
+    Transform player;
+    void Start () {
+    }
+	
+	void Update () {
+        transform.LookAt(player);
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class OptimizarPostProcess : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+}

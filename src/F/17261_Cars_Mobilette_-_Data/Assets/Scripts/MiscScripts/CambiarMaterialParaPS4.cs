@@ -1,0 +1,23 @@
+using Arcade;
+using arcade_success;
+using UnityEngine;
+
+public class CambiarMaterialParaPS4 : MonoBehaviour
+{
+    public enum tipoParaCambiar
+    {
+        trail,
+        renderer,
+        meshRenderer,
+        trailRenderer
+    }
+
+    public tipoParaCambiar tipo;
+
+    public Material materialPS4;
+
+    void Awake()
+    {
+    }
+
+}

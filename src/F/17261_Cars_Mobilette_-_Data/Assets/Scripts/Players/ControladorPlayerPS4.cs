@@ -1,0 +1,13 @@
+using Arcade;
+using UnityEngine;
+
+public class ControladorPlayerPS4 : PlayerGenerico
+{
+    public override void Vibra(TipoVibracion tipoVibracion)
+    {
+        if (vibracionPermitida)
+        {
+        }
+    }
+
+}

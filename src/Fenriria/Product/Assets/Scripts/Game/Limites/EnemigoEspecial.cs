@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class EnemigoEspecial : MonoBehaviour 
+{
+	public virtual void IniciarAtaque()
+	{
+	}
+}

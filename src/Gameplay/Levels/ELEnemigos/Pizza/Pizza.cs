@@ -1,0 +1,111 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Pizza : MonoBehaviour
+{
+    [SerializeField] private float tiempoIdle = 10f;
+    [SerializeField] private float fuerzaLanzamiento = 40f;
+    [SerializeField] private Transform posicionLanzamiento;
+    [SerializeField] private float[] angulosRotacion;
+    [SerializeField] private float velocidadRotacion = 1f;
+    [SerializeField] private AudioSource audioSource;
+
+    Animator anim;
+    int numeroRotacion;
+    float rotacion;
+
+    GameObject trozoChocolate;
+    [SerializeField] GameObject[] pullChocolate;
+    int indexPullChocolate = 0;
+
+    void Start()
+    {
+        anim = GetComponent<Animator>();
+        StartCoroutine(RotarChocolate());
+        indexPullChocolate = 0;
+    }
+
+    IEnumerator RotarChocolate()
+    {
+        float t= 0;
+        do
+        {
+            rotacion = angulosRotacion[numeroRotacion];
+
+            if (rotacion > 0)
+            {
+                do
+                {
+                    transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y + velocidadRotacion, transform.eulerAngles.z);
+
+                    rotacion--;
+
+                    yield return null;
+                }
+                while (rotacion > 0);
+            }
+
+            if (rotacion < 0)
+            {
+                do
+                {
+                    transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y - velocidadRotacion, transform.eulerAngles.z);
+
+                    rotacion++;
+                    
+                    yield return null;
+                }
+                while (rotacion < 0);
+            }
+            yield return new WaitForSeconds(tiempoIdle);
+
+            ManagerSonidos.instance.reproduceSonidoEnAudioSource(audioSource, "operapizza", 1f, 0f, false, false);
+           
+            yield return new WaitForSeconds(2);
+            anim.SetTrigger("Lanzar");
+            yield return new WaitForSeconds(2f);
+            numeroRotacion++;
+
+            if( numeroRotacion > angulosRotacion.Length - 1)
+            {
+                numeroRotacion = 0;
+            }
+            yield return null;
+        }
+        while (t < 1);
+    }
+
+    public void LanzarTrozoChocolate()
+    {
+        trozoChocolate.transform.SetParent(null);
+        trozoChocolate.GetComponent<Rigidbody>().AddForce(trozoChocolate.transform.right * fuerzaLanzamiento, ForceMode.Impulse);
+    }
+
+    public void CargarTrozoChocolate()
+    {
+        trozoChocolate = pullChocolate[indexPullChocolate];
+
+        if (trozoChocolate.activeInHierarchy)
+        {
+            trozoChocolate.transform.GetComponentInChildren<VolverAlPadreEnUnTiempo>().Activar();
+            trozoChocolate.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        }
+        else
+        {
+            trozoChocolate.SetActive(true);
+        }
+
+        trozoChocolate.transform.SetParent(posicionLanzamiento.transform);
+        trozoChocolate.transform.localPosition = Vector3.zero;
+        trozoChocolate.transform.localScale = new Vector3(0.06f, 0.06f, 0.06f);
+        trozoChocolate.transform.localEulerAngles = Vector3.zero;
+
+        indexPullChocolate++;
+
+        if(indexPullChocolate > pullChocolate.Length - 1)
+        {
+            indexPullChocolate = 0;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class VidaEterna : MonoBehaviour {
+
+	void Awake()
+	{
+		DontDestroyOnLoad(this.gameObject);
+	}
+}

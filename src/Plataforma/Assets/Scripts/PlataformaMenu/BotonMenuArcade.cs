@@ -1,0 +1,195 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+
+public class BotonMenuArcade : BotonBase
+{
+    [SerializeField]
+    GameObject conFocus;
+
+    [SerializeField]
+    GameObject sinFocus;
+
+    [SerializeField]
+    Transform extraParaEscalarConClick;
+
+    [SerializeField]
+    Transform extra2ParaEscalarConClick;
+
+    [SerializeField]
+    AnimationCurve acClick;
+
+    public SeleccionArcade m_SeleccionArcade;
+
+    public bool coche;
+    public bool circuito;
+
+    public int numCoche;
+
+    public bool seleccionado;
+
+    bool mouseOver = false;
+
+    public bool boton_customizeControl = false;
+
+    public override void SetFocus(bool enFocus, bool deInicio = false)
+    {
+        this.enFocus = enFocus;
+
+        if (!seleccionado)
+            conFocus.SetActive(enFocus);
+
+        if (coche)
+        {
+            if (!enFocus)
+            {
+                if (!seleccionado)
+                    sinFocus.GetComponent<Image>().color = new Color(0.8f, 0.8f, 0.8f, 0.6f);
+            }
+            else
+                sinFocus.GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
+        }
+        else if (circuito)
+        {
+            if(!enFocus)
+            {
+                if (!seleccionado)
+                {
+                    sinFocus.transform.GetChild(0).GetComponent<Image>().color = new Color(0.8f, 0.8f, 0.8f, 0.6f);
+                    sinFocus.transform.GetChild(1).GetComponent<Image>().color = new Color(0.8f, 0.8f, 0.8f, 0.6f);
+                }
+            }
+            else
+            {
+                sinFocus.transform.GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
+                sinFocus.transform.GetChild(1).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
+            }
+        }
+
+        if (!enFocus)
+            bloqueado = false;
+
+        if (enFocus && !deInicio && ManagerSonidos.instance)
+            ManagerSonidos.instance.reproduceSonido2DEnNuevoAudioSource("SonidoMenuCambioBoton");
+
+    }
+
+    IEnumerator AnimacionClick()
+    { 
+        if(boton_customizeControl)
+        {
+            accionBoton();
+        }
+
+        float t = 0;
+        Vector3 escalaTemp = Vector3.one;
+
+        Vector3 escalaInicial = conFocus.transform.localScale;
+        Vector3 escalaFinal = escalaInicial * 0.85f;
+
+        Vector3 escalaInicial2 = Vector3.zero;
+        Vector3 escalaFinal2 = Vector3.zero;
+
+        if (extraParaEscalarConClick != null)
+        {
+            escalaInicial2 = extraParaEscalarConClick.transform.localScale;
+            escalaFinal2 = escalaInicial2 * 0.85f;
+        }
+
+        Vector3 escalaInicial3 = Vector3.zero;
+        Vector3 escalaFinal3 = Vector3.zero;
+
+        if (extra2ParaEscalarConClick != null)
+        {
+            escalaInicial3 = extra2ParaEscalarConClick.transform.localScale;
+            escalaFinal3 = escalaInicial3 * 0.85f;
+        }
+
+        while (t < 1)
+        {
+            t += Time.deltaTime * 5;
+
+            if (t > 1)
+                t = 1;
+
+            escalaTemp = Vector3.Lerp(escalaInicial, escalaFinal, acClick.Evaluate(t));
+
+            conFocus.transform.localScale = escalaTemp;
+            sinFocus.transform.localScale = escalaTemp;
+
+            if (extraParaEscalarConClick != null)
+                extraParaEscalarConClick.localScale = Vector3.Lerp(escalaInicial2, escalaFinal2, acClick.Evaluate(t));
+
+            if (extra2ParaEscalarConClick != null)
+                extra2ParaEscalarConClick.localScale = Vector3.Lerp(escalaInicial3, escalaFinal3, acClick.Evaluate(t));
+
+            yield return null;
+        }
+
+        haciendoAnimacionClick = false;
+        if (Config.inputMenu == Config.InputMenu.Raton && !mouseOver)
+            SetFocus(false);
+
+        if (coche)
+        {
+            m_SeleccionArcade.DesmarcarCocheSeleccionado();
+            SetFocus(true);
+            seleccionado = true;
+        }
+
+        if (!boton_customizeControl)
+        {
+            accionBoton();
+        }
+    }
+
+    void OnMouseOver()
+    {
+        if (Config.inputMenu == Config.InputMenu.Raton)
+            PunteroEncima();
+    }
+
+    void OnMouseExit()
+    {
+        if (Config.inputMenu == Config.InputMenu.Raton)
+            PunteroOut();
+    }
+
+    void OnMouseDown()
+    {
+        if (Config.inputMenu == Config.InputMenu.Raton)
+            EjecutarAccion();
+    }
+
+    void OnDisable()
+    {
+        SetFocus(false);
+    }
+
+    public override void EjecutarAccion()
+    {
+        if (!haciendoAnimacionClick && !bloqueado)
+        {
+            haciendoAnimacionClick = true;
+
+            if (gameObject.activeInHierarchy)
+                StartCoroutine(AnimacionClick());
+            else
+                haciendoAnimacionClick = false;
+        }
+    }
+
+    public override void PunteroEncima()
+    {
+        mouseOver = true;
+        if (!enFocus && !bloqueado)
+            SetFocus(true);
+    }
+
+    public override void PunteroOut()
+    {
+        mouseOver = false;
+        if (enFocus && !haciendoAnimacionClick && !bloqueado)
+            SetFocus(false);
+    }    
+}

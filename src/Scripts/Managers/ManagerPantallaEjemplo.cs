@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Rewired;
+using TMPro;
+using Controladores;
+
+public class ManagerPantallaEjemplo : ManagerPantallaBase 
+{
+	//===================================================
+	public void ClickEnBoton1()
+	{
+		Debug.Log ("Click en botón 1");
+	}
+
+	//===================================================
+	public void ClickEnBoton2()
+	{
+		Debug.Log ("Click en botón 2");
+	}
+
+	//===================================================
+	public void ClickEnBoton3()
+	{
+		Debug.Log ("Click en botón 3");
+	}
+
+
+
+
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class DatosCamaraNoVr1raPersona : MonoBehaviour {
+    public float fieldOfView = 60;
+}

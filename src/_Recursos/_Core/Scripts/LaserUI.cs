@@ -1,0 +1,14 @@
+using Rewired;
+using UnityEngine;
+public class LaserUI : MonoBehaviour
+{
+    private void Start()
+    {
+
+    }
+
+    private void Update()
+    {
+
+    }
+}
