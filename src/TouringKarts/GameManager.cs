@@ -10,7 +10,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.Networking;
-using UnityEngine.Profiling;
 
 public partial class GameManager : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using Progreso;
 using System.Xml.Schema;
-using Unity;
 using UnityEngine;
 using MK.Glow.Legacy;
 using System.Collections;

@@ -5,7 +5,6 @@ using Rewired;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System.Linq;
-using UnityEngine.Playables;
 using System;
 
 namespace Progreso

@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using RootMotion.FinalIK;
 using VolumetricFogAndMist;
-using UnityEngine.Rendering.PostProcessing;
-using UnityEngine.Scripting.APIUpdating;
 using ManagerLenguajes;
 
 
