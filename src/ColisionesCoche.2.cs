@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Opencoders;
 using EVP;
-using DG.Tweening;
 using UnityEngine.UI;
 using ExitGames.Client.Photon;
 using UnityEngine.SceneManagement;

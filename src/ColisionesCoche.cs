@@ -1,7 +1,6 @@
 using UnityEngine;
 using EVP;
 using IRDS.AI;
-using IRDS.NWAY;
 using Rewired;
 using System.Collections;
 using UnityEngine.UI;

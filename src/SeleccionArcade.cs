@@ -8,7 +8,6 @@ using Progreso;
 using UnityEngine.XR;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Rewired.ControllerExtensions;
 
 public class SeleccionArcade : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using LZ4Sharp;
 using UnityEngine;
 using Rewired;
 using System.Runtime.InteropServices;

@@ -7,16 +7,6 @@ using TMPro;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;
-using RightHInput;
-using Switch;
-using IndicadoresNS;
-using Photon.Pun;
-using Nuitrack;
-using Nuitrack.Unity;
-using FMODUnity;
-using FMOD.Studio;
-using AnzuUnity;
-using OPS.AntiCheat.Field;
 
 
 public partial class GameManager : MonoBehaviour

@@ -1,25 +1,16 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Photon;
-using PhotonStuffHack;
 using System.Collections;
 using System.Collections.Generic;
 using IRDS.AI;
 using IRDS.Game;
 using EVP;
 using HighlightingSystem;
-using nuitrack.gestures;
-using Rewired.Components;
 using EasyTouch = HedgehogTeam.EasyTouch.EasyTouch;
-using K4K.Nahren.RTT_Receiver;
-using DG.Tweening;
 using MK.Glow.Legacy;
 using Progreso;
-using CuerdaMagnetica;
-using TouringKartsSimpleSoundManager;
-using Utilidades;
 using HighlightSelectOutline = HighlightingSystem.Highlighter;
-using VacuumShaders.TubeBender;
 
 public partial class GameManager : MonoBehaviour
 {

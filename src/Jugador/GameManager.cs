@@ -4,15 +4,12 @@ using System.Collections.Generic;
 using EVP;
 using IRDS.AI;
 using IRDS.Game;
-using IRDS.Multiplayer;
 using Photon;
 using Progreso;
-using rewired.assets.scripts;
 using Rewired;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using VksVideoPlayer;
 using Random = UnityEngine.Random;
 
 public partial class GameManager : MonoBehaviour

@@ -8,14 +8,9 @@ using static PartidaSync;
 using IRDS.AI;
 using static GameManager;
 using AnimacionesPiloto;
-using Photon.Pun;
-using Photon.Realtime;
 using ExitGames.Client.Photon;
-using DitzelGames.FastIK;
 using static Progreso;
-using Photon.Voice.Unity;
 using System;
-using AnzuUnity;
 
 public partial class ColisionesCoche : MonoBehaviour
 {

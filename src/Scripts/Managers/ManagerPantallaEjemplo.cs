@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
 using TMPro;
-using Controladores;
 
 public class ManagerPantallaEjemplo : ManagerPantallaBase 
 {

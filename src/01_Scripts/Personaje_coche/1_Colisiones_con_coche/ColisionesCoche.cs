@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using com.ootii.Actors;
 using IRDS.AI;
 using EVP;
 using Random = UnityEngine.Random;

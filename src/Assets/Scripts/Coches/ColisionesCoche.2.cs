@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using BansheeGz.BGDatabase;
 using EVP;
 using IRDS.AI;
 using UnityEngine;

@@ -6,7 +6,6 @@ using IRDS.AI;
 using UnityEngine.Rendering;
 using EVP;
 using UnityEngine.SceneManagement;
-using myUILib.tweenPro;
 using LogroALograr = IRDSUtility.IRDSUtility.LogroALograr;
 using Rewired;
 

@@ -3,9 +3,7 @@ using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using TMPro;
-using ManagerSonidos_NS;
 using Achievements;
-using Localization_NS;
 
 public class ControladorPanelAchivements : MonoBehaviour {
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using ManagerSonidos_NS;
 
 /// <summary>
 /// Esta clase controla el panel de las banderas, las selecciona y cambia de página

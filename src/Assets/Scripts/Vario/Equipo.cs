@@ -1,5 +1,4 @@
 using UnityEngine;
-using flota;
 
 [System.Serializable]
 public class Equipo

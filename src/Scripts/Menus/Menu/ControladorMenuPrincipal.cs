@@ -1,4 +1,3 @@
-using Analytics;
 using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -4,12 +4,10 @@ using UnityEngine;
 
 using UnityEngine.Events;
 using Progreso;
-using FeedbackMaster;
 using UnityEngine.UI;
 
 using System.Linq;
 using TMPro;
-using Pautas;
 
 public class ControladorSeleccionCoches : MonoBehaviour
 {

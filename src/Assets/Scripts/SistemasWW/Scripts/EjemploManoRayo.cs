@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
-using flota;
 using System;
 
 public class EjemploManoRayo : MonoBehaviour

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using RootMotion.FinalIK;
 using VolumetricFogAndMist;
-using ManagerLenguajes;
 
 
 public class JugadorEscogerCoche : MonoBehaviour

@@ -1,6 +1,5 @@
 using IRDS.AI;
 using IRDS.Camara;
-using IRDS.Misc;
 using System;
 using System.Collections.Generic;
 using System.Linq;

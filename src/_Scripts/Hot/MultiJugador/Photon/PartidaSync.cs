@@ -4,8 +4,6 @@ using UnityEngine;
 using Photon;
 using IRDS.AI;
 using IRDS.Game;
-using TouringKartsCommon;
-using Assets.JuegoRemasterizado._Scripts.Configuracion;
 using static AAdTEnums;
 
 [RequireComponent(typeof(PhotonView))]

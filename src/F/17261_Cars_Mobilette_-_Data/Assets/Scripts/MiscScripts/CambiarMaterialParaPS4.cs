@@ -1,5 +1,3 @@
-using Arcade;
-using arcade_success;
 using UnityEngine;
 
 public class CambiarMaterialParaPS4 : MonoBehaviour

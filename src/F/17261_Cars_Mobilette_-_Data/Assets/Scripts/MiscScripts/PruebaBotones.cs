@@ -1,5 +1,3 @@
-using Arcade;
-using arcade_success;
 using Rewired;
 using System.Collections;
 using System.Collections.Generic;

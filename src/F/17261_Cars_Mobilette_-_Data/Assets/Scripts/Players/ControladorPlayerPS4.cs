@@ -1,4 +1,3 @@
-using Arcade;
 using UnityEngine;
 
 public class ControladorPlayerPS4 : PlayerGenerico

@@ -1,29 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Standard;
-using Assets.Standard.Racer;
-using com.ootii.Cameras;
-using com.ootii.Messages;
 using FN;
-using FN.BorajCarretera;
-using FN.Interfaces;
-using FN.Miniaturas;
-using FN.Validadores;
-using FN.VR;
-using FN.VR.Configurador;
-using FN.VR.Entradas;
-using FNImportConfigurations;
-using InControl;
 using IRDS.AI;
-using LZ4Sharp;
 using Photon;
-using Photon.Pun;
 using Progreso;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using arcade_success;
 
 public partial class GameManager : MonoBehaviour
 {

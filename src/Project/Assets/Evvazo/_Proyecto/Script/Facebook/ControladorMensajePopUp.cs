@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using FacebookPUN;
 /// <summary>
 /// Clase que se encarga de la gestión de los mensajes POP UP
 /// </summary>
