@@ -403,7 +403,7 @@ public class CochePhoton : Photon.PunBehaviour, IPunObservable
 		particulasCaerAlSuelo.transform.SetParent(transform.Find("RotadorParaAnimacionesCarroceria"));
 		particulasCaerAlSuelo.transform.localPosition = Vector3.zero;
 
-		if (ManagerCalidad.Instance.calidadActual == CalidadJuego.baja)
+		if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
 		{
 			string path = "MaterialesCochesLow/Material_low";
 			renderersCarroceria[0].sharedMaterial.shader = Resources.Load<Material>(path).shader;

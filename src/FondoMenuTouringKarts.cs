@@ -47,7 +47,7 @@ public class FondoMenuTouringKarts : MonoBehaviour
         {
             Debug.Log("Error Video: errorEnVideo - " + videoError + ", ejecucionDeVideo - " + ejecucionDeVideoAnteroirGuardado);
         }
-        if (videoError == 1 || ejecucionDeVideoAnteroirGuardado == 0 || ManagerCalidad.Instance.calidadActual == ManagerCalidad.TipoCalidad.Bajo)
+        if (videoError == 1 || ejecucionDeVideoAnteroirGuardado == 0 || ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
         {
             Config.videoPermitido = false;
             if (videoError == 1 && Debugs.logs)

@@ -271,7 +271,7 @@ public class GestorMejorasTaller : MonoBehaviour
 		{
 			if (equipos[i].tipoEquipo == miEquipo)
 			{
-				if (ManagerCalidad.Instance.calidadActual == Calidades.Baja && equipos[i].materialPilotoLOW != null)
+				if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja && equipos[i].materialPilotoLOW != null)
 				{
 					return equipos[i].materialPilotoLOW;
 				}

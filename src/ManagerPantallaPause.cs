@@ -1921,14 +1921,14 @@ public class ManagerPantallaPause : ManagerPantallaBase
                         rango = PartidaSync.instance.DameCochePhotonView(datos.idPhoton).GetComponent<CochePhoton>().datosPiloto.rango;
                     }
 
-                    CarPaint.DatosPieza datosPintura;
+                    int datosPintura;
                     if (PartidaSync.instance.rangosCoche.ContainsKey(datos.idPhoton))
                     {
                         datosPintura = PartidaSync.instance.rangosCoche[datos.idPhoton];
                     }
                     else
                     {
-                        datosPintura = PartidaSync.instance.DameCochePhotonView(datos.idPhoton).GetComponent<CochePhoton>().datosPiloto;
+                        datosPintura = PartidaSync.instance.DameCochePhotonView(datos.idPhoton).GetComponent<CochePhoton>().datosPiloto.rangoCoche;
                     }
 
                     packRangos[indice].icono.transform.GetChild(0).gameObject.SetActive(false);

@@ -2713,11 +2713,11 @@ public void InstanciarMartilloAlCambiarDECamara()
             Powerup.TipoPowerup powerUpNoFacilniDificil = Powerup.TipoPowerup.ninguno;
             Powerup.TipoPowerup powerUpDificil = Powerup.TipoPowerup.ninguno;
 
-            if (Progreso.PlayerProgreso.instance.misionFacilQueMeTocaHacer.estadoMision == MisionDatos.TipoEstadoMision.NoAcabada && !GameManager.instance.misionfacilCompletada)
+            if (Progreso.PlayerProgreso.instance.misionFacilQueMeTocaHacer.estadoMision == MisionActual.EstadoMision.sinCompletar && !GameManager.instance.misionfacilCompletada)
             {
                 powerUpFacil = Progreso.PlayerProgreso.instance.PowerupQueTienesQueUsarLaMisionTipo(Progreso.PlayerProgreso.instance.misionFacilQueMeTocaHacer.tipoMisionDatos.tipo);
             }
-            if (Progreso.PlayerProgreso.instance.misionDificilQueMeTocaHacer.estadoMision == MisionDatos.TipoEstadoMision.NoAcabada && !GameManager.instance.misionDificilCompletada)
+            if (Progreso.PlayerProgreso.instance.misionDificilQueMeTocaHacer.estadoMision == MisionActual.EstadoMision.sinCompletar && !GameManager.instance.misionDificilCompletada)
             {
                 powerUpDificil = Progreso.PlayerProgreso.instance.PowerupQueTienesQueUsarLaMisionTipo(Progreso.PlayerProgreso.instance.misionDificilQueMeTocaHacer.tipoMisionDatos.tipo);
             }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Photon;
 using System.Collections;
 using System.Collections.Generic;
 using IRDS.AI;
@@ -491,7 +490,7 @@ public partial class GameManager : MonoBehaviour
             camaraiRDS.GetComponent<MKGlow>().bloomIntensity = 5e-2f;
         }
         camaraiRDS.renderingPath = RenderingPath.Forward;
-        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.calidad.low)
+        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
         {
             camaraiRDS.farClipPlane = 500;
         }

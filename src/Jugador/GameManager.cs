@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using EVP;
 using IRDS.AI;
 using IRDS.Game;
-using Photon;
 using Progreso;
 using Rewired;
 using UnityEngine;

@@ -80,7 +80,7 @@ public class TelevisionManager : MonoBehaviour
     IEnumerator EmpezarCarrera()
     {
         bool ponerVideo = Progreso.PlayerProgreso.instance.ForzarAnzuTelesOff || Config.monetizacion != Config.Monetizacion.Demo;
-        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.TipoCalidad.Baja)
+        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
         {
             ponerVideo = false;
         }

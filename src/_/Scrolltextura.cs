@@ -60,7 +60,7 @@ public class Scrolltextura : MonoBehaviour {
 
         cochesDentro = gameObject.transform.parent.Find("DetectorParaRespawn").gameObject.GetComponent<detectorParaRespawn>();
 
-        if(ManagerCalidad.Instance.calidadActual == ManagerCalidad.CalidadJuego.CBaja && gameObject.name == "CartelEntero")
+        if(ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja && gameObject.name == "CartelEntero")
         {
             meshRenderer.material = GameManager.instance.cartelcurvaMatLow;
             for(int i = 0; i < muroRoto.transform.childCount;i++)

@@ -12,7 +12,7 @@ public class CambiarMaterialLow : MonoBehaviour
 
     private void Start()
     {
-        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.CalidadGrafica.LOW)
+        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
         {
             if (Asfalto)
             {

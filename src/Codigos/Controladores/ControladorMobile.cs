@@ -1332,7 +1332,7 @@ IEnumerator VolverAlMenu()
         Progreso.PlayerProgreso.EstadoMisionEnCarrera estadoEnImagen = Progreso.PlayerProgreso.EstadoMisionEnCarrera.progreso;
         Progreso.PlayerProgreso.EstadoMisionEnCarrera estadoEnImagenDif = Progreso.PlayerProgreso.EstadoMisionEnCarrera.progreso;
 
-        if (playerScript.misionFacilQueMeTocaHacer.estadoMision == Misiones.EstadoMision.aPorEllas) //si no está completada
+        if (playerScript.misionFacilQueMeTocaHacer.estadoMision == Progreso.MisionActual.EstadoMision.sinCompletar) //si no está completada
         {
             //hacemos la cuenta
             estadoActual = playerScript.ComprobarEstadoMision(playerScript.misionFacilQueMeTocaHacer.tipoMisionDatos.tipo, playerScript.misionFacilQueMeTocaHacer.parametroN, textoEstadoMisionFacil, out estadoEnImagen, false);
@@ -1342,7 +1342,7 @@ IEnumerator VolverAlMenu()
             estadoEnImagen = Progreso.PlayerProgreso.EstadoMisionEnCarrera.completada;
         }
 
-        if (playerScript.misionDificilQueMeTocaHacer.estadoMision == Misiones.EstadoMision.aPorEllas) //si no está completada
+        if (playerScript.misionDificilQueMeTocaHacer.estadoMision == Progreso.MisionActual.EstadoMision.sinCompletar) //si no está completada
         {
             //hacemos la cuenta
             estadoProgresoActual = playerScript.ComprobarEstadoMision(playerScript.misionDificilQueMeTocaHacer.tipoMisionDatos.tipo, playerScript.misionDificilQueMeTocaHacer.parametroN, textoEstadoMisionDificil, out estadoEnImagenDif, false);

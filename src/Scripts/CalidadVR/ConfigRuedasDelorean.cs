@@ -7,7 +7,7 @@ public class ConfigRuedasDelorean : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        if (ManagerCalidad.Instance.calidadActual == Calidad.Low)
+        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
         {
             mesh.sharedMaterial = materialLow;
         }

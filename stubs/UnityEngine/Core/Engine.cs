@@ -103,7 +103,11 @@ namespace StandIn
             FixedStepCount = 0;
             QuitRequested = false;
             OnReset();
+            ResetDone?.Invoke();
         }
+
+        // Outside products' stand-ins (stubs/<product>) clear their state here when the engine resets.
+        internal static event Action ResetDone;
 
         internal static void RequestQuit()
         {

@@ -1,5 +1,6 @@
 // Stand-in engine controls of the Data folder (StandIn.Engine): the input device state, PlayerPrefs reload, and finishing data operations at the end of a frame.
 using System;
+using System.Threading;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,8 +35,19 @@ namespace StandIn
         internal static int DataGeneration => dataGeneration;
         internal static void PostCompletion(int generation, Action apply) => dataCompletions.Enqueue((generation, apply));
 
+        // A web request sent during a frame is answered by the end of that frame, so runs repeat exactly.
+        static readonly object requestsLock = new object();
+        static int requestsInFlight;
+        internal static void RequestStarted() { lock (requestsLock) requestsInFlight++; }
+        internal static void RequestEnded() { lock (requestsLock) { requestsInFlight--; Monitor.PulseAll(requestsLock); } }
+
         static partial void OnEndOfFrame()
         {
+            lock (requestsLock)
+            {
+                var limit = DateTime.UtcNow.AddSeconds(60);
+                while (requestsInFlight > 0 && DateTime.UtcNow < limit) Monitor.Wait(requestsLock, 100);
+            }
             Input.EndFrame();
             var ops = dataOpsToFinish.ToArray();
             dataOpsToFinish.Clear();

@@ -81,10 +81,12 @@ namespace UnityEngine.Networking
             }
             cancel = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
             CancellationToken token = cancel.Token;
+            StandIn.Engine.RequestStarted();
             Task.Run(async () =>
             {
                 Action finish = await Run(message, token).ConfigureAwait(false);
                 StandIn.Engine.PostCompletion(generation, finish);
+                StandIn.Engine.RequestEnded();
             });
             return operation;
         }
@@ -102,8 +104,24 @@ namespace UnityEngine.Networking
             uploadHandler?.Dispose();
         }
 
-        // Unity sends a URL without a scheme over http.
-        internal static Uri Resolve(string url) => new Uri(url.Contains("://") ? url : "http://" + url);
+        // Host names sent elsewhere ("host" -> "address[:port]"): from STANDIN_HOSTS ("host=address:port;...") and StandIn.GameServer.Start.
+        internal static readonly System.Collections.Concurrent.ConcurrentDictionary<string, string> HostMap = new System.Collections.Concurrent.ConcurrentDictionary<string, string>(
+            (Environment.GetEnvironmentVariable("STANDIN_HOSTS") ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                .Select(e => e.Split('=', 2, StringSplitOptions.TrimEntries)).Where(p => p.Length == 2 && p[0].Length > 0 && p[1].Length > 0)
+                .GroupBy(p => p[0], StringComparer.OrdinalIgnoreCase).Select(g => new KeyValuePair<string, string>(g.Key, g.Last()[1])),
+            StringComparer.OrdinalIgnoreCase);
+
+        // Unity sends a URL without a scheme over http; a mapped host name is replaced by its address (and port).
+        internal static Uri Resolve(string url)
+        {
+            var uri = new Uri(url.Contains("://") ? url : "http://" + url);
+            if (!HostMap.TryGetValue(uri.Host, out string target)) return uri;
+            var b = new UriBuilder(uri);
+            int colon = target.LastIndexOf(':');
+            if (colon > 0 && target.IndexOf(':') == colon) { b.Host = target.Substring(0, colon); b.Port = int.Parse(target.Substring(colon + 1)); }
+            else { b.Host = target; b.Port = -1; }
+            return b.Uri;
+        }
 
         HttpRequestMessage BuildMessage()
         {

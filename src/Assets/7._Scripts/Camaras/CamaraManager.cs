@@ -1023,7 +1023,7 @@ public class CamaraManager : MonoBehaviour
         switch (GameManager.instance.tipoCamara)
         {
             case GameManager.TipoCamara.recreativa:
-                if (!Config.juegoSinVR && ManagerCalidad.Instance.calidadActual == CalidadesIRDS.muyBajo)
+                if (!Config.juegoSinVR && ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
                 {
                     GameManager.instance.camaraiRDS.enabled = false;
                     renderAutomatico = true;

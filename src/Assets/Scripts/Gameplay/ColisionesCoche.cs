@@ -245,7 +245,7 @@ public partial class ColisionesCoche : MonoBehaviour
 
         if (configKart.soyJugador)
         {
-            if (GameManager.instance.tipoCamara == CarCamera.TipoCamara.fp)
+            if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
             {
                 if (!antimareo)
                 {
@@ -455,7 +455,7 @@ public partial class ColisionesCoche : MonoBehaviour
 
         if (activar)
         {
-            if (GameManager.instance.tipoCamara == CarCamera.TipoCamara.fp)
+            if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
             {
                 (particulasConBuff).transform.localPosition = new Vector3(0, 0.94f, 1.03f);
             }

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using TMPro;
-using Achievements;
 
 public class ControladorPanelAchivements : MonoBehaviour {
 
@@ -141,7 +140,7 @@ public class ControladorPanelAchivements : MonoBehaviour {
     IEnumerator AnimacionNuevasFusiones(BotonPowerUpTablaPeriodica[] botonesQueHaranAnimacion)
     {
 
-        while (LoadingCamera.instance.estadoActual != LoadingCamera.EstadoLoading.Esperando)
+        while (LoadingCamera.instance.estadoActual != LoadingCamera.EstadosCamaraLoading.Esperando)
         {
             yield return null;
         }

@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using TrampasPistas;
+using static TrampasPistas;
 using Progreso;
 
 public class ControladorMenuCarreraRapida : ControladorPantallaMenuBase

@@ -14,7 +14,7 @@ public class Equipo
 
         for (int i = 0; i < casco.Length; i++)
         {
-            if (ManagerCalidad.Instance.calidadActual == Calidad.LOW)
+            if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
             {
                 casco[i].sharedMaterial = materialPilotoLOW;
             }

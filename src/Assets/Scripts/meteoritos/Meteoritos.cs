@@ -79,7 +79,7 @@ public class Meteoritos : MonoBehaviour
 
 
 		//Acceso a componentes y variables del agua
-		if (ManagerCalidad.Instance.calidadActual != TipoCalidad.Baja)
+		if (ManagerCalidad.Instance.calidadActual != ManagerCalidad.Calidades.baja)
         {
 			go = GameObject.Find("Modelos/ESCENARIO/PAISAJE/AguaLow");
 			if (go)

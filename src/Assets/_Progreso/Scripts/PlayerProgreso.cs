@@ -2912,7 +2912,7 @@ namespace Progreso
 
                 case 46: return (GameManager.instance.configKartJugador.miColisionesCoche.particulasDerrape
                                      .miTipoDeParticula !=
-                                 ParticulaDerrapeManager.TipoDeParticula.ninguna &&
+                                 ControladorParticulasDerrape.TipoParticula.ninguna &&
                                  GameManager.instance.misionDriftsEnCarrera >= opcional1);
 
                 case 47:
@@ -3839,7 +3839,7 @@ namespace Progreso
                     return aQuedevolver;
                 case 46:
                     if ((GameManager.instance.configKartJugador.miColisionesCoche.particulasDerrape
-                         .miTipoDeParticula == ParticulaDerrapeManager.TipoDeParticula.ninguna))
+                         .miTipoDeParticula == ControladorParticulasDerrape.TipoParticula.ninguna))
                     {
                         aQuedevolver = noCompletado;
                         estado = EstadoMisionEnCarrera.fallada;

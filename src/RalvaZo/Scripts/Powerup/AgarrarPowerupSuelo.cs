@@ -91,7 +91,7 @@ public class AgarrarPowerupSuelo : MonoBehaviour
 
         GameManager.instance.movimientoManos.llevoPowerupRecogidoDelSuelo = true;
 
-        PowerupFusion.TipoPwoerupPadre tp = transform.parent.Find("collider-trigger").GetComponent<ColliderAtaquePowerup>().tipo;
+        Powerup.TipoPowerup tp = transform.parent.Find("collider-trigger").GetComponent<ColliderAtaquePowerup>().tipo;
         if (((int)tp) >= 11)
         {
             GameManager.instance.miCochePhoton.tienePowerUpNivel2 = true;

@@ -12,7 +12,7 @@ public class ApagarObjetosOptimizacion : MonoBehaviour
 	private void Start()
 	{
 		bool flag = false;
-		if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.CALIDAD.LOW)
+		if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
 		{
 			flag = true;
 		}
@@ -23,7 +23,7 @@ public class ApagarObjetosOptimizacion : MonoBehaviour
 				UnityEngine.Object.Destroy(this.ambientsOclusions[i]);
 			}
 		}
-		if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.CALIDAD.LOW)
+		if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
 		{
 			if (!base.transform.Find("Circuito/Circuito"))
 			{

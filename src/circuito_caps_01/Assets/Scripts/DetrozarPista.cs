@@ -26,7 +26,7 @@ public class DetrozarPista : MonoBehaviour
 			trozoHomonimo.gameObject.SetActive(false);
 		}
 		
-		if(ManagerCalidad.Instance.calidadActual == CalidadGrafica.Baja)
+		if(ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
 		{
 			Material[] mats = GetComponent<MeshRenderer>().sharedMaterials;
 			if(mats[0].name.Contains("Mojado"))

@@ -332,7 +332,7 @@ public class ControladorPanelTrofeos : MonoBehaviour
 	public IEnumerator AnimacionTrofeoNuevo(int calidadTrofeo)
 	{
 		bool esCopaDeOro = calidadTrofeo == 3;
-		while (LoadingCamera.instance.estadoActual != LoadingCamera.EstadoLoadingCamera.DobladoParaCambio)
+		while (LoadingCamera.instance.estadoActual != LoadingCamera.EstadosCamaraLoading.Esperando)
 		{
 			yield return null;
 		}

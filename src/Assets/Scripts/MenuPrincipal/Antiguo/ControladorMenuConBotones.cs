@@ -420,7 +420,7 @@ public class ControladorMenuConBotones : MonoBehaviour
             }
             if (!AccionesJugador.instance.aceptar && AccionesJugador.instance.atras && botonActual && estaPermitidoVolverAtras && !m_ControladorMenu.bloquearBotones)
             {
-                if (pantallaActual != pantallaPopUpCursores1 && pantallaActual != pantallaPopUpCursores2 && pantallaActual != pantallaPopUpCursores3 && pantallaActual != pantallaPopUpCursores4 && pantallaActual != pantallaPopUpCursores5 && pantallaActual != pantallaPopUpCursores6 && !botonActual.bloqueado && LoadingCamera.instance.estadoActual == LoadingCamera.EstadosCamara.Estatica)
+                if (pantallaActual != pantallaPopUpCursores1 && pantallaActual != pantallaPopUpCursores2 && pantallaActual != pantallaPopUpCursores3 && pantallaActual != pantallaPopUpCursores4 && pantallaActual != pantallaPopUpCursores5 && pantallaActual != pantallaPopUpCursores6 && !botonActual.bloqueado && LoadingCamera.instance.estadoActual == LoadingCamera.EstadosCamaraLoading.Esperando)
                 {
                     controladorBarraSuperior.AccionBotonAtras();
                 }

@@ -31,7 +31,7 @@ public class ConfiguradorLlanta : MonoBehaviour
         Material mat = null;
         bool esLow = false;
         bool esF1 = false;
-        if (ManagerCalidad.Instance.calidadActual == Calidad.Low)
+        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
         {
             esLow = true;
 

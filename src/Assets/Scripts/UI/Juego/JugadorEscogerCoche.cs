@@ -1483,7 +1483,7 @@ public class JugadorEscogerCoche : MonoBehaviour
     {
         if (!pantallaTaller) return -1.0f;
 
-        for (int i = 0; i < pantallaTaller.plataformasTaller.Count; i++)
+        for (int i = 0; i < pantallaTaller.plataformasTaller.Length; i++)
         {
             if (nombreCoche == pantallaTaller.plataformasTaller[i].tipoDeCoche)
             {

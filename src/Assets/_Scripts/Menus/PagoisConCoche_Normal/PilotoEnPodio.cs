@@ -10,7 +10,7 @@ public class PilotoEnPodio : MonoBehaviour {
 
     public void CambiarTexturaAEquipo(Material materialEquipo, Coches coche, int numCasco)
     {
-        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidad.bajaa)
+        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
         {
             meshesParaCambiarLaTextura[0] = manosLow[0];
             meshesParaCambiarLaTextura[1] = manosLow[1];
@@ -79,7 +79,7 @@ public class PilotoEnPodio : MonoBehaviour {
 
     private void Start()
     {
-        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidad.bajaa)
+        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
         {
             foreach (GameObject go in manosLow)
             {

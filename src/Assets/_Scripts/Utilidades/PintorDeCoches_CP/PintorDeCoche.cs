@@ -94,7 +94,7 @@ public class PintorDeCoche : MonoBehaviour {
 				Destroy(cocheAPintar.transform.GetChild(i).gameObject);
 			}
 		}
-        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidad.bajaa)
+        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
         {
             Shader shader = Resources.Load<Material>("MaterialesCochesLow/Material_low").shader;
             renderersCarroceria[0].sharedMaterial.shader = shader;
@@ -168,7 +168,7 @@ public class PintorDeCoche : MonoBehaviour {
                 Destroy(cocheAPintar.transform.GetChild(i).gameObject);
             }
         }
-        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidad.bajaa)
+        if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
         {
             Shader shader = Resources.Load<Material>("MaterialesCochesLow/Material_low").shader;
             renderersCarroceria[0].sharedMaterial.shader = shader;

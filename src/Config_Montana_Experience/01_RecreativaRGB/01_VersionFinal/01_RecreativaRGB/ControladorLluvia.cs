@@ -19,7 +19,7 @@ public class ControladorLluvia : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        if (ManagerCalidad.Instance.calidadActual==ManagerCalidad.CalidadActual.baja)
+        if (ManagerCalidad.Instance.calidadActual==ManagerCalidad.Calidades.baja)
         {
             GetComponent<ParticleSystem>().maxParticles = 1000;
         }

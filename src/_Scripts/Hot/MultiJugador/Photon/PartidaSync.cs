@@ -4,7 +4,6 @@ using UnityEngine;
 using Photon;
 using IRDS.AI;
 using IRDS.Game;
-using static AAdTEnums;
 
 [RequireComponent(typeof(PhotonView))]
 public class PartidaSync : PunBehaviour, IPunObservable

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using FN;
 using IRDS.AI;
-using Photon;
 using Progreso;
 using TMPro;
 using UnityEngine;

@@ -318,7 +318,7 @@ public class ControladorMensajePopUp : MonoBehaviour
                     }
                     else
                     {
-                        if (Config.configInput == Config.ConfigsInput.Rudder || (Config.configInput == Config.ConfigsInput.Sensores && InputManager.instance.dispositivo.tipoDeSensor == Sensores.TipoDeSensor.SensorBolaFisico))
+                        if (Config.configInput == Config.ConfigsInput.Rudder || (Config.configInput == Config.ConfigsInput.Sensores && InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.vive))
                         {
                             textoAux = LanguageManager.instance.DameTexto("#TutorialDerrapeBoton", textoMensaje, false, true);
                             textoAux = textoAux.Replace("X", LanguageManager.instance.DameTexto("#TriggerIzquierdo", textoMensaje, false, true));
@@ -390,7 +390,7 @@ public class ControladorMensajePopUp : MonoBehaviour
                     textoTutorialExtra = LanguageManager.instance.DameTexto("#TutorialDerrapeBoton", textoMensaje, false, true);
                     textoTutorialExtra = textoTutorialExtra.Replace("X", "Ctrl");
                 }
-                else if (Config.configInput == Config.ConfigsInput.Rudder || (Config.configInput == Config.ConfigsInput.Sensores && InputManager.instance.dispositivo.tipoDeSensor == Sensores.TipoDeSensor.SensorBolaFisico && Config.plataforma != GameManager.PlataformaJuego.PS4))
+                else if (Config.configInput == Config.ConfigsInput.Rudder || (Config.configInput == Config.ConfigsInput.Sensores && InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.vive && Config.plataforma != GameManager.PlataformaJuego.PS4))
                 {
                     textoTutorialExtra = LanguageManager.instance.DameTexto("#TutorialDerrapeBoton", textoMensaje, false, true);
                     textoTutorialExtra = textoTutorialExtra.Replace("X", LanguageManager.instance.DameTexto("#TriggerIzquierdo", textoMensaje, false, true));

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using static Progreso.ConductorParaAnzu;
 
 public class ControladorMenuMisionesRewards : ControladorPantallaMenuBase
 {

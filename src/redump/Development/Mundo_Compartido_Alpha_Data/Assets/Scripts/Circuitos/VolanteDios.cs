@@ -269,7 +269,7 @@ public class VolanteDios : MonoBehaviour
                 }            
             }           
 
-            if (!Config.juegoSinVR  && ManagerCalidad.Instance.calidadActual == ManagerCalidad.PresetCalidad.Low && GameManager.instance)
+            if (!Config.juegoSinVR  && ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja && GameManager.instance)
             {
                 Transform recreativa = transform.Find("Pantalla/RecreativaNueva");
                 recreativa.Find("RecreativaFinal").GetComponent<MeshRenderer>().material = GameManager.instance.recreativaMatLow;

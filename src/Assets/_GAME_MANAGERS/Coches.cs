@@ -1,0 +1,101 @@
+// Modelos de coche. El nombre de cada valor es el del prefab en Resources y el valor entero es el que se guarda
+// en "CochePersonal"/"CochePersonalCarreraRapida": 0-19 coches de calle, 20-29 formulas (> 19 es formula; 27-29 los de prueba),
+// despues las variantes de los equipos y de otras versiones, y el ultimo (KartDeRecreativa) no cuenta como coche: Length - 1.
+public enum Coches
+{
+    // Coches de calle (0-19)
+    Lambito,
+    Bugatti,
+    Competicion,
+    Delorean,
+    Ferrari,
+    Furgo,
+    Kart,
+    Mini,
+    Mustang,
+    Bmw,
+    Escarabajo,
+    JaguarCoupe,
+    TestaRossa,
+    MercedesAMG,
+    Citroen2Caballos,
+    KITT,
+    RenaultCopaTurbo,
+    McLaren,
+    Gullwing,
+    AlfaRomeo,
+
+    // Formulas (20-29)
+    F1_Camel,
+    F1_Eagle,
+    F1_Gallus,
+    F1_McAlien,
+    F1_MiniToro,
+    F1_Olive,
+    F1_Snake,
+    F1_GrandToro,
+    F1_Caballino,
+    F1_German,
+
+    // Nascar de los equipos (30-39), en el orden de las formulas
+    Nascar_Camel,
+    Nascar_Eagle,
+    Nascar_Gallus,
+    Nascar_McAlien,
+    Nascar_MiniToro,
+    Nascar_Olive,
+    Nascar_Snake,
+    Nascar_GrandToro,
+    Nascar_Caballino,
+    Nascar_German,
+
+    // Enduro de los equipos (40-49), en el orden de las formulas
+    Enduro_Camel,
+    Enduro_Eagle,
+    Enduro_Gallus,
+    Enduro_McAlien,
+    Enduro_MiniToro,
+    Enduro_Olive,
+    Enduro_Snake,
+    Enduro_GrandToro,
+    Enduro_Caballino,
+    Enduro_German,
+
+    // Coche del equipo GrandToro de versiones anteriores (50)
+    CarlinoGT,
+
+    // Monoplazas de la version arcade (51-80), por escuderia en el orden de sus escudos: base, Hrc y Meridiano
+    punRedbul,
+    punFerrari,
+    punMercedes,
+    punAlpha,
+    punAstonmartin,
+    punMcLaren,
+    punRacingPoint,
+    punRenault,
+    punAlfaRomeo,
+    punHaas,
+    punHrcBrireRo,
+    punHrcFerrari,
+    punHrcMercedes,
+    punHrcAlpha,
+    punHrcAstonMartin,
+    punHrcMclaren,
+    punHrcRacingPoint,
+    punHrcRenault,
+    punHrcAlfaRomeo,
+    punHrcHaas,
+    punMeridianoBrireRo,
+    punMeridianoFerrari,
+    punMeridianoMercedes,
+    punMeridianoAlpha,
+    punMeridianoAstonmartin,
+    punMeridianoMclaren,
+    punMeridianoRacingPoint,
+    punMeridianoRenault,
+    punMeridianoAlfaRomeo,
+    punMeridianoHaas,
+
+    // Kart de la recreativa con Kinect: el coche por defecto cuando un codigo no corresponde a ninguno; siempre el ultimo
+    KartDeRecreativa
+}
