@@ -1507,7 +1507,7 @@ public class CochePhoton : Photon.PunBehaviour, IPunObservable
 
 					corutinaParpadeoRespawn = StartCoroutine(
 						ColisionesCoche.CambiarMaterialesCocheEnRespawn(renderersCarroceria, renderersRuedas, 0,
-							miMaterialeAntes, materialRuedasAntes));
+							miMaterialeAntes, materialRuedasAntes, true));
 					break;
 
 
@@ -1529,7 +1529,7 @@ public class CochePhoton : Photon.PunBehaviour, IPunObservable
 
 					corutinaParpadeoRespawn = StartCoroutine(
 						ColisionesCoche.CambiarMaterialesCocheEnRespawn(renderersCarroceria, renderersRuedas, 0,
-							miMaterialeAntes, materialRuedasAntes));
+							miMaterialeAntes, materialRuedasAntes, true));
 					break;
 				case ColisionesCoche.EstadoVehiculo.maxi:
 					ManagerSonidos.instance.reproduceSonidoEnAudioSource(canalDefault, "Maxi_ON", 1, 0, false, soyJugador);

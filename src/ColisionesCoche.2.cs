@@ -114,6 +114,29 @@ public partial class ColisionesCoche : MonoBehaviour {
 		}
 	}
 
+	//Premio por acertar a otro con un powerup (o perderlo si me dan): sube o baja el buff de rebufo, el rayo con el nombre y el locutor
+	public void ActualizarBuffPorPunteria(Vector3 posicion, bool bomba, RadioManager.EventoRadio eventoRadio, bool soyJugador, string nickPiloto)
+	{
+		if(bomba)
+		{
+			buffPorAcertarPWUp=Mathf.Min(buffPorAcertarPWUp+1, 14);
+			if(eventoRadio!=RadioManager.EventoRadio.Ninguno)
+				AplicarRadio(eventoRadio);
+			if(soyJugador)
+			{
+				EfectoRayoBuff rayo=Instantiate(GameManager.instance.prefabRayoBuff, posicion, Quaternion.identity).GetComponent<EfectoRayoBuff>();
+				rayo.textMesh.text=nickPiloto;
+				rayo.objetivoAMirarPorElNombre=GameManager.instance.tJugador;
+			}
+		}
+		else if(buffPorAcertarPWUp>0)
+		{
+			buffPorAcertarPWUp--;
+		}
+		if(!bEsUnCocheDeLaIA && indicadores!=null)
+			indicadores.ActualizarBuffAciertoPoweUps(bomba);
+	}
+
 	public void AplicarEfectoALosDelArededor(Powerup.TipoPowerup tipo)
 	{
 
@@ -160,7 +183,7 @@ public partial class ColisionesCoche : MonoBehaviour {
 					GameObject obj=PartidaSync.instance.DameCochePhotonView(key).gameObject;
 					if(obj!=gameObject && Vector3.Distance(transform.position,obj.transform.position)<30)
 					{
-						if(m_cochePhoton.tipoDeCocheOnline==CochePhoton.TipoDeCocheOnline.IA || m_cochePhoton.tipoDeCocheOnline==CochePhoton.TipoDeCocheOnline.local)
+						if(m_cochePhoton.tipoDeCocheOnline==CochePhoton.TipoDeCocheOnline.IA || m_cochePhoton.tipoDeCocheOnline==CochePhoton.TipoDeCocheOnline.jugador)
 						{
 							CochePhoton c=obj.GetComponent<CochePhoton>();
 							if(c.noAplicarEfecto==false)
@@ -323,7 +346,7 @@ public partial class ColisionesCoche : MonoBehaviour {
 
 		//desgajarme camara del coche
 		Transform antimareo=null;
-		if(configKart && configKart.soyJugador && GameManager.instance.tipoCamara==GameManager.FPSCam.first)
+		if(configKart && configKart.soyJugador && GameManager.instance.tipoCamara==GameManager.TipoCamara.primeraPersona)
 		{
 			antimareo=GameManager.instance.tZonaDeJuego.parent;
 			GameManager.instance.tZonaDeJuego.SetParent(null);
@@ -361,10 +384,10 @@ public partial class ColisionesCoche : MonoBehaviour {
 		magnitud.y=0.1f;
 		configKart.transform.localScale=magnitud;
 
-		ConfiguracionKart.ApagarEncenderRenderersRuedasCoche(configKart.lineRenderersKart, configKart.renderersRuedas, !configKart.deboGestionarVisibilidadRuedas, configKart.soyKart);
+		ConfiguracionKart.ApagarEncenderRenderersRuedasCoche(configKart.lineRenderersKart, configKart.renderersRuedas, !configKart.deboGestionarVisibilidadRuedas, configKart.soyKart, false);
 		configKart.piloto.grupoLodPiloto.SetActive(false);
 
-		if(!bEsUnCocheDeLaIA && GameManager.instance.tipoCamara==GameManager.FPSCam.first)
+		if(!bEsUnCocheDeLaIA && GameManager.instance.tipoCamara==GameManager.TipoCamara.primeraPersona)
 		{
 			GameManager.instance.manoRaymanDcha.miRenderer.enabled=false;
 			GameManager.instance.manoRaymanIzda.miRenderer.enabled=false;
@@ -379,7 +402,7 @@ public partial class ColisionesCoche : MonoBehaviour {
 		if(configKart.soyJugador)
 			GameManager.instance.ForceFeedback(GameManager.ForceFeedbackCase.Chafado);
 		yield return espera10;
-		if(!bEsUnCocheDeLaIA && GameManager.instance.tipoCamara==GameManager.FPSCam.first)
+		if(!bEsUnCocheDeLaIA && GameManager.instance.tipoCamara==GameManager.TipoCamara.primeraPersona)
 		{
 			GameManager.instance.tZonaDeJuego.SetParent(antimareo);
 			GameManager.instance.tZonaDeJuego.localScale=Vector3.one*1.5f;
@@ -435,7 +458,7 @@ public partial class ColisionesCoche : MonoBehaviour {
 		{
 			return;
 		}
-		GameManager.EfectoTemblorEnLosCochesQueTengoCerca(this.transform.position, 15f, (int)PlayerGenerico.TipoVibracion.chafaCoche);
+		GameManager.EfectoTemblorEnLosCochesQueTengoCerca(this.transform.position, 15f, (int)PlayerGenerico.TipoVibracion.chafado);
 		if(aplicarRadio)
 			AplicarRadio(RadioManager.EventoRadio.MartilloAplasta);
 		
@@ -507,7 +530,7 @@ public partial class ColisionesCoche : MonoBehaviour {
 		Vector3 direccionMotion=miRigidBody.velocity.normalized;
 		if(!bEsUnCocheDeLaIA)
 		{
-			if(GameManager.instance.tipoCamara==GameManager.FPSCam.first)
+			if(GameManager.instance.tipoCamara==GameManager.TipoCamara.primeraPersona)
 			{
 				miRigidBody.constraints=RigidbodyConstraints.FreezeRotationY;
 			}

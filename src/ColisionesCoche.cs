@@ -5,7 +5,7 @@ using Rewired;
 using System.Collections;
 using UnityEngine.UI;
 using static GameManager;
-using dragIA;
+using static dragIA;
 using TMPro;
 
 public partial class ColisionesCoche : MonoBehaviour
@@ -512,7 +512,7 @@ public partial class ColisionesCoche : MonoBehaviour
             Quaternion rotacionInicialAntimareoPadre = Quaternion.identity;
             if (bEsUnCocheDeLaIA == false)
             {
-                if (Config.efectoTeleport && GameManager.instance.tipoCamara == GameManager.TipoDeCamara.camaraNormal)
+                if (Config.efectoTeleport && GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
                 {
                     antimareoPadre = GameManager.instance.tZonaDeJuego.parent;
                     if (antimareoPadre != null)
@@ -703,7 +703,7 @@ public partial class ColisionesCoche : MonoBehaviour
         return powerUpObtenido;
     }
 
-    Powerup.TipoPowerup cogerPowerupArriba(Powerup.TipoPowerup powerup)
+    public Powerup.TipoPowerup cogerPowerupArriba(Powerup.TipoPowerup powerup)
     {        
         if (bEsUnCocheDeLaIA)
         {

@@ -660,7 +660,7 @@ public class ControladorInfoScroll : MonoBehaviour
     {
         string mensaje ="";
 
-        if (Progreso.PlayerProgreso.instance.promocionDiciembreRachaVictoriasSalidaDemo && Config.plataforma == GameManager.PlataformaJuego.Pc && PlayerPrefs.GetString("PromoCodePromocionDemo", "").Length > 2)
+        if (Progreso.PlayerProgreso.instance.promocionDiciembreRachaVictoriasSalidaDemo && Config.plataforma == GameManager.PlataformaJuego.SteamVR && PlayerPrefs.GetString("PromoCodePromocionDemo", "").Length > 2)
         {
             mensaje = "Your Steam key: "+ PlayerPrefs.GetString("PromoCodePromocionDemo", "");
             return mensaje;

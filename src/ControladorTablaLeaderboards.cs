@@ -217,7 +217,7 @@ public class ControladorTablaLeaderboards : MonoBehaviour
 
     #region PUBLIC FUNCTIONS
 
-    public void AbrirTabla(string circuito, string nombrePais, bool esEvento, bool despuesDeCarrera = false)
+    public void AbrirTabla(string circuito, string nombrePais, bool esEvento = false, bool despuesDeCarrera = false)
     {
         if (leaderboardMenu == null)
         {

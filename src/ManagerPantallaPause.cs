@@ -435,7 +435,7 @@ public class ManagerPantallaPause : ManagerPantallaBase
             camaraManager = FindObjectOfType<CamaraManager>();
         }
         camaraManager.CambiarCamara(GameManager.TipoCamara.recreativa, true, false, false, false);
-        camaraManager.RecolocarCamara(sitting: false, rotacion: true, seat: false, roll: true, instantaneo: false);
+        camaraManager.RecolocarCamara(saltarseLerp: false, rotacion: true);
         if (!Config.juegoSinVR)
         {
             GameManager.instance.pilotoRecreativa.FuerzoActualizarAnimator(true);
@@ -448,7 +448,7 @@ public class ManagerPantallaPause : ManagerPantallaBase
         camaraVR.cullingMask = mascaraUI;
         pausado = true;
 
-        if (camaraAnterior == GameManager.TipoCamara.VR && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
+        if (camaraAnterior == GameManager.TipoCamara.primeraPersona && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
         {
             if (GameManager.instance.configKartJugador.miColisionesCoche.EstadoActualVehiculo == ColisionesCoche.EstadoVehiculo.amartillado)
             {
@@ -483,7 +483,7 @@ public class ManagerPantallaPause : ManagerPantallaBase
         }
 
 
-        if (Config.modoDeJuego == Config.ModosDeJuego.carrera || Config.monetizacion == Config.Monetizacion.ArcadeVR)
+        if (Config.modoDeJuego == Config.ModosDeJuego.carreraRapida || Config.monetizacion == Config.Monetizacion.ArcadeVR)
         {
             misiones.SetActive(false);
             misionesCEspera.SetActive(false);
@@ -602,7 +602,7 @@ public class ManagerPantallaPause : ManagerPantallaBase
         {
             GameManager.instance.indicadores.SacarGuardarCanvasNoVR(true);
         }
-        if (camaraAnterior == GameManager.TipoCamara.VR && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
+        if (camaraAnterior == GameManager.TipoCamara.primeraPersona && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
         {
             if (GameManager.instance.configKartJugador.miColisionesCoche.EstadoActualVehiculo == ColisionesCoche.EstadoVehiculo.amartillado)
             {
@@ -634,7 +634,7 @@ public class ManagerPantallaPause : ManagerPantallaBase
         GameManager.instance.ForceFeedback(GameManager.ForceFeedbackCase.pausa, 0, -1);
         camaraVR.cullingMask = mascaraNoUI;
         camaraManager.CambiarCamara(camaraAnterior, true, false, false, false);
-        camaraManager.RecolocarCamara(sitting: false, rotacion: true, seat: false, roll: true, instantaneo: false);
+        camaraManager.RecolocarCamara(saltarseLerp: false, rotacion: true);
 
         pausado = false;
         TelevisionManager.instance.SetActiveLensFlares(true);
@@ -703,7 +703,7 @@ public class ManagerPantallaPause : ManagerPantallaBase
             {
                 Progreso.PlayerProgreso.instance.tenemosQueAvisarAServidorQueNosHemosSalidoEnWarmup = 2;
             }
-            else if (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CopaOnline)
+            else if (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.EventoOnline)
             {
                 Progreso.PlayerProgreso.instance.tenemosQueAvisarAServidorQueNosHemosSalidoEnWarmup = 1;
             }
@@ -868,7 +868,7 @@ public class ManagerPantallaPause : ManagerPantallaBase
         string textoDificil = LanguageManager.instance.DameTexto("#TextoCompletado", textoEstadoMisionDificil);
         PlayerProgreso.EstadoMisionEnCarrera estadoFacil = PlayerProgreso.EstadoMisionEnCarrera.progreso;
         PlayerProgreso.EstadoMisionEnCarrera estadoDificil = PlayerProgreso.EstadoMisionEnCarrera.progreso;
-        if (progreso.misionFacilQueMeTocaHacer.estadoMision == PlayerProgreso.EstadoMision.NoLograda)
+        if (progreso.misionFacilQueMeTocaHacer.estadoMision == MisionActual.EstadoMision.sinCompletar)
         {
             textoFacil = progreso.ComprobarEstadoMision(progreso.misionFacilQueMeTocaHacer.tipoMisionDatos.tipo, progreso.misionFacilQueMeTocaHacer.parametroN, textoEstadoMisionFacil, out estadoFacil);
         }
@@ -876,7 +876,7 @@ public class ManagerPantallaPause : ManagerPantallaBase
         {
             estadoFacil = PlayerProgreso.EstadoMisionEnCarrera.completada;
         }
-        if (progreso.misionDificilQueMeTocaHacer.estadoMision == PlayerProgreso.EstadoMision.NoLograda)
+        if (progreso.misionDificilQueMeTocaHacer.estadoMision == MisionActual.EstadoMision.sinCompletar)
         {
             textoDificil = progreso.ComprobarEstadoMision(progreso.misionDificilQueMeTocaHacer.tipoMisionDatos.tipo, progreso.misionDificilQueMeTocaHacer.parametroN, textoEstadoMisionDificil, out estadoDificil);
         }
@@ -1682,7 +1682,7 @@ public class ManagerPantallaPause : ManagerPantallaBase
             }
             string instruccion = "";
 
-            if (Config.configInput == Config.ConfigsInput.Teclado ||Config.configInput == Config.ConfigsInput.SensorTeclado)
+            if (Config.configInput == Config.ConfigsInput.teclado ||Config.configInput == Config.ConfigsInput.SensorTeclado)
             {
                 instruccion = LanguageManager.instance.DameTexto("#TutorialDerrapeBoton");
                 instruccion = instruccion.Replace("X", "Ctrl");

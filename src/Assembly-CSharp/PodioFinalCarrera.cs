@@ -222,7 +222,7 @@ public class PodioFinalCarrera : MonoBehaviour
                 RevanchaCarreraConAmigos();
                 yield break;
             }
-            else if (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.TorneoOnline)
+            else if (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.EventoOnline)
             {
                 //ESperamos un poco para que las mierdas se vayan todas a la vez, la idea es que el Master espere sabiendo cuantos jugadores quedan
                 int numIntento = 0;
@@ -375,7 +375,7 @@ public class PodioFinalCarrera : MonoBehaviour
 
  
 
-            if (Config.modoDeJuego == Config.ModosDeJuego.carreraOnline && Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.TorneoOnline || Config.modoDeJuego == Config.ModosDeJuego.torneoIA)
+            if (Config.modoDeJuego == Config.ModosDeJuego.carreraOnline && Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.EventoOnline || Config.modoDeJuego == Config.ModosDeJuego.torneoIA)
             {
                 tiempoMaximoEnPodio = 45;
             }

@@ -181,7 +181,7 @@ public class MovimientoManos : MonoBehaviour
             return;
         }
 
-        if (GameManager.instance.playerGenerico.tipoControlesVR == PlayerGenerico.TipoControlesVR.ambasManos)
+        if (GameManager.instance.playerGenerico.tipoControlesVR == PlayerGenerico.TipoControlesVR.dosManos)
         {
             m_vehicle.steerInput = DireccionVolanteSegunManosVR();
 
@@ -486,7 +486,7 @@ public class MovimientoManos : MonoBehaviour
 
                 if (AccionesJugador.instance.puedoHacerRespawn)
                 {
-                    if (AccionesJugador.instance.respawn && puedeRespawnear && GameManager.instance.configKartJugador.miColisionesCoche.EstadoActualVehiculo == ColisionesCoche.EstadoVehiculo.desamartillado && GameManager.instance.configKartJugador.miColisionesCoche.sinGravedad == false && camaraManager.cambiandoCamara == false)
+                    if (AccionesJugador.instance.respawn && puedeRespawnear && GameManager.instance.configKartJugador.miColisionesCoche.EstadoActualVehiculo == ColisionesCoche.EstadoVehiculo.normal && GameManager.instance.configKartJugador.miColisionesCoche.sinGravedad == false && camaraManager.cambiandoCamara == false)
                     {
                         tiempoDesdeUltimoRespawn = 0f;
                         puedeRespawnear = false;
@@ -765,7 +765,7 @@ public class MovimientoManos : MonoBehaviour
         posicionRelativaManoDerechaRespectoAJugadorAnterior = GameManager.instance.tManoDchaVisible.position - GameManager.instance.tJugador.position;
         posicionRelativaManoIzquierdaRespectoAJugadorAnterior = GameManager.instance.tManoIzdaVisible.position - GameManager.instance.tJugador.position;
 
-        if (Config.tipoControl != PlayerGenerico.TipoControlesVR.ambasManos)
+        if (Config.tipoControl != PlayerGenerico.TipoControlesVR.dosManos)
         {
             GameManager.instance.movimientoManos.manoRaymanIzda.estadoMano = ManoRayman.EstadoMano.conduce;
         }
@@ -781,7 +781,7 @@ public class MovimientoManos : MonoBehaviour
             helperManoKinectIzquierda = GameManager.instance.configKartJugador.piloto.helperManoKinectIzq;
         }
 
-        if(Config.tipoControl == PlayerGenerico.TipoControlesVR.unaMano || Config.tipoControl == PlayerGenerico.TipoControlesVR.ambasManos)
+        if(Config.tipoControl == PlayerGenerico.TipoControlesVR.unaMano || Config.tipoControl == PlayerGenerico.TipoControlesVR.dosManos)
         {
             GameManager.instance.configKartJugador.piloto.limbManoDcha.solver.bendNormal = new Vector3(0f, -1, -1);
         }
@@ -2554,7 +2554,7 @@ public void InstanciarMartilloAlCambiarDECamara()
             case Powerup.TipoPowerup.pocionmaxi:
                 GameManager.instance.playerGenerico.Vibra(PlayerGenerico.TipoVibracion.beber);
                 ManagerSonidos.instance.reproduceSonidoEnAudioSource(GameManager.instance.miCochePhoton.canalDefault, "sonidoBeber", 1, 0);
-                GameManager.instance.configKartJugador.miColisionesCoche.AplicarEfectoPocion();
+                GameManager.instance.configKartJugador.miColisionesCoche.AplicarEfectoPocion(true);
                 break;
             case Powerup.TipoPowerup.brirero:
 			case Powerup.TipoPowerup.brireropocionmaxi:

@@ -201,7 +201,7 @@ public partial class GameManager : MonoBehaviour
         if (estadoActualDelJuego != estadosDelJuego.EnCarreraDeEspera && !yaHeActivadoPista &&
               PhotonNetwork.isMasterClient && numeroDeVueltaActual == 3 &&
               Config.circuito[Config.numeroActualDeCarrera - 1] == Progreso.PlayerProgreso.instance.NombreDelCircuitoConEsteNumero((int)Progreso.PlayerProgreso.NombresDeCircuitos.mexico)
-              && Progreso.PlayerProgreso.instance.rampaDinamicas != Progreso.PlayerProgreso.RampaDinamicas.desactivado)
+              && Progreso.PlayerProgreso.instance.rampaDinamicas != Progreso.PlayerProgreso.EstadoRampasDinamicas.ApagadasSiempre)
         {
             PartidaSync.instance.ActivarCircuito((int)Progreso.PlayerProgreso.NombresDeCircuitos.mexico);
             yaHeActivadoPista = true;
@@ -309,7 +309,7 @@ public partial class GameManager : MonoBehaviour
                     (scriptprogreso.misionFacilQueMeTocaHacer.estadoMision != Progreso.MisionActual.EstadoMision.completadaSinCobrar && !misionfacilCompletada))
                 {
                     scriptprogreso.ComprobarEstadoMision(scriptprogreso.misionFacilQueMeTocaHacer.tipoMisionDatos.tipo, scriptprogreso.misionFacilQueMeTocaHacer.parametroN, null, out estadoMision, false);
-                    if (scriptprogreso.misionFacilQueMeTocaHacer.estadoMision != Progreso.MisionActual.EstadoMision.incompleta)
+                    if (scriptprogreso.misionFacilQueMeTocaHacer.estadoMision != Progreso.MisionActual.EstadoMision.sinCompletar)
                     {
                         estadoMision = Progreso.PlayerProgreso.EstadoMisionEnCarrera.completada;
                     }
@@ -324,7 +324,7 @@ public partial class GameManager : MonoBehaviour
                 (scriptprogreso.misionDificilQueMeTocaHacer.estadoMision != Progreso.MisionActual.EstadoMision.completadaSinCobrar && !misionDificilCompletada))
                 {
                     scriptprogreso.ComprobarEstadoMision(scriptprogreso.misionDificilQueMeTocaHacer.tipoMisionDatos.tipo, scriptprogreso.misionDificilQueMeTocaHacer.parametroN, null, out estadoMision, false);
-                    if (scriptprogreso.misionDificilQueMeTocaHacer.estadoMision != Progreso.MisionActual.EstadoMision.incompleta)
+                    if (scriptprogreso.misionDificilQueMeTocaHacer.estadoMision != Progreso.MisionActual.EstadoMision.sinCompletar)
                     {
                         estadoMision = Progreso.PlayerProgreso.EstadoMisionEnCarrera.completada;
                     }
@@ -495,7 +495,7 @@ public partial class GameManager : MonoBehaviour
                     {
                         CochePhoton cp = go.GetComponent<CochePhoton>();
 
-                        if (cp.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.IA || cp.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.Remoto)
+                        if (cp.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.IA || cp.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.jugador)
                         {
 
                             float zonaInnerSinsaltoDistan = zonaAfectada / 4 * 3;

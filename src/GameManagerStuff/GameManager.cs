@@ -15,9 +15,36 @@ public partial class GameManager : MonoBehaviour
 {
     #region vario
 
+    public class DatosCochesClientes
+    {
+        public int _id, _rango, _rangoCoche, _derrape, _casco;
+        public Coches _nombreCoche;
+        public string _nombreJugador, _nick, _pais;
+
+        public DatosCochesClientes(int id, Coches nombreCoche, int rango, int rangoCoche, string nombreJugador, string nick, string pais, int derrape, int casco)
+        {
+            _id = id; _nombreCoche = nombreCoche; _rango = rango; _rangoCoche = rangoCoche;
+            _nombreJugador = nombreJugador; _nick = nick; _pais = pais; _derrape = derrape; _casco = casco;
+        }
+    }
+    [HideInInspector]
+    public Dictionary<int, DatosCochesClientes> datosCochesClientes = new Dictionary<int, DatosCochesClientes>();
+    [HideInInspector]
+    public Dictionary<int, PartidaSync.EstadoCliente> datosClientes = new Dictionary<int, PartidaSync.EstadoCliente>();
+    [HideInInspector]
+    public Dictionary<int, int> idJugadores = new Dictionary<int, int>();
+    [HideInInspector]
+    public Dictionary<int, int> cascosCoches = new Dictionary<int, int>();
+    [HideInInspector]
+    public List<int> numeroDeCochesPreparados = new List<int>();
+    private List<CochePhoton> cochesIA = new List<CochePhoton>();
+    private List<CochePhoton> cochesJugadoresRivales = new List<CochePhoton>();
+    private WaitForSeconds esperaInstanciaCoche = WaitsForCorutines.dameEspera(0.1f);
+    private WaitForSeconds esperaCarreraLista = WaitsForCorutines.dameEspera(0.5f);
+
     void PonerEnLaParrillaDeSalida()
     {
-        transform.position = IRDSMonobehaviorSingleton<IRDSPlaceCars>.Instance.gridPositions[posicionSalidaMiaOnline].position;
+        transform.position = IRDSMonobehaviorSingleton<IRDSPlaceCars>.Instance.gridPositions[miCochePhoton.posSalida].position;
     }
 
     public void MasterSeDesconecta()

@@ -48,7 +48,7 @@ public partial class GameManager : MonoBehaviour
             Progreso.PlayerProgreso.instance.carrerasOfflineTotales++;
             PersistentDataManager.SetInt("carrerasOfflineTotales", PersistentDataManager.GetInt("carrerasOfflineTotales", 0));
         }
-        else if (Config.modoDeJuego == Config.ModosDeJuego.arcade)
+        else if (Config.modoDeJuego == Config.ModosDeJuego.carreraRapida)
         {
             Progreso.PlayerProgreso.instance.partidasRapidasTotales++;
             PersistentDataManager.SetInt("partidasRapidasTotales", PersistentDataManager.GetInt("partidasRapidasTotales", 0));
@@ -527,7 +527,7 @@ public partial class GameManager : MonoBehaviour
     public void Podio()
     {
         StartCoroutine(TransicionPodio());
-        if(Config.modoDeJuego != Config.ModosDeJuego.arcade && Config.monetizacion != Config.Monetizacion.ArcadeVR && heJugadoConAlguien)
+        if(Config.modoDeJuego != Config.ModosDeJuego.carreraRapida && Config.monetizacion != Config.Monetizacion.ArcadeVR && heJugadoConAlguien)
         {
             PlayerProgreso.instance.ComprobarMisionesCarreraAlFinalizar(true);
         }

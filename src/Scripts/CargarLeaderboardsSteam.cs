@@ -25,7 +25,7 @@ public class CargarLeaderboardsSteam : MonoBehaviour {
 
 		//Solo lanzamos si es DALSAVIA
 
-		if (Config.plataforma != Config.Plataforma.Dalsavia || Config.monetizacion == Config.Monetizacion.Viveport)
+		if (Config.plataforma != GameManager.PlataformaJuego.SteamVR || Config.monetizacion == Config.Monetizacion.Viveport)
 			yield break;
 
 		yield return new WaitForSeconds(1f);

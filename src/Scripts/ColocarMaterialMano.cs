@@ -47,12 +47,12 @@ public class ColocarMaterialMano : MonoBehaviour
         if (izquierda)
         {
             if (!Config.juegoSinVR && Config.tipoControl == PlayerGenerico.TipoControlesVR.soloCabeza
-            && GameManager.instance.tipoCamara != GameManager.TipoCamara.DentroDelKart && !GuanteManoRaymanIzq.activeSelf)
+            && GameManager.instance.tipoCamara != GameManager.TipoCamara.primeraPersona && !GuanteManoRaymanIzq.activeSelf)
             {
                 GuanteManoRaymanIzq.SetActive(true);
                 return;
             }
-            if (!Config.juegoSinVR && GameManager.instance.tipoCamara == GameManager.TipoCamara.DentroDelKart
+            if (!Config.juegoSinVR && GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona
           && Config.tipoControl == PlayerGenerico.TipoControlesVR.soloCabeza && GuanteManoRaymanIzq.activeSelf)
             {
                 GuanteManoRaymanIzq.SetActive(false);
@@ -62,12 +62,12 @@ public class ColocarMaterialMano : MonoBehaviour
         else
         {
             if (!Config.juegoSinVR && Config.tipoControl == PlayerGenerico.TipoControlesVR.soloCabeza
-                && GameManager.instance.tipoCamara != GameManager.TipoCamara.DentroDelKart && !GuanteManoRaymanDerecha.activeSelf)
+                && GameManager.instance.tipoCamara != GameManager.TipoCamara.primeraPersona && !GuanteManoRaymanDerecha.activeSelf)
             {
                 GuanteManoRaymanDerecha.SetActive(true);
                 return;
             }
-            if (!Config.juegoSinVR && GameManager.instance.tipoCamara == GameManager.TipoCamara.DentroDelKart
+            if (!Config.juegoSinVR && GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona
                 && Config.tipoControl == PlayerGenerico.TipoControlesVR.soloCabeza && GuanteManoRaymanDerecha.activeSelf)
             {
                 GuanteManoRaymanDerecha.SetActive(false);
@@ -90,7 +90,7 @@ public class ColocarMaterialMano : MonoBehaviour
 
     void Activar()
     {
-        if (!Config.juegoSinVR && GameManager.instance.tipoCamara == GameManager.TipoCamara.DentroDelKart && Config.tipoControl == PlayerGenerico.TipoControlesVR.soloCabeza)
+        if (!Config.juegoSinVR && GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && Config.tipoControl == PlayerGenerico.TipoControlesVR.soloCabeza)
         {
             if (izquierda)
             {

@@ -206,7 +206,7 @@ public class Config
 
     public enum TipoRespawn { No, Low, High, Max }
 
-    public enum ModosDeJuego { carreraRapida, carreraOffline, carreraOnline, menu }
+    public enum ModosDeJuego { carreraRapida, carreraOffline, carreraOnline, menu, torneoIA, carreraContrarreloj }
     public enum TipoDeCarreraOnline { EventoOnline, CarreraRapidaOnline, CarreraConAmigosOnline, NoOnline }
 
     public const float lerpOnlinePosicion = 2.0f;

@@ -72,7 +72,7 @@ public class IGSteamManager : LogrosRecords {
     void Start()
     {
         //Primero miramos que plataforma es la que utiliza la versión y si no es STEAM nos destruimos
-        if (Config.plataforma != Config.Plataforma.Dalsavia || Config.monetizacion == Config.Monetizacion.Viveport){
+        if (Config.plataforma != GameManager.PlataformaJuego.SteamVR || Config.monetizacion == Config.Monetizacion.Viveport){
             GameObject.Destroy(this.gameObject);
             return;
         }

@@ -441,6 +441,16 @@ public partial class GameManager : MonoBehaviour
 
     #region Funciones relacionadas con la "misión contrincantes"
 
+    // la N (segundos) de la misión de pasar de último a primero, la que me toca hacer
+    float misionValorN
+    {
+        get
+        {
+            Progreso.MisionActual misionFacil = Progreso.PlayerProgreso.instance.misionFacilQueMeTocaHacer;
+            return misionFacil.tipoMisionDatos.tipo == 42 ? misionFacil.parametroN : Progreso.PlayerProgreso.instance.misionDificilQueMeTocaHacer.parametroN;
+        }
+    }
+
     public void ComprobarMisionesDeAdelantamiento(int posicionNueva)
     {
         if (estadoActualDelJuego != GameManager.estadosDelJuego.EnCarrera)

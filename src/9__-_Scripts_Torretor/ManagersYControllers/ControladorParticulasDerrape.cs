@@ -97,7 +97,7 @@ public class ControladorParticulasDerrape : MonoBehaviour
 
     void MoverParticulasSegunCamara()
     {
-        if (GameManager.instance.tipoCamara == GameManager.TiposCamara.frontal)
+        if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
         {
             particulasPrincipales[0].transform.localPosition = posicionParticulaDerechaAdelante;
             particulasPrincipales[1].transform.localPosition = posicionParticulaIzquierdaAdelante;
@@ -371,7 +371,7 @@ public class ControladorParticulasDerrape : MonoBehaviour
 
         if (finConTurbo)
         {
-            if (soyJugador && GameManager.instance.tipoCamara == GameManager.TiposCamara.frontal)
+            if (soyJugador && GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
             {
                 particulasBoostDelante.Play();
             }

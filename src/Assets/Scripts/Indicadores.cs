@@ -105,8 +105,8 @@ public class Indicadores : MonoBehaviour {
     void Start(){
 
         sprLuzApagada = luzRebufo.sprite;
-        ActualizarMisiones(true, (Progreso.PlayerProgreso.EstadoMisionEnCarrera)((Progreso.PlayerProgreso.instance.misionFacilQueMeTocaHacer.estadoMision != Progreso.PlayerProgreso.EstadoMisionEnCarrera.hecha) ? 0 : 1), true);
-        ActualizarMisiones(false, (Progreso.PlayerProgreso.EstadoMisionEnCarrera)((Progreso.PlayerProgreso.instance.misionDificilQueMeTocaHacer.estadoMision != Progreso.PlayerProgreso.EstadoMisionEnCarrera.hecha) ? 0 : 1), true);
+        ActualizarMisiones(true, (Progreso.PlayerProgreso.EstadoMisionEnCarrera)((Progreso.PlayerProgreso.instance.misionFacilQueMeTocaHacer.estadoMision != Progreso.MisionActual.EstadoMision.sinCompletar) ? 0 : 1), true);
+        ActualizarMisiones(false, (Progreso.PlayerProgreso.EstadoMisionEnCarrera)((Progreso.PlayerProgreso.instance.misionDificilQueMeTocaHacer.estadoMision != Progreso.MisionActual.EstadoMision.sinCompletar) ? 0 : 1), true);
 
         //indicadores jugadores online
         if (Config.modoDeJuego == Config.ModosDeJuego.carreraOnline)
@@ -234,7 +234,7 @@ public class Indicadores : MonoBehaviour {
             //Ponemos el canvas que toca
             if (!Config.juegoSinVR)
             {
-                if (Config.modoDeJuego == Config.ModosDeJuego.carreraArcade)
+                if (Config.modoDeJuego == Config.ModosDeJuego.carreraRapida)
                 {
                     canvasPrincipal.gameObject.SetActive(true);
                     canvasMisiones.gameObject.SetActive(false);
@@ -293,13 +293,13 @@ public class Indicadores : MonoBehaviour {
         texto = texto.Replace("N", Progreso.PlayerProgreso.instance.misionDificilQueMeTocaHacer.parametroN.ToString());
         misionDificil.text = texto;
 
-        if (Progreso.PlayerProgreso.instance.misionFacilQueMeTocaHacer.estadoMision != Progreso.PlayerProgreso.EstadoMisionEnCarrera.hecha)
+        if (Progreso.PlayerProgreso.instance.misionFacilQueMeTocaHacer.estadoMision != Progreso.MisionActual.EstadoMision.sinCompletar)
         {
             misionFacilIndicador.sprite = sprLuzEncendida;
         }
 
 
-        if (Progreso.PlayerProgreso.instance.misionDificilQueMeTocaHacer.estadoMision != Progreso.PlayerProgreso.EstadoMisionEnCarrera.hecha)
+        if (Progreso.PlayerProgreso.instance.misionDificilQueMeTocaHacer.estadoMision != Progreso.MisionActual.EstadoMision.sinCompletar)
         {
             misionDificilIndicador.sprite = sprLuzEncendida;
         }
@@ -665,7 +665,7 @@ public class Indicadores : MonoBehaviour {
                 imMisionC = imgMisionDificilC;
                 imMisionF = imgMisionDificilF;
             }
-            if (valor == Progreso.PlayerProgreso.EstadoMisionEnCarrera.hecha)
+            if (valor == Progreso.PlayerProgreso.EstadoMisionEnCarrera.completada)
             {
                 //si es la primera vez que se pone a verde... hacemos la animacion bonita
                 if (actualizarMisionFacil && !facilYaCompletada)
@@ -765,7 +765,7 @@ public class Indicadores : MonoBehaviour {
     }
 
     //metodo nuevo (el de arriba tiene que llamarse lo mismo porque se lo pasamos al GameManager
-    public void ActualizarJugadoresOnline(int posicion,int idPhoton, string nombre, Sprite sprRango,Sprite mic, string rango, bool activado)
+    public void ActualizarJugadoresOnline(int posicion,int idPhoton, string nombre, Sprite sprRango,Sprite mic, string rango, bool activado = true)
     {
         JugadoresOnline_nombre[posicion].text = nombre;
         JugadoresOnline_rango[posicion].text = rango;

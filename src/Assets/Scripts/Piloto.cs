@@ -745,7 +745,7 @@ public class Piloto : PunBehaviour, IPunObservable
 					case PlayerGenerico.TipoControlesVR.soloCabeza:
 						switch (GameManager.instance.tipoCamara)
 						{
-						case GameManager.TipoCamara.camaraBumper:
+						case GameManager.TipoCamara.primeraPersona:
 							if (!tieneLaManoLevantada)
 							{
 								RendererDeManoQueAgarraVolanteDerecha.SetActive(value: false);
@@ -765,7 +765,7 @@ public class Piloto : PunBehaviour, IPunObservable
 					case PlayerGenerico.TipoControlesVR.unaMano:
 						switch (GameManager.instance.tipoCamara)
 						{
-						case GameManager.TipoCamara.camaraBumper:
+						case GameManager.TipoCamara.primeraPersona:
 							RendererDeManoQueAgarraVolanteDerecha.SetActive(value: false);
 							RendererDeManoQueAgarraVolanteIzquierda.SetActive(value: false);
 							break;
@@ -813,7 +813,7 @@ public class Piloto : PunBehaviour, IPunObservable
 	private void Update()
 	{
 		float num = 0f;
-		if ((bool)cochePhotonAsociado && cochePhotonAsociado.soyJugador && !Config.juegoSinVR && GameManager.instance.tipoCamara != GameManager.TipoCamara.camaraBumper)
+		if ((bool)cochePhotonAsociado && cochePhotonAsociado.soyJugador && !Config.juegoSinVR && GameManager.instance.tipoCamara != GameManager.TipoCamara.primeraPersona)
 		{
 			Vector3 localEulerAngles = GameManager.instance.tCabeza.localEulerAngles;
 			targetIKRotacionCabezaParaMarioneta.localEulerAngles = new Vector3(0f - localEulerAngles.y, localEulerAngles.z, 0f - localEulerAngles.x);
@@ -1045,7 +1045,7 @@ public class Piloto : PunBehaviour, IPunObservable
 			}
 			if ((bool)miConfigKart)
 			{
-				if (miConfigKart.soyJugador && GameManager.instance.tipoCamara == GameManager.TipoCamara.camaraBumper)
+				if (miConfigKart.soyJugador && GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
 				{
 					num = 1f;
 				}
@@ -1289,7 +1289,7 @@ public class Piloto : PunBehaviour, IPunObservable
 				flagActivarLimbsCabezaParaOwner = true;
 				flagActivarLimbsDerParaOwner = true;
 				flagActivarLimbsIzqParaOwner = true;
-				if (GameManager.instance.tipoCamara == GameManager.TipoCamara.camaraBumper)
+				if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
 				{
 					if (Config.modoZurdo)
 					{
@@ -1362,7 +1362,7 @@ public class Piloto : PunBehaviour, IPunObservable
 					}
 				}
 				limbCabeza.enabled = true;
-				if (GameManager.instance.tipoCamara == GameManager.TipoCamara.camaraBumper)
+				if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
 				{
 					if (limbManoDcha.solver.target != GameManager.instance.manoRaymanDcha.tHelperIK)
 					{
@@ -1433,7 +1433,7 @@ public class Piloto : PunBehaviour, IPunObservable
 				flagActivarLimbsIzqParaOwner = true;
 				if (GameManager.instance.movimientoManos.PowerupActualEnMano != Powerup.TipoPowerup.ninguno || GameManager.instance.configKartJugador.miColisionesCoche.cogiendoArriba)
 				{
-					if (GameManager.instance.tipoCamara == GameManager.TipoCamara.camaraBumper && miConfigKart.soyJugador)
+					if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && miConfigKart.soyJugador)
 					{
 						tManoRemotaIzda.GetComponent<ManoRayman>().miRenderer.enabled = false;
 						tManoRemotaDcha.GetComponent<ManoRayman>().miRenderer.enabled = true;
@@ -1496,7 +1496,7 @@ public class Piloto : PunBehaviour, IPunObservable
 				}
 				else
 				{
-					if (GameManager.instance.tipoCamara == GameManager.TipoCamara.camaraBumper && miConfigKart.soyJugador)
+					if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && miConfigKart.soyJugador)
 					{
 						tManoRemotaIzda.GetComponent<ManoRayman>().miRenderer.enabled = false;
 						tManoRemotaDcha.GetComponent<ManoRayman>().miRenderer.enabled = false;
@@ -1566,7 +1566,7 @@ public class Piloto : PunBehaviour, IPunObservable
 						GameManager.instance.manoRaymanDcha.transform.localScale = GameManager.instance.movimientoManos.tOffsetManoHijaVolanteDcha.localScale;
 						GameManager.instance.manoRaymanDcha.miAnimator.SetBool("Agarrar", value: true);
 					}
-					if (GameManager.instance.tipoCamara == GameManager.TipoCamara.camaraBumper)
+					if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
 					{
 						if (limbManoDcha.solver.target != GameManager.instance.manoRaymanDcha.tHelperIK)
 						{
@@ -1607,7 +1607,7 @@ public class Piloto : PunBehaviour, IPunObservable
 		}
 		else
 		{
-			if (GameManager.instance.tipoCamara == GameManager.TipoCamara.camaraBumper && ((Config.tipoControl == PlayerGenerico.TipoControlesVR.soloCabeza && !Powerup.PowerupDelTipoMartillo(GameManager.instance.movimientoManos.PowerupActualEnMano)) || Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza))
+			if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && ((Config.tipoControl == PlayerGenerico.TipoControlesVR.soloCabeza && !Powerup.PowerupDelTipoMartillo(GameManager.instance.movimientoManos.PowerupActualEnMano)) || Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza))
 			{
 				limbCabeza.solver.IKPositionWeight = 1f;
 				limbCabeza.solver.IKRotationWeight = 1f;
@@ -1718,7 +1718,7 @@ public class Piloto : PunBehaviour, IPunObservable
 					Vector3 vector = limbManoDcha.solver.target.position;
 					if (!limbManoDcha.enabled || limbManoDcha.solver.GetIKPositionWeight() < 1f)
 					{
-						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.camaraBumper && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
+						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
 						{
 							vector = GameManager.instance.manoRaymanDcha.transform.position;
 						}
@@ -1738,7 +1738,7 @@ public class Piloto : PunBehaviour, IPunObservable
 					Vector3 vector2 = limbManoIzda.solver.target.position;
 					if (!limbManoIzda.enabled || limbManoIzda.solver.GetIKPositionWeight() < 1f)
 					{
-						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.camaraBumper && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
+						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
 						{
 							vector2 = GameManager.instance.manoRaymanIzda.transform.position;
 						}
@@ -1761,13 +1761,13 @@ public class Piloto : PunBehaviour, IPunObservable
 				{
 					stream.SendNext(Quaternion.identity);
 				}
-				bool flag = GameManager.instance.tipoCamara != GameManager.TipoCamara.camaraBumper;
+				bool flag = GameManager.instance.tipoCamara != GameManager.TipoCamara.primeraPersona;
 				if (limbManoDcha.solver.target != null)
 				{
 					Quaternion quaternion = limbManoDcha.solver.target.rotation;
 					if (!limbManoDcha.enabled || limbManoDcha.solver.GetIKPositionWeight() < 1f)
 					{
-						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.camaraBumper && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
+						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
 						{
 							quaternion = GameManager.instance.manoRaymanDcha.transform.rotation;
 						}
@@ -1791,7 +1791,7 @@ public class Piloto : PunBehaviour, IPunObservable
 					Quaternion quaternion2 = limbManoIzda.solver.target.rotation;
 					if (!limbManoIzda.enabled || limbManoIzda.solver.GetIKPositionWeight() < 1f)
 					{
-						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.camaraBumper && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
+						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
 						{
 							quaternion2 = GameManager.instance.manoRaymanIzda.transform.rotation;
 						}
@@ -1856,12 +1856,12 @@ public class Piloto : PunBehaviour, IPunObservable
 		direccionLanzamientoConBotones.z = AccionesJugador.instance.botonesLanzamiento.direccionLanzamiento.x;
 		if (Powerup.PowerupDelTipoGallina(pwALanzar))
 		{
-			ManagerSonidos.instance.reproduceSonidoEnAudioSource(cochePhotonAsociado.canalDefault, "sonidoLanzarGallina", 1f, 0f, loop: false, cochePhotonAsociado.soyJugador);
+			ManagerSonidos.instance.reproduceSonidoEnAudioSource(cochePhotonAsociado.canalDefault, "sonidoLanzarGallina", 1f, 0f, puedeSobreEscribir: false, cochePhotonAsociado.soyJugador);
 		}
 		else if (!Powerup.PowerupDelTipoBrirero(pwALanzar) && !Powerup.PowerupDelTipoPocionMaxi(pwALanzar) && !Powerup.PowerupDelTipoEscudo(pwALanzar))
 		{
 			string clipId = ((ManagerSonidos.instance.randomSonido != -1) ? ("sonidoLanzarGenerico0" + ManagerSonidos.instance.randomSonido) : ("sonidoLanzarGenerico0" + UnityEngine.Random.Range(1, 4)));
-			ManagerSonidos.instance.reproduceSonidoEnAudioSource(cochePhotonAsociado.canalDefault, clipId, 1f, 0f, loop: false, cochePhotonAsociado.soyJugador);
+			ManagerSonidos.instance.reproduceSonidoEnAudioSource(cochePhotonAsociado.canalDefault, clipId, 1f, 0f, puedeSobreEscribir: false, cochePhotonAsociado.soyJugador);
 		}
 		switch (pwALanzar)
 		{
@@ -1928,7 +1928,7 @@ public class Piloto : PunBehaviour, IPunObservable
 		GameManager.instance.misionContadorPowerupsUsados++;
 		GameObject original = null;
 		Transform tPowerup = null;
-		if (miConfigKart.EsDeIA() == ConfiguracionKart.TIPO_IA.JUGADOR_HUMANO)
+		if (miConfigKart.EsDeIA() == 0)
 		{
 			GameManager.instance.movimientoManos.soltandoPowerup = true;
 		}
@@ -2078,11 +2078,11 @@ public class Piloto : PunBehaviour, IPunObservable
 				animacionesPiloto.OnOffAnimacionMartilloDireccion(new Vector2(vector.y, vector.x));
 				if (AccionesJugador.instance.botonesLanzamiento.direccionStick != Vector2.zero)
 				{
-					animacionesPiloto.OnOffAnimacionMartilloFijo(estado: true);
+					animacionesPiloto.OnOffAnimacionMartilloFijo(On: true);
 				}
 				else
 				{
-					animacionesPiloto.OnOffAnimacionMartilloFijo(estado: false);
+					animacionesPiloto.OnOffAnimacionMartilloFijo(On: false);
 				}
 			}
 		}

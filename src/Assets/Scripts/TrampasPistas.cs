@@ -44,6 +44,9 @@ public class TrampasPistas : MonoBehaviour {
         KongHielo,
         KongBolasBillar,
         especial,
+        turboBox,
+        minaTurbo,
+        minaOpositeCountermeasures,
         ninguno,
         COUNT
     }
@@ -97,7 +100,7 @@ public class TrampasPistas : MonoBehaviour {
                 if(bichosRarosQueHanSalido < PartidaSync.instance.randomsBichosRarosVueltas.Length) {
                     CochePhoton cochePhotonAux = collision.transform.parent.parent.GetComponent<CochePhoton>();
                     if(cochePhotonAux) {
-                        if(cochePhotonAux.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.ManoAMano || cochePhotonAux.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.IA) {
+                        if(cochePhotonAux.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.jugador || cochePhotonAux.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.IA) {
                             PartidaSync.DatosOnlineKart datos = PartidaSync.instance.datosCoches[cochePhotonAux.photonView.viewID];
                             int vueltasTotales = Config.numeroVueltas[Config.numeroActualDeCarrera - 1];
                             if (vueltasTotales == -1) {

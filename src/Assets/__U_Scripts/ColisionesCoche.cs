@@ -39,18 +39,6 @@ public partial class ColisionesCoche : MonoBehaviour
 
     WaitForSeconds esperaRebufo = WaitsForCorutines.dameEspera(0.1f);
 
-    private enum CasosParaGestionarEstadisticasCoches
-    {
-        inicioMaxi,
-        finMaxi,
-        inicioMini,
-        finMini,
-        inicioTurbo,
-        finTurbo,
-        forzarEstadoInicial,
-        inicioTurboSalida
-    }
-
     public Powerup.TipoPowerup powerupIAActualMano = Powerup.TipoPowerup.ninguno;
     bool puedoFusionar = true;
 
@@ -614,6 +602,97 @@ public partial class ColisionesCoche : MonoBehaviour
 
         ResetearEstadisticasVehiculoYContadores(true);
         estadoActualVehiculo = ColisionesCoche.EstadoVehiculo.invencible;
+    }
+
+    //Baja la mano que el piloto tenía levantada para coger el powerup de arriba
+    public IEnumerator QuitarLevantarMano()
+    {
+        yield return esperaQuitarLevantarMano;
+        configKart.piloto.animacionesPiloto.OnOffAnimacionCogerarriba(false);
+        configKart.piloto.tieneLaManoLevantada = false;
+    }
+
+    //El locutor comenta lo que le pasa a este coche: si es el jugador enseguida, si no solo si el jugador está cerca y mirando
+    public void AplicarRadio(RadioManager.EventoRadio eventoRadio)
+    {
+        if (!bEsUnCocheDeLaIA)
+        {
+            GameManager.instance.radioManager.radioPrioritaria(eventoRadio);
+        }
+        else
+        {
+            GameManager.instance.radioManager.radioNoPrioritaria(eventoRadio, transform.position);
+        }
+    }
+
+    //Solo para el jugador: mira su posición y su vuelta para que el locutor comente adelantamientos, liderato y última vuelta
+    private IEnumerator ComprobadorRadio()
+    {
+        int posicionAnterior = -1;
+        int vueltaAnteriorRadio = vueltaActual;
+        float tiempoEnLaMismaPosicion = 0f;
+
+        while (!finCarrera)
+        {
+            yield return esperaEntreComprobaciones;
+            if (GameManager.instance.estadoActualDelJuego != GameManager.estadosDelJuego.EnCarrera)
+            {
+                continue;
+            }
+
+            int posicion = m_cochePhoton.posicion;
+            tiempoEnLaMismaPosicion += 0.1f;
+            if (posicionAnterior == -1) //primera comprobación ya en carrera
+            {
+                posicionAnterior = posicion;
+            }
+            else if (posicion != posicionAnterior)
+            {
+                if (posicion < posicionAnterior) //he adelantado: guardo los tres últimos adelantamientos seguidos
+                {
+                    ultimasPosiciones[0] = ultimasPosiciones[1];
+                    ultimasPosiciones[1] = ultimasPosiciones[2];
+                    ultimasPosiciones[2] = posicion;
+                    if (ultimasPosiciones[0] != -1)
+                    {
+                        AplicarRadio(RadioManager.EventoRadio.TripleAdelantamiento);
+                        ultimasPosiciones[0] = ultimasPosiciones[1] = ultimasPosiciones[2] = -1;
+                    }
+                }
+                else //me han adelantado, se corta la racha
+                {
+                    ultimasPosiciones[0] = ultimasPosiciones[1] = ultimasPosiciones[2] = -1;
+                }
+
+                if (posicion == 1 || posicionAnterior == 1)
+                {
+                    AplicarRadio(RadioManager.EventoRadio.CambioLider);
+                }
+                posicionAnterior = posicion;
+                tiempoEnLaMismaPosicion = 0f;
+            }
+            else if (tiempoEnLaMismaPosicion > 30f)
+            {
+                if (posicion == 1)
+                {
+                    AplicarRadio(RadioManager.EventoRadio.JugadorPrimeroMuchoRato);
+                }
+                else if (posicion == PartidaSync.instance.datosCoches.Count)
+                {
+                    AplicarRadio(RadioManager.EventoRadio.JugadorUltimoMuchoRato);
+                }
+                tiempoEnLaMismaPosicion = 0f;
+            }
+
+            if (vueltaActual != vueltaAnteriorRadio)
+            {
+                vueltaAnteriorRadio = vueltaActual;
+                if (vueltaActual == IRDS.Game.IRDSStatistics.totalLaps)
+                {
+                    AplicarRadio(RadioManager.EventoRadio.UltimaVuelta);
+                }
+            }
+        }
     }
 
     WaitForSeconds espera7 = WaitsForCorutines.dameEspera(0.5f);

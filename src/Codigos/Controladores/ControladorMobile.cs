@@ -351,7 +351,7 @@ public class ControladorMobile : MonoBehaviour
                 {
 					if(!frenandoTanke)
                     {
-                        playerIos.BotonAccelerarApretado();
+                        playerIos.BotonAccelerarApretado(true);
                         acelerando = true;
                     }
                 }

@@ -9,7 +9,7 @@ public class Mutacion : MonoBehaviour {
 
 	public bool objetoLanzable = true; //si no puedes lanzarlo, para nada
 
-	public virtual void MutarCon(ref Powerup.TipoPowerup powerupConElQueMuto, MovimientoManos movimientoManos, ConfiguracionKart configuracionKart) {}
+	public virtual void MutarCon(ref Powerup.TipoPowerup powerupConElQueMuto, MovimientoManos movimientoManos, ConfiguracionKart configuracionKart = null) {}
 	public virtual void CambiarAspecto(Powerup.TipoPowerup powerupConElQueMuto){}
 
     	//Para el trigger de platino y oro. Cambia el powerup sin gastarlo y si no tienes le das el que le llega

@@ -7,17 +7,13 @@ using static Piloto;
 using static PartidaSync;
 using IRDS.AI;
 using static GameManager;
-using AnimacionesPiloto;
+using static AnimacionesPiloto;
 using ExitGames.Client.Photon;
-using static Progreso;
+using Progreso;
 using System;
 
 public partial class ColisionesCoche : MonoBehaviour
 {
-	public enum GestionPowerup { powerupEnMano, cogiendoPowerup, sinPowerup}
-
-	public enum EstadoVehiculo { normal, maxi, mini, amartillado, invencible, respawn };
-
 	public enum CasosParaGestionarEstadisticasCoches
 	{
 		inicioMaxi,
@@ -261,7 +257,7 @@ public partial class ColisionesCoche : MonoBehaviour
 				}
 			}
 
-			if (!bEsUnCocheDeLaIA && GameManager.instance.tipoCamara == GameManager.CamarasJuego.CamaraTercera)
+			if (!bEsUnCocheDeLaIA && GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
 				GameManager.instance.movimientoManos.transform.localScale = Vector3.one * 1 * transform.localScale.x;
 
 			yield return null;

@@ -153,7 +153,7 @@ public class ControlInfoServidor: MonoBehaviour {
             if (Config.plataforma == GameManager.PlataformaJuego.Oculus) {
                 plataforma = "OCULUS";
             }
-            if (Config.plataforma == GameManager.PlataformaJuego.Steam) {
+            if (Config.plataforma == GameManager.PlataformaJuego.SteamVR) {
                 plataforma = "STEAM";
             }
             if (Config.monetizacion == Config.Monetizacion.Viveport) {

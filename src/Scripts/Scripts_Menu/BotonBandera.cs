@@ -68,7 +68,7 @@ public class BotonBandera : BotonBase
 
 	private void OnMouseOver()
 	{
-		if(Config.inputMenu == GameManager.InputUsado.MouseEnPrimeraPersona)
+		if(Config.inputMenu == Config.InputEnMenu.Puntero)
 		{
         PunteroEncima();
 		}
@@ -76,7 +76,7 @@ public class BotonBandera : BotonBase
 
 	private void OnMouseExit()
 	{
-		if(Config.inputMenu == GameManager.InputUsado.MouseEnPrimeraPersona)
+		if(Config.inputMenu == Config.InputEnMenu.Puntero)
 		{
         PunteroOut();
 		}
@@ -84,7 +84,7 @@ public class BotonBandera : BotonBase
 
 	private void OnMouseDown()
 	{
-		if(Config.inputMenu == GameManager.InputUsado.MouseEnPrimeraPersona)
+		if(Config.inputMenu == Config.InputEnMenu.Puntero)
 		{
 		EjecutarAccion();
 		}

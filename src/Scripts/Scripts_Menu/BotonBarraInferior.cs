@@ -190,7 +190,7 @@ public class BotonBarraInferor : BotonBase {
 				yield return null;
 			}
 			haciendoAnimacionClick = false;
-			if (Config.inputMenu == GameManager.InputUsado.MouseEnPrimeraPersona && !mouseOver)
+			if (Config.inputMenu == Config.InputEnMenu.Puntero && !mouseOver)
 			{
 				SetFocus(false);
 			}
@@ -215,7 +215,7 @@ public class BotonBarraInferor : BotonBase {
 
 	private void OnMouseOver()
 	{
-		if((int)Config.inputMenu == (int)GameManager.InputUsado.MouseEnPrimeraPersona)
+		if((int)Config.inputMenu == (int)Config.InputEnMenu.Puntero)
 		{
 			PunteroEncima();
 		}
@@ -223,7 +223,7 @@ public class BotonBarraInferor : BotonBase {
 
 	private void OnMouseExit()
 	{
-		if((int)Config.inputMenu == (int)GameManager.InputUsado.MouseEnPrimeraPersona)
+		if((int)Config.inputMenu == (int)Config.InputEnMenu.Puntero)
 		{
 			PunteroOut();
 		}
@@ -232,7 +232,7 @@ public class BotonBarraInferor : BotonBase {
 
 	private void OnMouseDown()
 	{
-		if((int)Config.inputMenu == (int)GameManager.InputUsado.MouseEnPrimeraPersona)
+		if((int)Config.inputMenu == (int)Config.InputEnMenu.Puntero)
 		{
 			EjecutarAccion();
 		}

@@ -34,7 +34,7 @@ public class BotonCambioSpriteAnimacionMovimiento : BotonBase
 	//Funcion para cuando el raton entra en contacto con el boton
 	private void OnMouseOver()
 	{
-		if((int)Config.inputMenu == (int)GameManager.InputUsado.MouseEnPrimeraPersona)
+		if((int)Config.inputMenu == (int)Config.InputEnMenu.Puntero)
 		{
 		PunteroEncima();
 		}
@@ -42,7 +42,7 @@ public class BotonCambioSpriteAnimacionMovimiento : BotonBase
 
 	private void OnMouseExit()
 	{
-		if((int)Config.inputMenu == (int)GameManager.InputUsado.MouseEnPrimeraPersona)
+		if((int)Config.inputMenu == (int)Config.InputEnMenu.Puntero)
 		{
 		PunteroOut();
 		}
@@ -50,7 +50,7 @@ public class BotonCambioSpriteAnimacionMovimiento : BotonBase
 
 	private void OnMouseDown()
 	{
-		if((int)Config.inputMenu == (int)GameManager.InputUsado.MouseEnPrimeraPersona)
+		if((int)Config.inputMenu == (int)Config.InputEnMenu.Puntero)
 		{
 		EjecutarAccion();
 		}

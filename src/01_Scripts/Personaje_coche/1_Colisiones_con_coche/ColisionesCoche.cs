@@ -12,7 +12,7 @@ public partial class ColisionesCoche : MonoBehaviour
     {
         if (respawnCor != null) return;
 
-        if (!bEsUnCocheDeLaIA && GameManager.instance.tipoCamara == GameManager.TipoCamara.oculos)
+        if (!bEsUnCocheDeLaIA && GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
         {
             if (!GameManager.instance.movimientoManos.pilotoLanzadoConBotones)
             {
@@ -188,7 +188,7 @@ public partial class ColisionesCoche : MonoBehaviour
 
         if(configKart.tPuntoCamaraiRDS) configKart.tPuntoCamaraiRDS.localPosition = GameManager.instance.tOffsetPuntoiRDSNormal.localPosition;
 
-        ConfiguracionKart.ApagarEncenderRenderersRuedasCoche(configKart.lineRenderersKart, configKart.renderersRuedas, !configKart.deboGestionarVisibilidadRuedas, configKart.soyKart);
+        ConfiguracionKart.ApagarEncenderRenderersRuedasCoche(configKart.lineRenderersKart, configKart.renderersRuedas, !configKart.deboGestionarVisibilidadRuedas, configKart.soyKart, true);
         #endregion
 
         #region PwUp
@@ -303,7 +303,7 @@ public partial class ColisionesCoche : MonoBehaviour
             {
                 GameManager.instance.manoRaymanDcha.miAnimator.SetBool("Agarrar", true);
             }
-            else if (GameManager.instance.movimientoManos.manoRaymanDcha.estadoMano == ManoRayman.EstadoMano.aireLibre)
+            else if (GameManager.instance.movimientoManos.manoRaymanDcha.estadoMano == ManoRayman.EstadoMano.libre)
             {
                 GameManager.instance.manoRaymanDcha.ApagarAnimacionesAgarrePwups();
                 GameManager.instance.manoRaymanDcha.miAnimator.SetBool("Agarrar", false);

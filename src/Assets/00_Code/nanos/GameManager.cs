@@ -21,12 +21,12 @@ public partial class GameManager : MonoBehaviour
         CochePhoton cp = cocheIaInstanciada.transform.GetComponent<CochePhoton>();
         cp.posSalida = pos;
 
-        if (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CampeonatoOnline || Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CarreraConAmigosOnline)
+        if (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.EventoOnline || Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CarreraConAmigosOnline)
             cp.datosPiloto.nombre = Progreso.PlayerProgreso.instance.nombresPilotosIAEnTorneo[pos - 1];
         else
             cp.datosPiloto.nombre = namePilot;
 
-        if (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CampeonatoOnline || Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CarreraConAmigosOnline)
+        if (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.EventoOnline || Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CarreraConAmigosOnline)
             cp.datosPiloto.nick = Progreso.PlayerProgreso.instance.nicksPilotosIAEnTorneo[pos - 1];
         else
             cp.datosPiloto.nick = matriculaDelCoche(cocheAIrnR);

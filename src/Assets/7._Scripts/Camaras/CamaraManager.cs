@@ -171,7 +171,7 @@ public class CamaraManager : MonoBehaviour
             if (AccionesJugador.instance.recolocarCamaraUp || AccionesJugador.instance.recolocarCabezaAlPonerseLasGafas)
             {
                 if (GameManager.instance.configKartJugador.miColisionesCoche.EstadoActualVehiculo ==
-                    ColisionesCoche.EstadoVehiculo.vivo)
+                    ColisionesCoche.EstadoVehiculo.normal)
                 {
                     RecolocarCamara(true);
                 }
@@ -190,7 +190,7 @@ public class CamaraManager : MonoBehaviour
                     GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarreraDeEspera)
                 {
                     if (GameManager.instance.configKartJugador.miColisionesCoche.EstadoActualVehiculo ==
-                        ColisionesCoche.EstadoVehiculo.vivo)
+                        ColisionesCoche.EstadoVehiculo.normal)
                     {
                         CambiarCamara();
                     }
@@ -703,7 +703,7 @@ public class CamaraManager : MonoBehaviour
 
             if (GameManager.instance.movimientoManos.manoRaymanDcha.estadoMano == ManoRayman.EstadoMano.conduce)
                 GameManager.instance.manoRaymanDcha.miAnimator.SetBool("Agarrar", true);
-            else if (GameManager.instance.movimientoManos.manoRaymanDcha.estadoMano == ManoRayman.EstadoMano.aire)
+            else if (GameManager.instance.movimientoManos.manoRaymanDcha.estadoMano == ManoRayman.EstadoMano.libre)
             {
                 GameManager.instance.manoRaymanDcha.ApagarAnimacionesAgarrePwups();
                 GameManager.instance.manoRaymanDcha.miAnimator.SetBool("Agarrar", false);
@@ -835,7 +835,7 @@ public class CamaraManager : MonoBehaviour
         oldScaleAreaJuego = tZonaDeJuego.localScale;
         if (GameManager.instance.movimientoManos.manoRaymanDcha.estadoMano == ManoRayman.EstadoMano.conduce)
             GameManager.instance.manoRaymanDcha.miAnimator.SetBool("Agarrar", true);
-        else if (GameManager.instance.movimientoManos.manoRaymanDcha.estadoMano == ManoRayman.EstadoMano.aire)
+        else if (GameManager.instance.movimientoManos.manoRaymanDcha.estadoMano == ManoRayman.EstadoMano.libre)
         {
             GameManager.instance.manoRaymanDcha.ApagarAnimacionesAgarrePwups();
             GameManager.instance.manoRaymanDcha.miAnimator.SetBool("Agarrar", false);

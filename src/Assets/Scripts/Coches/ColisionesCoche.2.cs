@@ -141,7 +141,7 @@ public partial class ColisionesCoche : MonoBehaviour
 				}
 			}
 			this.gradoDeGiroAnimacionDerrapeActual = Mathf.Lerp(this.gradoDeGiroAnimacionDerrapeActual, d, Time.deltaTime * 5f);
-			this.m_Animator.SetFloat(this.gradoDerrape, this.gradoDeGiroAnimacionDerrapeActual);
+			this.m_Animator.SetFloat(gradoDerrape, this.gradoDeGiroAnimacionDerrapeActual);
 			num = Mathf.Abs(num);
 			float d2 = num * this.DameFuerzaDeEmpuje() * 0.4f;
 			if (num > 15f)
@@ -389,7 +389,7 @@ public partial class ColisionesCoche : MonoBehaviour
 		{
 			this.tiempoParaQueNoInicieRespawnBestiaAlIniciarLaCarrera += Time.deltaTime;
 		}
-		if (Config.hacerRespawnsALaMinimaQueFalle != Config.TipoRespawn.Off && !this.bEsUnCocheDeLaIA && (GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarrera || GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarreraDeEspera) && this.tiempoParaQueNoInicieRespawnBestiaAlIniciarLaCarrera > 2f)
+		if (Config.hacerRespawnsALaMinimaQueFalle != Config.TipoRespawn.No && !this.bEsUnCocheDeLaIA && (GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarrera || GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarreraDeEspera) && this.tiempoParaQueNoInicieRespawnBestiaAlIniciarLaCarrera > 2f)
 		{
 			bool flag = false;
 			PartidaSync.DatosOnlineKart datosOnlineKart = PartidaSync.instance.datosCoches[this.m_PhotonView.viewID];
@@ -541,8 +541,8 @@ public partial class ColisionesCoche : MonoBehaviour
 		}
 		else if (this.m_cochePhoton.miTipoDeCoche == Coches.Kart)
 		{
-			this.kRadioColliderRuedasMini = this.kRadioColliderRuedasMaxi;
-			this.kRadioColliderRuedasDefault = this.kRadioColliderRuedasMaxi;
+			this.kRadioColliderRuedasMini = kRadioColliderRuedasMaxi;
+			this.kRadioColliderRuedasDefault = kRadioColliderRuedasMaxi;
 		}
 		if (!this.iRDSNavigateTWaypoints)
 		{
@@ -659,7 +659,7 @@ public partial class ColisionesCoche : MonoBehaviour
 		yield break;
 	}
 
-	public void ColisionConOtro(Vector3 velocidadCocheEmisor, Vector3 velocidadCocheReceptor, ColisionesCoche colisionesCocheDelObjetivo, Vector3 posReceptor, Vector3 posEmisor, bool soyJugador, bool juegoOnline)
+	public void ColisionConOtro(Vector3 velocidadCocheEmisor, Vector3 velocidadCocheReceptor, ColisionesCoche colisionesCocheDelObjetivo, Vector3 posReceptor, Vector3 posEmisor, bool soyJugador, bool juegoOnline = false)
 	{
 		float num = Vector3.Angle(velocidadCocheReceptor, velocidadCocheEmisor);
 		if (num > 180f)

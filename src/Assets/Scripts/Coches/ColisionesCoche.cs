@@ -16,7 +16,7 @@ public partial class ColisionesCoche : MonoBehaviour
     Vector3 objetivo;
     PartidaSync pS;
     float anguloGiroIA = 0;
-    public GestionPowerup estadoGestionPowerup = GestionPowerup.NONE;
+    public GestionPowerup estadoGestionPowerup = GestionPowerup.sinPowerup;
     private AnimacionesPiloto.DireccionLanzamientoPwUp direccionLanzamientoIAActual;
     public bool estoyEnTurbo;
     private Transform blancoActualMartilloIA;
@@ -24,7 +24,7 @@ public partial class ColisionesCoche : MonoBehaviour
 
 
     [SerializeField]
-    private EstadoVehiculo estadoActualVehiculo = EstadoVehiculo.INCIO_CARRERA;
+    private EstadoVehiculo estadoActualVehiculo = EstadoVehiculo.normal;
     [HideInInspector]
     public EstadoVehiculo EstadoActualVehiculo { get => estadoActualVehiculo;
         set {
@@ -327,7 +327,7 @@ public partial class ColisionesCoche : MonoBehaviour
             particulasDerrape = GetComponent<CochePhoton>().particulasDerrape;
             if (particulasDerrape == null)
             {
-                particulasDerrape = GameManager.instance.gestorMejoras.PonmeLasParticulasDeDerrape(gameObject, (bEsUnCocheDeLaIA) ? (ControladorParticulasDerrape.TipoParticula)Random.Range((int)ControladorParticulasDerrape.TipoParticula.Hip, (int)ControladorParticulasDerrape.TipoParticula.Cyber) : Debugs.tipoDeParticulaDerrape);
+                particulasDerrape = GameManager.instance.gestorMejoras.PonmeLasParticulasDeDerrape(gameObject, (bEsUnCocheDeLaIA) ? (ControladorParticulasDerrape.TipoParticula)Random.Range((int)ControladorParticulasDerrape.TipoParticula.standard, (int)ControladorParticulasDerrape.TipoParticula.COUNT) : Debugs.tipoDeParticulaDerrape);
             }
         }
         if (particulasDerrape != null)
@@ -508,6 +508,62 @@ public partial class ColisionesCoche : MonoBehaviour
     Coroutine corrutinaCorreccion;
     bool comprueboRotacionEnElAire = false;
     Transform rampa;
+
+    //Jugador sin manos (soloCabeza): si hay un powerup lanzado en el suelo delante, el piloto baja la mano por ese lado para cogerlo
+    void RevisarAgarrarDelSuelo()
+    {
+        if (AgarrandoDelSuelo)
+        {
+            if (Time.time > tiempoCoolDownAlCoger + 1f) //no lo ha alcanzado, vuelve a subir la mano
+            {
+                configKart.piloto.animacionesPiloto.OnAnimacionCogerSuelo(true, false);
+                configKart.piloto.animacionesPiloto.OnAnimacionCogerSuelo(false, false);
+                AgarrandoDelSuelo = false;
+            }
+            return;
+        }
+
+        if (Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza || GameManager.instance.movimientoManos.PowerupActualEnMano != Powerup.TipoPowerup.ninguno ||
+            !m_VehicelCtl.onGround || Time.time < tiempoCoolDownAlCoger + 1f)
+        {
+            return;
+        }
+
+        foreach (RaycastHit hit in Physics.SphereCastAll(transform.position, 1.5f, transform.forward, 6f, 1 << layerPowerUps, QueryTriggerInteraction.Collide))
+        {
+            AgarrarPowerupSuelo powerupSuelo = hit.collider.GetComponent<AgarrarPowerupSuelo>();
+            if (powerupSuelo && powerupSuelo.haSidoLanzado)
+            {
+                configKart.piloto.animacionesPiloto.OnAnimacionCogerSuelo(transform.InverseTransformPoint(hit.collider.transform.position).x > 0, true);
+                tiempoCoolDownAlCoger = Time.time;
+                AgarrandoDelSuelo = true;
+                return;
+            }
+        }
+    }
+
+    //Sube (1) o baja (0) poco a poco el brazo del piloto
+    public void SubirBajarMano(int levantado)
+    {
+        if (CorrutinaSubirBajarManos != null)
+        {
+            StopCoroutine(CorrutinaSubirBajarManos);
+        }
+        CorrutinaSubirBajarManos = StartCoroutine(MoverBrazoLevantado(levantado));
+    }
+
+    IEnumerator MoverBrazoLevantado(float objetivo)
+    {
+        Animator animatorPiloto = configKart.piloto.miAnimator;
+        float valor = animatorPiloto.GetFloat(brazoLenvantado);
+        while (valor != objetivo)
+        {
+            valor = Mathf.MoveTowards(valor, objetivo, Time.deltaTime * 5f);
+            animatorPiloto.SetFloat(brazoLenvantado, valor);
+            yield return null;
+        }
+        CorrutinaSubirBajarManos = null;
+    }
     #region  PARA RESPAWNEO
     bool respawneando;
     float tiempoDesdeQueTocoRampa = 0;

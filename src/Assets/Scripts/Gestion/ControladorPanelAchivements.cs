@@ -322,7 +322,7 @@ public class ControladorPanelAchivements : MonoBehaviour {
                 m_ControladorMenu.MostrarPopUp( ControladorMensajePopUp.TiposMensaje.InfoFusion, LanguageManager.instance.DameTexto("#PwUpUsado"), -1);
             }
 
-            if (Config.plataforma == GameManager.PlataformaJuego.Ios && Config.inputMenu == Config.InputEnMenu.Touch)
+            if (Config.plataforma == GameManager.PlataformaJuego.Ios && Config.inputMenu == Config.InputEnMenu.Puntero)
             {
                 esIosPuntero = true;
             }
@@ -606,7 +606,7 @@ public class ControladorPanelAchivements : MonoBehaviour {
     {
         controladorBarraSuperior.SetEstadoBarraSuperior(ControladorBarraSuperior.EstadosBarraSuperior.SoloBotonCerrar);
 
-        if (Config.inputMenu == Config.InputEnMenu.Touch)
+        if (Config.inputMenu == Config.InputEnMenu.Puntero)
         {
             ActualizarNombreYDescripcionDelPowerupActual(Powerup.TipoPowerup.ninguno);
             MostrarSumaDeEstaFusion(Powerup.TipoPowerup.ninguno);

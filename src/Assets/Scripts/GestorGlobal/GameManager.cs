@@ -11,10 +11,14 @@ using UnityEngine.Events;
 /// </summary> 
 public partial class GameManager : MonoBehaviour
 {
+    public enum estadosDelJuego { Menu, IniciandoCarrera, EnCarrera, EnPause, FinDeCarrera, EnCarreraDeEspera, EsperandoJugadoresEnCarrera }
+    public enum TipoCamara { primeraPersona, camara3d, recreativa, detrasSinVR, detrasConExpansionSinVR }
+    public enum PlataformaJuego { SteamVR, Oculus, PS4, Ios }
     public GameObject prefabcubitokinect;
     public bool versionRecreativaConKinect;
     public bool esTutorial;
     public bool controlesParaZurdos;
+    public bool PackMejoraCircuitos2019Activado;
     [HideInInspector]
     public Transform tCabezaCubeman;
     [HideInInspector]
@@ -47,6 +51,7 @@ public partial class GameManager : MonoBehaviour
     [HideInInspector]
     public GameSession gameSession;
     public TipoCamara tipoCamara;
+    public PlataformaJuego plataforma;
 
     public static GameManager instance;
     [HideInInspector]
@@ -90,6 +95,7 @@ public partial class GameManager : MonoBehaviour
     public UnityEngine.Audio.AudioMixer audioMixer;
     public string escenaCircuito;
     public string escenaCircuitoAnterior;
+    public string[] pistasNombre = new string[22] { "Test Drive", "Spain", "Arab Emirates", "Australia", "Bahrein", "Russia", "Malaysia", "China", "Monaco", "Azerbaijan", "Austria", "England", "Germany", "Hungary", "Belgium", "Italy", "Singapore", "Japan", "United States", "Mexico", "Brazil", "Canada" };
 
 
     public bool inicializacionCircuitoOK;
@@ -263,9 +269,19 @@ public partial class GameManager : MonoBehaviour
     public bool loHeSacadoUnaVez;
 
     private Coroutine corBuscarWaypoints;
+    private WaitForSeconds esperawaypoints = WaitsForCorutines.dameEspera(0.5f);
 
     [HideInInspector]
     public bool AlguienHaPasadoPorMeta;
+    [HideInInspector]
+    public float tiempoRestanteParaFinalizarCarrera = 10;
+    [HideInInspector]
+    public float tiempoAlDarleAEnter = -1f;
+    [HideInInspector]
+    public int numeroDeVueltaActual;
+    private float blindarOnlinetiempoEntreLlegadas = -1;
+    private int posicionRanking = 1;
+    private bool[] voces = new bool[9];
 
    
 
@@ -365,6 +381,14 @@ public partial class GameManager : MonoBehaviour
     [HideInInspector]
     public bool misionSinChocarmeEnUnaVuelta;
     [HideInInspector]
+    public bool misionSinSalirseDeLaPistaDuranteLaCarrera;
+    [HideInInspector]
+    public bool sinSalirmeDeCarretera;
+    [HideInInspector]
+    public bool sinChocarEnVuelta;
+    [HideInInspector]
+    public bool heJugadoConAlguien = true;
+    [HideInInspector]
     public float misionMetrosRecorridosMarchaAtrasSinChocarse;
     [HideInInspector]
     public bool misionfacilCompletada;
@@ -388,6 +412,7 @@ public partial class GameManager : MonoBehaviour
 
     [HideInInspector]
     public float tiempoEsperaOnline;
+    public float tiempoMaxDesc = 30;
 
     [HideInInspector]
     public float tiempoInicioPartida;
@@ -462,12 +487,15 @@ public partial class GameManager : MonoBehaviour
     public Transform fpsCounter;
     [HideInInspector]
     public bool seHaIdoElMasterYNoSeHaPodidoSetearBienELJuegoEnElNuevo;
+    [HideInInspector]
+    public string infoDesconexion;
     private float desconexionForzada;
     private Coroutine InicializarJugadorCor;
     private Coroutine InicializarPartidaCor;
     private bool enCarreraNormal;
     public CochePhoton miCochePhoton;
     private bool voyPrimero;
+    private float[] tiemposAdelantamiento = new float[9];
     [HideInInspector]
     public ManagerPantallaPause pantallaRanking;
     private bool yaHeInstanciadoPodio;
@@ -476,9 +504,12 @@ public partial class GameManager : MonoBehaviour
     private string MINOMBRE;
     private string NICK;
     private string MIPAIS;
+    private string NICKNAMEJUGONLINE;
+    private string PAISJUGONLINE = "flags_team_11";
     private Coroutine esperarAControladorMobile;
 
     private int tkId;
+    private int posicionSalida = 1;
 
     public bool tengoCocheAsignado;
     [HideInInspector]
@@ -526,9 +557,12 @@ public partial class GameManager : MonoBehaviour
     private GameObject HelperPowerupsModificados;
     private Transform padreInicialPuntosWaypoints;
     private GameObject padreInicialPowerups;
+    private List<Transform> puntosIRDSModificados = new List<Transform>();
+    private int primerPuntoIRDSModificado;
     private int TiempoEpochInicioCarrera;
 
     #region EVENTOS
+    public delegate void CambioDeEstado(estadosDelJuego estadoNuevo);
     public static event CambioDeEstado OnCambioDeEstado;
     #endregion
 
@@ -659,6 +693,89 @@ public partial class GameManager : MonoBehaviour
             misionDificilCompletada = true;
         }
 
+    }
+    #endregion
+
+    void CalcularTiempoInicioCarreraEnEpoch()
+    {
+        System.DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+        TiempoEpochInicioCarrera = (int)(System.DateTime.UtcNow - epochStart).TotalSeconds;
+    }
+
+    #region Circuito movil
+    /// <summary>
+    /// 1: la pista inclinada sube y se queda arriba; 2: sube y vuelve a bajar pasado un tiempo.
+    /// </summary>
+    public void ActivarCircuito(int accion)
+    {
+        GameObject modelos = GameObject.Find("Modelos");
+        InclinarPista pista = modelos ? modelos.GetComponent<InclinarPista>() : null;
+        if (pista)
+        {
+            pista.ActivarPista(accion == 1 ? -1 : 25);
+        }
+    }
+
+    // guarda los puntos del iRDS del tramo que se mueve con el objeto especial del circuito
+    public void LlenarListaPuntosIRDS(int waypointInicial, int waypointFinal)
+    {
+        puntosIRDSModificados.Clear();
+        GameObject irds = GameObject.Find("iRDS");
+        if (irds == null || waypointInicial < 0 || waypointFinal < waypointInicial)
+            return;
+        padreInicialPuntosWaypoints = irds.transform.GetChild(0).Find("Waypoints");
+        if (padreInicialPuntosWaypoints == null)
+            return;
+        primerPuntoIRDSModificado = waypointInicial;
+        for (int i = waypointInicial; i <= waypointFinal && i < padreInicialPuntosWaypoints.childCount; i++)
+        {
+            puntosIRDSModificados.Add(padreInicialPuntosWaypoints.GetChild(i));
+        }
+    }
+
+    // true: los puntos del tramo y los powerups pasan a moverse con el objeto especial; false: vuelven a su sitio
+    public void MoverWaypoints(bool conObjetoEspecial, Transform objetoEspecial, int waypointInicial, int waypointFinal, Powerup[] powerups)
+    {
+        if (conObjetoEspecial)
+        {
+            if ((puntosIRDSModificados.Count == 0 || puntosIRDSModificados[0] == null) && waypointInicial != -1 && waypointFinal != -1)
+                LlenarListaPuntosIRDS(waypointInicial, waypointFinal);
+            if (HelperPuntosIRDSModificados == null)
+                HelperPuntosIRDSModificados = new GameObject("HelperPuntosIRDSModificados");
+            if (HelperPowerupsModificados == null)
+                HelperPowerupsModificados = new GameObject("HelperPowerupsModificados");
+            HelperPuntosIRDSModificados.transform.SetParent(objetoEspecial, false);
+            HelperPowerupsModificados.transform.SetParent(objetoEspecial, false);
+            foreach (Transform punto in puntosIRDSModificados)
+            {
+                punto.SetParent(HelperPuntosIRDSModificados.transform, true);
+            }
+            if (powerups != null)
+            {
+                foreach (Powerup powerup in powerups)
+                {
+                    Transform globo = powerup.transform.parent.parent;
+                    if (padreInicialPowerups == null)
+                        padreInicialPowerups = globo.parent.gameObject;
+                    globo.SetParent(HelperPowerupsModificados.transform, true);
+                }
+            }
+        }
+        else
+        {
+            for (int i = 0; i < puntosIRDSModificados.Count; i++)
+            {
+                puntosIRDSModificados[i].SetParent(padreInicialPuntosWaypoints, true);
+                puntosIRDSModificados[i].SetSiblingIndex(primerPuntoIRDSModificado + i);
+            }
+            if (HelperPowerupsModificados != null && padreInicialPowerups != null)
+            {
+                while (HelperPowerupsModificados.transform.childCount > 0)
+                {
+                    HelperPowerupsModificados.transform.GetChild(0).SetParent(padreInicialPowerups.transform, true);
+                }
+            }
+        }
     }
     #endregion
 

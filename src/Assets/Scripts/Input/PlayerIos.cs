@@ -122,7 +122,7 @@ public class PlayerIos : PlayerGenerico
         else
             AccionesJugador.instance.giroHorizontal = (float)System.Math.Round((Mathf.Clamp(Input.acceleration.x * sensibilidad, -1, 1)), 2);
 
-        if (GameManager.instance.tipoCamara == GameManager.tipoCamaraJuego.primeraPersona)
+        if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
         {
             Vector3 a = GameManager.instance.tCabeza.localEulerAngles;
             if (a.z > 180)

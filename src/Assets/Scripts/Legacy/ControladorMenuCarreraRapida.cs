@@ -355,7 +355,7 @@ public class ControladorMenuCarreraRapida : ControladorPantallaMenuBase
         {
             if (i < circuitos.Count)
             {
-                Config.numeroVueltas[i] = GameManager.DameNumeroDeVueltasSegunCircuito(circuitos[i]);
+                Config.numeroVueltas[i] = SeleccionArcade.DameNumeroDeVueltasSegunCircuito(circuitos[i]);
             }
             else
             {

@@ -277,19 +277,19 @@ public class BotonCartaAccesorio : BotonBase
 
     void OnMouseOver()
     {
-        if (Config.inputMenu == Config.InputMenu.Raton)
+        if (Config.inputMenu == Config.InputEnMenu.Puntero)
             PunteroEncima();
     }
 
     void OnMouseExit()
     {
-        if (Config.inputMenu == Config.InputMenu.Raton)
+        if (Config.inputMenu == Config.InputEnMenu.Puntero)
             PunteroOut();
     }
 
     void OnMouseDown()
     {
-        if (Config.inputMenu == Config.InputMenu.Raton)
+        if (Config.inputMenu == Config.InputEnMenu.Puntero)
             EjecutarAccion();
     }
 
@@ -313,10 +313,10 @@ public class BotonCartaAccesorio : BotonBase
         }
 
         haciendoAnimacionClick = false;
-        if(enFocus && Config.inputMenu == Config.InputMenu.Raton)
+        if(enFocus && Config.inputMenu == Config.InputEnMenu.Puntero)
             SetFocus(false);
 
-        accionBoton();
+        accionBoton.Invoke();
     }
 
     public void SetEstadoCarta(EstadosCartasAccesorios estadoCarta, Sprite spriteAccesorio, int idAccesorio)

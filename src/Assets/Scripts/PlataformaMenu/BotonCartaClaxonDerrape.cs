@@ -250,19 +250,19 @@ public class BotonCartaClaxonDerrape : BotonBase
 
     void OnMouseOver()
     {
-        if(Config.inputMenu == Config.InputMenu.Raton)
+        if(Config.inputMenu == Config.InputEnMenu.Puntero)
             PunteroEncima();
     }
 
     void OnMouseExit()
     {
-        if(Config.inputMenu == Config.InputMenu.Raton)
+        if(Config.inputMenu == Config.InputEnMenu.Puntero)
             PunteroOut();
     }
 
     void OnMouseDown()
     {
-        if(Config.inputMenu == Config.InputMenu.Raton)
+        if(Config.inputMenu == Config.InputEnMenu.Puntero)
             EjecutarAccion();
     }
 
@@ -288,7 +288,7 @@ public class BotonCartaClaxonDerrape : BotonBase
         }
 
         haciendoAnimacionClick = false;
-        if (!mouseOver && Config.inputMenu == Config.InputMenu.Raton)
+        if (!mouseOver && Config.inputMenu == Config.InputEnMenu.Puntero)
             SetFocus(false);
 
         if(Config.plataforma ==  GameManager.PlataformaJuego.Ios && !comprado)
@@ -300,7 +300,7 @@ public class BotonCartaClaxonDerrape : BotonBase
             }
         }
 
-        accionBoton();
+        accionBoton.Invoke();
         dobleClickIos = false;
     }
 

@@ -260,7 +260,7 @@ public class ColliderAtaquePowerup : MonoBehaviour
             yield break;
 
         CochePhoton miCoche = miAim.target.root.GetComponent<CochePhoton>();
-        if (miCoche && miCoche.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.miCoche)
+        if (miCoche && miCoche.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.jugador)
         {
             GameManager.instance.indicadores.MostrarAlertaMisiles(true);
         }
@@ -914,7 +914,7 @@ public class ColliderAtaquePowerup : MonoBehaviour
                         PhotonView mijajajajaCochePhotonView = PartidaSync.instance.DameCochePhotonView(idPhotonLanzador);
                         cochePhotonDelLanzador = mijajajajaCochePhotonView.GetComponent<CochePhoton>();
 
-                        if (mijajajajaCochePhotonView != null && cochePhotonDelLanzador.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.miCoche)
+                        if (mijajajajaCochePhotonView != null && cochePhotonDelLanzador.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.jugador)
                         {
                             GameManager.instance.indicadores.MostrarAlertaMisiles(false);
                         }

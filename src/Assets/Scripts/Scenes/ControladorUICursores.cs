@@ -312,7 +312,7 @@ public class ControladorUICursores : MonoBehaviour
         }
     }
 
-    public void CambiarBotonActual(BotonUICursores botonSiguiente, Direcciones direccion, bool derecha = true, bool noUsarFlecha = false)
+    public void CambiarBotonActual(BotonUICursores botonSiguiente, Direcciones direccion = Direcciones.ninguna, bool derecha = true, bool noUsarFlecha = false)
     {
         if (botonSiguiente.GetComponent<DummyAnimacionBoton>())
         {

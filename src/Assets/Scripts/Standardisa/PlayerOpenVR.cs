@@ -328,7 +328,7 @@ public class PlayerOpenVR : PlayerGenerico
                 Destroy(vignette);
             }
             tipoControlesVR = TipoControlesVR.soloCabeza;
-            if (GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnMenuInicial)
+            if (GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.Menu)
             {
                 transform.position = new Vector3(0.0f, -2999.432f, -1.026f);
 
@@ -531,7 +531,7 @@ public class PlayerOpenVR : PlayerGenerico
         }
 
 
-        if (GameManager.instance.movimientoManos.estadoConduccionVolanteActual == MovimientoManos.EstadoConduccionVolante.ninguna)
+        if (GameManager.instance.movimientoManos.estadoConduccionVolanteActual == MovimientoManos.EstadoConduccionVolante.ninguno)
         {
             AccionesJugador.instance.freno = 0;
             AccionesJugador.instance.gas = 0;

@@ -175,6 +175,18 @@ namespace Progreso
         [HideInInspector]
         public EstadoRampasDinamicas rampaDinamicas = EstadoRampasDinamicas.Moviendose;
 
+        public enum NombresDeCircuitos : int //numero del circuito en el menu, el de NumeroDeCircuitoConEsteNombre
+        {
+            mexico = 20
+        }
+
+        public enum Resoluciones : int //divisor de la resolucion de pantalla en movil, 0 es la resolucion completa
+        {
+            _2 = 1,
+            _4,
+            _8
+        }
+
         [HideInInspector]
         public float escalaCircuito = 1f; //cuanto más pequeño es el número, más pequeño es el coche y las monedas
 
@@ -2718,7 +2730,7 @@ namespace Progreso
             return mision;
         }
 
-        public void ComprobarMisionesCarreraAlFinalizar(bool enPodio)
+        public void ComprobarMisionesCarreraAlFinalizar(bool enPodio = false)
         {
             bool c1 = (!enPodio || (enPodio && ComprobarSiMisionEnPodio(misionFacilQueMeTocaHacer.tipoMisionDatos.tipo)));
             bool c2 = (!enPodio ||
@@ -2912,7 +2924,7 @@ namespace Progreso
 
                 case 46: return (GameManager.instance.configKartJugador.miColisionesCoche.particulasDerrape
                                      .miTipoDeParticula !=
-                                 ControladorParticulasDerrape.TipoParticula.ninguna &&
+                                 ControladorParticulasDerrape.TipoParticula.standard &&
                                  GameManager.instance.misionDriftsEnCarrera >= opcional1);
 
                 case 47:
@@ -3839,7 +3851,7 @@ namespace Progreso
                     return aQuedevolver;
                 case 46:
                     if ((GameManager.instance.configKartJugador.miColisionesCoche.particulasDerrape
-                         .miTipoDeParticula == ControladorParticulasDerrape.TipoParticula.ninguna))
+                         .miTipoDeParticula == ControladorParticulasDerrape.TipoParticula.standard))
                     {
                         aQuedevolver = noCompletado;
                         estado = EstadoMisionEnCarrera.fallada;

@@ -60,6 +60,7 @@ public class ControladorMenuProgresoOnline : ControladorPantallaMenuBase
 
     GameObject botonInfoMision2;
 
+    enum eMenusProgreso { Principal, Misiones, Amigos }
     bool saliendo = false;
 
     public Animation animationPPrincipal;
@@ -333,7 +334,7 @@ public class ControladorMenuProgresoOnline : ControladorPantallaMenuBase
         PlayerProgreso.instance.onlineBloqueadoPorPsnPlus = false;
         PlayerProgreso.instance.datosPs4Obtenidos = true;
 
-        if (m_ControladorMenu.estadoOnline != ControladorMenu.EstadoOnline.OnlineDisponible || !PlayerProgreso.instance.leaderBoardsPermitidos || PlayerProgreso.instance.onlineBloqueadoPorPsnPlus || PlayerProgreso.instance.onlineBloqueadoPorPsn || PlayerProgreso.instance.onlineBloqueadoPorNoInternet)
+        if (m_ControladorMenu.estadoOnline != ControladorMenu.EstadoOnline.Activo || !PlayerProgreso.instance.leaderBoardsPermitidos || PlayerProgreso.instance.onlineBloqueadoPorPsnPlus || PlayerProgreso.instance.onlineBloqueadoPorPsn || PlayerProgreso.instance.onlineBloqueadoPorNoInternet)
         {
             if (m_ControladorMenu.infoEstadoOnline != null && m_ControladorMenu.infoEstadoOnline.Length > 0)
             {
@@ -451,7 +452,7 @@ public class ControladorMenuProgresoOnline : ControladorPantallaMenuBase
         PlayerProgreso.instance.onlineBloqueadoPorNoInternet = false;
         PlayerProgreso.instance.onlineBloqueadoPorPsnPlus = false;
         PlayerProgreso.instance.datosPs4Obtenidos = true;
-        if (m_ControladorMenu.estadoOnline != ControladorMenu.EstadoOnline.OnlineDisponible || !PlayerProgreso.instance.leaderBoardsPermitidos || PlayerProgreso.instance.onlineBloqueadoPorPsnPlus || PlayerProgreso.instance.onlineBloqueadoPorPsn || PlayerProgreso.instance.onlineBloqueadoPorNoInternet)
+        if (m_ControladorMenu.estadoOnline != ControladorMenu.EstadoOnline.Activo || !PlayerProgreso.instance.leaderBoardsPermitidos || PlayerProgreso.instance.onlineBloqueadoPorPsnPlus || PlayerProgreso.instance.onlineBloqueadoPorPsn || PlayerProgreso.instance.onlineBloqueadoPorNoInternet)
         {
             if (m_ControladorMenu.infoEstadoOnline != null && m_ControladorMenu.infoEstadoOnline.Length > 0)
             {
@@ -508,7 +509,7 @@ public class ControladorMenuProgresoOnline : ControladorPantallaMenuBase
         PlayerProgreso.instance.onlineBloqueadoPorNoInternet = false;
         PlayerProgreso.instance.onlineBloqueadoPorPsnPlus = false;
         PlayerProgreso.instance.datosPs4Obtenidos = true;
-        if (m_ControladorMenu.estadoOnline != ControladorMenu.EstadoOnline.OnlineDisponible || !PlayerProgreso.instance.leaderBoardsPermitidos || PlayerProgreso.instance.onlineBloqueadoPorPsnPlus || PlayerProgreso.instance.onlineBloqueadoPorPsn || PlayerProgreso.instance.onlineBloqueadoPorNoInternet)
+        if (m_ControladorMenu.estadoOnline != ControladorMenu.EstadoOnline.Activo || !PlayerProgreso.instance.leaderBoardsPermitidos || PlayerProgreso.instance.onlineBloqueadoPorPsnPlus || PlayerProgreso.instance.onlineBloqueadoPorPsn || PlayerProgreso.instance.onlineBloqueadoPorNoInternet)
         {
             if (m_ControladorMenu.infoEstadoOnline != null && m_ControladorMenu.infoEstadoOnline.Length > 0)
             {

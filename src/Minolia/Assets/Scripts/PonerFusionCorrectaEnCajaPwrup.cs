@@ -18,7 +18,7 @@ public class PonerFusionCorrectaEnCajaPwrup : MonoBehaviour
     public GameObject interrogante;
     public GameObject jaula;
 
-    public void MirarQuePowerupMostrar(Powerup powerup)
+    public void MirarQuePowerupMostrar(Powerup powerup = null)
     {
         if (GameManager.instance.movimientoManos)
         {           

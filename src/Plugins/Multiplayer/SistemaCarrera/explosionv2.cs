@@ -53,7 +53,7 @@ public class explosionv2 : MonoBehaviour
 			particulasBomba.SetActive(value: true);
 		}
 		string soniditoRandom = (ManagerSonidos.instance.randomSonido != -1) ? ("ExplosionMisil0" + ManagerSonidos.instance.randomSonido) : ("ExplosionMisil0" + Random.Range(1, 4));
-		AudioSource _audio = ManagerSonidos.instance.reproduceSonido3DEnNuevoAudioSource(soniditoRandom, base.transform.position, 1f, 0f, loop: false, exclude: false);
+		AudioSource _audio = ManagerSonidos.instance.reproduceSonido3DEnNuevoAudioSource(soniditoRandom, base.transform.position, 1f, 0f, puedeSobreEscribir: false, es2D: false);
 		if ((bool)_audio)
 		{
 			_audio.dopplerLevel = 0f;

@@ -265,7 +265,7 @@ public class AgarrarPowerupSuelo : MonoBehaviour
 
         if (!player)
         {
-            col.cogerPowerup(tipoPowerup, true);
+            col.cogerPowerupArriba(tipoPowerup);
         }
 
         col.SubirBajarMano(0);

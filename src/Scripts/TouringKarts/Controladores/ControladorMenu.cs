@@ -190,7 +190,7 @@ public class ControladorMenu : MonoBehaviour
         bool hayMensajeVictorias = false;
         if (PlayerProgreso.instance.promocionDiciembreRachaVictoriasSalidaDemo)
         {
-            if (Config.plataforma == GameManager.PlataformaJuego.PC)
+            if (Config.plataforma == GameManager.PlataformaJuego.SteamVR)
             {
                 if (Config.monetizacion == Config.Monetizacion.Demo || Config.monetizacion == Config.Monetizacion.Viveport)
                 {
@@ -916,6 +916,7 @@ public class ControladorMenu : MonoBehaviour
         }
         #endif
         abrirLink = null;
+        yield break;
     }
 
     public void CochePruebaMostrarPopUp()

@@ -237,7 +237,7 @@ public class PlayerSteamVR : PlayerGenerico
 			UpdateBotonesLanzar();
 		}
 
-		if (vignette && Config.efectoVignette && GameManager.instance && GameManager.instance.configKartJugador && GameManager.instance.tipoCamara == GameManager.TipoCamara.inframundo)
+		if (vignette && Config.efectoVignette && GameManager.instance && GameManager.instance.configKartJugador && GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
 		{
 			if (GameManager.instance.configKartJugador.miRigidBody.angularVelocity.magnitude > 0.5f)
 			{
@@ -575,7 +575,7 @@ public class PlayerSteamVR : PlayerGenerico
 			AccionesJugador.instance.agarrarPwUpConManoIzda = mandoIzquierdo.triggerPress;
 		}
 
-		if (GameManager.instance.movimientoManos.estadoConduccionVolanteActual == MovimientoManos.EstadoConduccionVolante.ninguna)
+		if (GameManager.instance.movimientoManos.estadoConduccionVolanteActual == MovimientoManos.EstadoConduccionVolante.ninguno)
 		{
 			AccionesJugador.instance.freno = 0;
 			AccionesJugador.instance.gas = 0;

@@ -824,7 +824,7 @@ public class Powerup : MonoBehaviour
                 Transform tManoEnCuestion;
                 if (Config.modoZurdo)
                 {
-                    if (GameManager.instance.tipoCamara == GameManager.TipoCamaraCarpeta.interna)
+                    if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
                     {
                         tManoEnCuestion = GameManager.instance.tManoIzdaVisible;
                     }
@@ -835,7 +835,7 @@ public class Powerup : MonoBehaviour
                 }
                 else
                 {
-                    if (GameManager.instance.tipoCamara == GameManager.TipoCamaraCarpeta.interna)
+                    if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
                     {
                         tManoEnCuestion = GameManager.instance.tManoDchaVisible;
                     }
@@ -902,7 +902,7 @@ public class Powerup : MonoBehaviour
         }
     }
 
-    public void IrAMano(CochePhoton coche, MovimientoManos.ManoQueAgarraPowerup tempMano, Transform mano, bool cogerPowerup, bool porRPC = false)
+    public void IrAMano(CochePhoton coche, MovimientoManos.ManoQueAgarraPowerup tempMano, Transform mano, bool cogerPowerup = false, bool porRPC = false)
     {
         if (IrAlJugador!=null || coche.yendoPowerup || coche.finCarrera)
         {

@@ -228,7 +228,7 @@ public class AimMisiles : MonoBehaviour
 		if (this.target != null)
 		{
 			CochePhoton component = this.target.root.GetComponent<CochePhoton>();
-			if (component && component.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.jugadorHumano)
+			if (component && component.tipoDeCocheOnline == CochePhoton.TipoDeCocheOnline.jugador)
 			{
 				GameManager.instance.indicadores.MostrarAlertaMisiles(false);
 			}

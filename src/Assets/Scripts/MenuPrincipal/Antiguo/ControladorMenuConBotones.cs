@@ -268,25 +268,25 @@ public class ControladorMenuConBotones : MonoBehaviour
 		case Direcciones.arriba:
 			if(botonActual != null && botonActual.accionBotonArriba != null)
 			{
-				botonActual.accionBotonArriba();
+				botonActual.accionBotonArriba.Invoke();
 			}
 			break;
 		case Direcciones.abajo:
 			if(botonActual != null && botonActual.accionBotonAbajo != null)
 			{
-				botonActual.accionBotonAbajo();
+				botonActual.accionBotonAbajo.Invoke();
 			}
 			break;
 		case Direcciones.derecha:
 			if(botonActual != null && botonActual.accionBotonDerecha != null)
 			{
-				botonActual.accionBotonDerecha();
+				botonActual.accionBotonDerecha.Invoke();
 			}
 			break;
 		case Direcciones.izquierda:
 			if(botonActual != null && botonActual.accionBotonIzquierda != null)
 			{
-				botonActual.accionBotonIzquierda();
+				botonActual.accionBotonIzquierda.Invoke();
 			}
 			break;
 		}

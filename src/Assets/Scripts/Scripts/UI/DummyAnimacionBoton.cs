@@ -141,7 +141,7 @@ public class DummyAnimacionBoton : AnimacionBoton
     {
         miEscalaBase = transform.localScale.x;
 
-        if (GameManager.instance.estadoActualDelJuego == GameManager.estadosJuego.enMenus)
+        if (GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.Menu)
         {
             UIManager uI = FindObjectOfType<UIManager>();
             controladorCursores = uI.GetComponent<ControladorUICursores>();
@@ -227,7 +227,7 @@ public class DummyAnimacionBoton : AnimacionBoton
     }
 
     //ESTA ES LA FUNCION QUE LLAMAMOS PARA COMENZAR LA ANIMACION DE FOCUS EN EL BOTON DE INICIAR JUEGO
-    public override void AnimacionFocus(bool esRayo, bool esFlechaDerecha)
+    public override void AnimacionFocus(bool esRayo = false, bool esFlechaDerecha = false)
     {
         if (m_Imagen == null)
         {

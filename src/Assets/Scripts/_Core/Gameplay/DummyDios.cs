@@ -45,7 +45,7 @@ public class DummyDios : MonoBehaviour
 				"Casco_Alien"
 			};
 			
-			cascoActual = AssetsBundlesManager.instance.ObtenerPrefab (Config.sBundleDinamicas, corderillosdeabad [miCasco]);
+			cascoActual = AssetsBundlesManager.instance.ObtenerPrefab (AssetsBundlesManager.kNombreBundleDinamicas, corderillosdeabad [miCasco]);
 
 			cascoActual.transform.localPosition = Vector3.zero;
 			cascoActual.transform.localRotation = Quaternion.identity;

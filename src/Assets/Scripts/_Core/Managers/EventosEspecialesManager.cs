@@ -137,9 +137,9 @@ public class EventosEspecialesManager : MonoBehaviour
         GameObject g;
         //Si es el platanAzo...
         if (evento.tipoPowerup == Powerup.TipoPowerup.bazokaPlatano)
-            g = AssetsBundlesManager.instance.ObtenerPrefab(Config.sBundleDinamicas, misilPlatanoSt);
+            g = AssetsBundlesManager.instance.ObtenerPrefab(AssetsBundlesManager.kNombreBundleDinamicas, misilPlatanoSt);
         else
-            g = AssetsBundlesManager.instance.ObtenerPrefab(Config.sBundleDinamicas, misilSt);
+            g = AssetsBundlesManager.instance.ObtenerPrefab(AssetsBundlesManager.kNombreBundleDinamicas, misilSt);
 
         g.transform.position = evento.posicionLanzamiento;
         g.transform.rotation = evento.rotacionLanzamiento;
@@ -216,7 +216,7 @@ public class EventosEspecialesManager : MonoBehaviour
                 Destroy(cochePhoton.mono.gameObject);
             }
 
-            GameObject g = AssetsBundlesManager.instance.ObtenerPrefab(Config.sBundleDinamicas, "MonoPlatilloEscudo");
+            GameObject g = AssetsBundlesManager.instance.ObtenerPrefab(AssetsBundlesManager.kNombreBundleDinamicas, "MonoPlatilloEscudo");
             g.transform.position = cochePhoton.transform.position + Vector3.up * 20;
             g.transform.rotation = Quaternion.identity;
             MonoLanzadorPlatanos mlp = g.GetComponent<MonoLanzadorPlatanos>();
@@ -232,7 +232,7 @@ public class EventosEspecialesManager : MonoBehaviour
         }
 
 
-        GameObject g1 = AssetsBundlesManager.instance.ObtenerPrefab(Config.sBundleDinamicas, sIntanciar);
+        GameObject g1 = AssetsBundlesManager.instance.ObtenerPrefab(AssetsBundlesManager.kNombreBundleDinamicas, sIntanciar);
         g1.transform.position = evento.posicionLanzamiento;
         g1.transform.parent = null;
         MonoLanzadorPlatanos mlp1 = g1.GetComponent<MonoLanzadorPlatanos>();
@@ -265,7 +265,7 @@ public class EventosEspecialesManager : MonoBehaviour
 
                     Transform parent = PartidaSync.instance.DameCochePhotonView(evento.idPhotonObjetivo).transform;
 
-                    GameObject bombaOn = AssetsBundlesManager.instance.ObtenerPrefab(Config.sBundleDinamicas, BombaSoyLaBombaSt);
+                    GameObject bombaOn = AssetsBundlesManager.instance.ObtenerPrefab(AssetsBundlesManager.kNombreBundleDinamicas, BombaSoyLaBombaSt);
                     bombaOn.transform.SetParent(parent);
                     Vector3 position = Vector3.zero;
                     position.y += 3.3f;
@@ -298,7 +298,7 @@ public class EventosEspecialesManager : MonoBehaviour
                     if (Powerup.PowerupDelTipoMartillo(coleLanzador.powerupIAActualMano))
                     {
                         if (coleLanzador.martillicoIA == null)
-                            coleLanzador.martillicoIA = AssetsBundlesManager.instance.ObtenerPrefab(Config.sBundleDinamicas, martilloSt);
+                            coleLanzador.martillicoIA = AssetsBundlesManager.instance.ObtenerPrefab(AssetsBundlesManager.kNombreBundleDinamicas, martilloSt);
 
                         coleLanzador.martillicoIA.transform.parent = evento.configKartLanzador.piloto.manoQueRepresentaPowerupAgarradoDcha.transform;
                         ColliderAtaquePowerup cap = coleLanzador.martillicoIA.GetComponentInChildren<ColliderAtaquePowerup>();
@@ -352,7 +352,7 @@ public class EventosEspecialesManager : MonoBehaviour
                             Destroy(p.martilloPorEventoOnline);
                         }
 
-                        p.martilloPorEventoOnline = AssetsBundlesManager.instance.ObtenerPrefab(Config.sBundleDinamicas, martilloSt);
+                        p.martilloPorEventoOnline = AssetsBundlesManager.instance.ObtenerPrefab(AssetsBundlesManager.kNombreBundleDinamicas, martilloSt);
                         //Si es mano dcha... manoNegraParaRivalOnlineDcha
                         if (evento.manoQueAgarraPowerup == MovimientoManos.ManoQueAgarraPowerup.derecha)
                         {
@@ -424,9 +424,9 @@ public class EventosEspecialesManager : MonoBehaviour
             case CochePhoton.TipoDeCocheOnline.fantasmaIA:
             {
                     //Caso particular de la gallinaLoca, un compo distinto.
-                if (evento.tipoPowerup == Powerup.TipoPowerup.gallinaLoca || (evento.tipoPowerup >= Powerup.TipoPowerup.gallinaLocaEscudo && evento.tipoPowerup <= Powerup.TipoPowerup.gallinaLocaPocionmaxi))
+                if (evento.tipoPowerup == Powerup.TipoPowerup.gallina || (evento.tipoPowerup >= Powerup.TipoPowerup.gallinaBrirero && evento.tipoPowerup <= Powerup.TipoPowerup.gallinaEscudo))
                 {
-                    GameObject picoTasty = AssetsBundlesManager.instance.ObtenerPrefab(Config.sBundleDinamicas, gallinaSt);
+                    GameObject picoTasty = AssetsBundlesManager.instance.ObtenerPrefab(AssetsBundlesManager.kNombreBundleDinamicas, gallinaSt);
                     picoTasty.transform.position = evento.posicionLanzamiento;
                     picoTasty.transform.rotation = evento.rotacionLanzamiento;
                     //Y es multijugador...                    
@@ -446,7 +446,7 @@ public class EventosEspecialesManager : MonoBehaviour
                 if (GameManager.instance.movimientoManos == null || GameManager.instance.movimientoManos.PrefabParaTipoDePowerup(evento.tipoPowerup) == null)
                     return;
 
-                GameObject g = AssetsBundlesManager.instance.ObtenerPrefab(Config.sBundleDinamicas, GameManager.instance.movimientoManos.PrefabParaTipoDePowerup(evento.tipoPowerup).name);
+                GameObject g = AssetsBundlesManager.instance.ObtenerPrefab(AssetsBundlesManager.kNombreBundleDinamicas, GameManager.instance.movimientoManos.PrefabParaTipoDePowerup(evento.tipoPowerup).name);
                 g.transform.position = evento.posicionLanzamiento;
                 g.transform.rotation = Quaternion.identity;
                 ColliderAtaquePowerup ataqueCollider = g.GetComponentInChildren<ColliderAtaquePowerup>();

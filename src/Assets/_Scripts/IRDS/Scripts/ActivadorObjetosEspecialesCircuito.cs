@@ -72,7 +72,7 @@ public class ActivadorObjetosEspecialesCircuito : MonoBehaviour
 
 	public void Activar()
 	{
-		if (this.estado == ActivadorObjetosEspecialesCircuito.Estados.Desactivado && this.ActivadaSiempre != Progreso.PlayerProgreso.EstadoRampasDinamicas.Apagadas)
+		if (this.estado == ActivadorObjetosEspecialesCircuito.Estados.Desactivado && this.ActivadaSiempre != Progreso.PlayerProgreso.EstadoRampasDinamicas.ApagadasSiempre)
 		{
 			this.SubirCircuito();
 		}

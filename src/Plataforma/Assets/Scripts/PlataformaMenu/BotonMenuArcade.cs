@@ -78,7 +78,7 @@ public class BotonMenuArcade : BotonBase
     { 
         if(boton_customizeControl)
         {
-            accionBoton();
+            accionBoton.Invoke();
         }
 
         float t = 0;
@@ -127,7 +127,7 @@ public class BotonMenuArcade : BotonBase
         }
 
         haciendoAnimacionClick = false;
-        if (Config.inputMenu == Config.InputMenu.Raton && !mouseOver)
+        if (Config.inputMenu == Config.InputEnMenu.Puntero && !mouseOver)
             SetFocus(false);
 
         if (coche)
@@ -139,25 +139,25 @@ public class BotonMenuArcade : BotonBase
 
         if (!boton_customizeControl)
         {
-            accionBoton();
+            accionBoton.Invoke();
         }
     }
 
     void OnMouseOver()
     {
-        if (Config.inputMenu == Config.InputMenu.Raton)
+        if (Config.inputMenu == Config.InputEnMenu.Puntero)
             PunteroEncima();
     }
 
     void OnMouseExit()
     {
-        if (Config.inputMenu == Config.InputMenu.Raton)
+        if (Config.inputMenu == Config.InputEnMenu.Puntero)
             PunteroOut();
     }
 
     void OnMouseDown()
     {
-        if (Config.inputMenu == Config.InputMenu.Raton)
+        if (Config.inputMenu == Config.InputEnMenu.Puntero)
             EjecutarAccion();
     }
 

@@ -577,7 +577,7 @@ namespace EVP
       }
       // Air control
 
-      if (GameManager.instance != null && GameManager.instance.estadoActualDelJuego != GameManager.estadosDelJuego.EnMenu)
+      if (GameManager.instance != null && GameManager.instance.estadoActualDelJuego != GameManager.estadosDelJuego.Menu)
       {
         var sqrSpeed = m_rigidbody.velocity.sqrMagnitude;
         var moveDir = m_rigidbody.velocity.normalized;
@@ -1690,7 +1690,7 @@ namespace EVP
 
     void UpdateWheelSleep(WheelData wd)
     {
-      if (GameManager.instance == null || GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnMenu)
+      if (GameManager.instance == null || GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.Menu)
       {
         return;
       }
@@ -1870,9 +1870,9 @@ namespace EVP
     IEnumerator TermninarCarreraFrameSiguiente()
     {
       miColisionesCoche.ResetearPowerupEnMano();
-      miColisionesCoche.DesactivarDerrape();
+      miColisionesCoche.DesactivarDerrape(false);
 
-      if (GameManager.instance.heJugadoConAlguien == true && miColisionesCoche.configKart.soyJugador == true && Config.modoDeJuego != Config.ModosDeJuego.Campania)
+      if (GameManager.instance.heJugadoConAlguien == true && miColisionesCoche.configKart.soyJugador == true && Config.modoDeJuego != Config.ModosDeJuego.carreraOffline)
       {
         if (Config.monetizacion != Config.Monetizacion.ArcadeVR)
         {

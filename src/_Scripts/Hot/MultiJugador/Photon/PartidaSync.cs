@@ -37,7 +37,7 @@ public class PartidaSync : PunBehaviour, IPunObservable
 
 		public DatosOnlineKart(int posicion, int vueltas,
 			int ownerId, int touringkartsId, int idPhoton,
-			int waypointMasCercano, int esDeIA, int campoAuxiliar, int derrape)
+			int waypointMasCercano, int esDeIA, int campoAuxiliar, int derrape = 1000)
 		{
 			this.posicion = posicion;
 			this.vueltaActual = vueltas;
@@ -776,7 +776,7 @@ public class PartidaSync : PunBehaviour, IPunObservable
 			{
 				powerups[i] = (int)Config.powerupsEnCarrera[Config.numeroActualDeCarrera - 1][i];
 			}
-			if (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CarreraEnGrupoOnlineMixto || Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CarreraConAmigosOnline)
+			if (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.EventoOnline || Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CarreraConAmigosOnline)
 			{
 				//aviso para evento de ia visitante a algún cliente online.
 				string nombresIa = "";
@@ -1715,7 +1715,7 @@ public class PartidaSync : PunBehaviour, IPunObservable
 
 	///<summary>Llamada de PUN a través de red para enviar los puntos de un jugador al resto de jugadores.</summary>
 	private const string RPC_InformarDePuntosFinalesTorneo = "EventoInformarDePuntosFinalesTorneo";
-	public void InformarDePuntosFinalesTorneo(string nombre, int puntos, int rank, string bandera, int coche)
+	public void InformarDePuntosFinalesTorneo(string nombre, int puntos, int rank, string bandera, int coche = -1)
 	{
 		PhotonView pv = GetComponent<PhotonView>();
 		pv.RPC(RPC_InformarDePuntosFinalesTorneo, PhotonTargets.All, nombre, puntos, rank, bandera, coche);

@@ -202,8 +202,8 @@ public class ControladorBarraSuperior : ControladorPantallaMenuBase
         {
             txt_Experiencia.text = m_ControladorMenu.infoParaMenu.experienciaActual + "/" + m_ControladorMenu.infoParaMenu.experienciaParaSiguienteNivel + "XP";
             fillBarraExperiencia.fillAmount = (float)m_ControladorMenu.infoParaMenu.experienciaActual / (float)m_ControladorMenu.infoParaMenu.experienciaParaSiguienteNivel;
-            imagenCheckMisionFacil.sprite = m_ControladorMenu.infoParaMenu.estadoMisionFacil != default(ControladorMenu.EstadosMisiones) ? spriteCheckOn : spriteCheckOff;
-            imagenCheckMisionDificl.sprite = m_ControladorMenu.infoParaMenu.estadoMisionDificil != default(ControladorMenu.EstadosMisiones) ? spriteCheckOn : spriteCheckOff;
+            imagenCheckMisionFacil.sprite = m_ControladorMenu.infoParaMenu.estadoMisionFacil != default(Progreso.MisionActual.EstadoMision) ? spriteCheckOn : spriteCheckOff;
+            imagenCheckMisionDificl.sprite = m_ControladorMenu.infoParaMenu.estadoMisionDificil != default(Progreso.MisionActual.EstadoMision) ? spriteCheckOn : spriteCheckOff;
         }
     }
 

@@ -16,7 +16,7 @@ public class SyncEstadoOnlinePowerup : PunBehaviour
 		GameObject cocheQueLoCoge = PartidaSync.instance.DameCochePhotonView( idPhoton ).gameObject;
 		Transform manoArrebata;
 
-		if( (MovimientoManos.ManoQueAgarraPowerup)tipoMano == MovimientoManos.ManoQueAgarraPowerup.dcha){
+		if( (MovimientoManos.ManoQueAgarraPowerup)tipoMano == MovimientoManos.ManoQueAgarraPowerup.derecha){
 			CochePhoton cp = cocheQueLoCoge.GetComponent<CochePhoton>();
             if(!cp || !cp.piloto) return;
 			manoArrebata = cp.piloto.tHuesoManoDcha;

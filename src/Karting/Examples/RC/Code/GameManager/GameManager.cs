@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FN;
 using IRDS.AI;
 using Progreso;
 using TMPro;
@@ -61,11 +60,11 @@ public partial class GameManager : MonoBehaviour
 
     public Transform EncontrarCocheEnPosicion(int pos, bool finalDeCarrera = false)
     {
-        GameObject[] listaCoches = new GameObject[FN.PartidaSync.instance.datosCoches.Keys.Count];
+        GameObject[] listaCoches = new GameObject[PartidaSync.instance.datosCoches.Keys.Count];
 
-        foreach (var key in FN.PartidaSync.instance.datosCoches.Keys)
+        foreach (var key in PartidaSync.instance.datosCoches.Keys)
         {
-            PhotonView piv = FN.PartidaSync.instance.DameCochePhotonView(key);
+            PhotonView piv = PartidaSync.instance.DameCochePhotonView(key);
 
             if (finalDeCarrera)
             {
@@ -77,7 +76,7 @@ public partial class GameManager : MonoBehaviour
                 continue;
             }
 
-            if (FN.PartidaSync.instance.datosCoches[key].posicion == pos && piv != null)
+            if (PartidaSync.instance.datosCoches[key].posicion == pos && piv != null)
                 return piv.transform;
 
 
@@ -88,17 +87,17 @@ public partial class GameManager : MonoBehaviour
 
     public int EncontrarUltimoCocheIA()
     {
-        GameObject[] listaCoches = new GameObject[FN.PartidaSync.instance.datosCoches.Keys.Count];
+        GameObject[] listaCoches = new GameObject[PartidaSync.instance.datosCoches.Keys.Count];
         int maxPos = 0;
         int fID = -1;
 
-        foreach (var key in FN.PartidaSync.instance.datosCoches.Keys)
+        foreach (var key in PartidaSync.instance.datosCoches.Keys)
         {
-            if (FN.PartidaSync.instance.datosCoches[key].esDeIA == 1)
+            if (PartidaSync.instance.datosCoches[key].esDeIA == 1)
             {
-                if (FN.PartidaSync.instance.datosCoches[key].posicion > maxPos)
+                if (PartidaSync.instance.datosCoches[key].posicion > maxPos)
                 {
-                    maxPos = FN.PartidaSync.instance.datosCoches[key].posicion;
+                    maxPos = PartidaSync.instance.datosCoches[key].posicion;
                     fID = key;
                 }
             }
@@ -134,7 +133,9 @@ public partial class GameManager : MonoBehaviour
     {
     }
 
-    public void ForceFeedback(ForceFeedbackCase caso, float valor, float valor2 = -1f)
+    public enum ForceFeedbackCase { angularVelocity, Acelerar, Derrape, Turbo, Cesped, Agua, EfectoPowerup, GolpeFuerte, GolpeLeve, AireTurbo, AireSinTurbo, Chafado, Respawn, Reset, pausa, finalizarCarrera }
+
+    public void ForceFeedback(ForceFeedbackCase caso, float valor = 1f, float valor2 = -1f)
     {
 
 
@@ -325,7 +326,7 @@ public partial class GameManager : MonoBehaviour
             case TipoCamara.detrasConExpansionSinVR:
                 return 1f;
 
-            case TipoCamara.detrasConVR:
+            case TipoCamara.camara3d:
                 return 5f;
 
             case TipoCamara.detrasSinVR:
@@ -435,7 +436,7 @@ public partial class GameManager : MonoBehaviour
     {
         if (Config.powerupsEnCarrera[Config.numeroActualDeCarrera - 1].Length == 9 &&
     Config.carreraConFusiones[Config.numeroActualDeCarrera - 1] == true &&
-    Config.numeroVueltas[Config.numeroActualDeCarrera - 1] == DameNumeroDeVueltasSegunCircuito(Progreso.PlayerProgreso.instance.NumeroDeCircuitoConEsteNombre(Config.circuito[Config.numeroActualDeCarrera - 1]) - 1))
+    Config.numeroVueltas[Config.numeroActualDeCarrera - 1] == SeleccionArcade.DameNumeroDeVueltasSegunCircuito(Progreso.PlayerProgreso.instance.NumeroDeCircuitoConEsteNombre(Config.circuito[Config.numeroActualDeCarrera - 1]) - 1))
 
         {
             return true;
@@ -788,7 +789,7 @@ public partial class GameManager : MonoBehaviour
             }
             else if (cochePhoton.esDeIA)
             {
-                if (Config.modoDeJuego == Config.ModosDeJuego.carreraOnline && (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CarreraConTorneoOnline || Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CarreraConAmigosOnline) || (Config.modoDeJuego == Config.ModosDeJuego.carreraOffline))
+                if (Config.modoDeJuego == Config.ModosDeJuego.carreraOnline && (Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.EventoOnline || Config.modoDeCarreraOnline == Config.TipoDeCarreraOnline.CarreraConAmigosOnline) || (Config.modoDeJuego == Config.ModosDeJuego.carreraOffline))
                 {
                     bool aBuscarNombreEnLista = false;
                     for (int i = 0; i < PlayerProgreso.instance.participantesTorneoIA.Count; i++)
@@ -867,7 +868,7 @@ public partial class GameManager : MonoBehaviour
             ManagerSonidos.instance.reproduceSonidoEnAudioSource(cochePhoton.canalDefault, "VoiceFail" + UnityEngine.Random.Range(1, 3));
         }
 
-        if (PhotonNetwork.isMasterClient && posJugador >= Config.cantidadDeIAs - FN.PartidaSync.instance.Abandonos.Count && podioCor == null)
+        if (PhotonNetwork.isMasterClient && posJugador >= Config.cantidadDeIAs - PartidaSync.instance.Abandonos.Count && podioCor == null)
         {
             if (corBlindajeIrAPodioOnline != null)
                 StopCoroutine(corBlindajeIrAPodioOnline);
@@ -905,13 +906,61 @@ public partial class GameManager : MonoBehaviour
         }
     }
 
+    IEnumerator IrAPodio()
+    {
+        yield return WaitsForCorutines.dameEspera(3.0f);
+
+        PartidaSync.instance.EnviarIrAPodio();
+    }
+
+    // el master avisa de que un coche ha pasado por meta: se rellena su fila de la tabla como en el master
+    public void LlenarInfoEnTablaEnCocheOnline(CochePhoton cochePhoton, bool descalificado, int posicion)
+    {
+        if (cochePhoton.finCarrera)
+            return;
+
+        cochePhoton.descalificado = descalificado;
+        cochePhoton.posicion = posicion;
+        cochePhoton.finCarrera = true;
+
+        IRDSCarControllerAI coche = cochePhoton.GetComponent<IRDSCarControllerAI>();
+        if (coche)
+            coche.racePosition = posicion;
+
+        StartCoroutine(LlenarTablaConRetraso(coche, cochePhoton, posicion - 1));
+    }
+
+    public void EsperarMostrarCarrera()
+    {
+        StartCoroutine(CorEsperarMostrarCarrera());
+    }
+
+    IEnumerator CorEsperarMostrarCarrera()
+    {
+        yield return WaitsForCorutines.dameEspera(1.0f);
+
+        pantallaRanking.canvasPrincipal.SetActive(true);
+        pantallaRanking.canvasFinDeCarrera.SetActive(true);
+        if (Config.juegoSinVR)
+        {
+            pantallaRanking.ActivarRankingNoVR(true);
+        }
+    }
+
+    // resultado de la carrera para el lanzador de recreativas de SynthesisVR
+    void GenerarJsonArcade(int posJugador, string nombre, float tiempo)
+    {
+        string json = "{\"posicion\":" + (posJugador + 1) + ",\"nombre\":\"" + nombre.Replace("\"", "\\\"") + "\",\"tiempo\":" + tiempo.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",\"inicioCarrera\":" + TiempoEpochInicioCarrera + "}";
+        System.IO.File.WriteAllText(Application.persistentDataPath + "/ResultadoArcade.json", json);
+    }
+
     private void LlenarInfoEnTablaAbandonados(CochePhoton cochePhoton)
     {
-        for (int i = 0; i < FN.PartidaSync.instance.Abandonos.Count; i++)
+        for (int i = 0; i < PartidaSync.instance.Abandonos.Count; i++)
         {
-            int posJugador = i + FN.PartidaSync.instance.datosCoches.Count;
+            int posJugador = i + PartidaSync.instance.datosCoches.Count;
 
-            if (FN.PartidaSync.instance.datosCoches.Count > 7)
+            if (PartidaSync.instance.datosCoches.Count > 7)
             {
                 return;
             }
@@ -924,8 +973,8 @@ public partial class GameManager : MonoBehaviour
 
             pantallaPausa.infoJugadores[posJugador].xp.text = "+0";
 
-            pantallaPausa.infoJugadores[posJugador].nombre.text = FN.PartidaSync.instance.Abandonos[i].nombre;
-            int miTipoDeCoche = (int)instance.gestorMejoras.DimeMiEquipo(FN.PartidaSync.instance.Abandonos[i].tipoDeCoche);
+            pantallaPausa.infoJugadores[posJugador].nombre.text = PartidaSync.instance.Abandonos[i].nombre;
+            int miTipoDeCoche = (int)instance.gestorMejoras.DimeMiEquipo(PartidaSync.instance.Abandonos[i].tipoDeCoche);
 
             try
             {
@@ -939,7 +988,7 @@ public partial class GameManager : MonoBehaviour
 
             pantallaPausa.infoJugadores[posJugador].nombre.transform.parent.gameObject.SetActive(true);
 
-            Sprite banderaj = Resources.Load<Sprite>("Flags320/" + FN.PartidaSync.instance.Abandonos[i].bandera);
+            Sprite banderaj = Resources.Load<Sprite>("Flags320/" + PartidaSync.instance.Abandonos[i].bandera);
 
             pantallaPausa.infoJugadores[posJugador].bandera.sprite = banderaj;
 

@@ -106,7 +106,7 @@ public class PlayerSteamSimulado : PlayerGenerico
         AccionesJugador.instance.agarrarPwUpConManoDcha = Input.GetKey(KeyCode.KeypadEnter);
         AccionesJugador.instance.lanzarPowerup = Input.GetKeyUp(KeyCode.KeypadEnter);
         AccionesJugador.instance.dispararPowerup = Input.GetKeyDown(KeyCode.KeypadEnter);
-        if (GameManager.instance.movimientoManos.manoQueEstaAgarrandoPowerup == MovimientoManos.TipoMano.NADIE)
+        if (GameManager.instance.movimientoManos.manoQueEstaAgarrandoPowerup == MovimientoManos.ManoQueAgarraPowerup.ninguna)
         {
             AccionesJugador.instance.lanzarPowerup = false;
         }

@@ -200,7 +200,7 @@ public class ManagerTutorial : MonoBehaviour
         {
             botonTouch.SetActive(true);
         }
-        else if(Config.configInput == Config.ConfigsInput.Teclado)
+        else if(Config.configInput == Config.ConfigsInput.teclado)
         {
             botonEnter.SetActive(true);
             botonVCambioCamara.SetActive(true);

@@ -311,7 +311,7 @@ public class ControladorMensajePopUp : MonoBehaviour
                         textoMensaje.text = LanguageManager.instance.DameTexto("#Derrapabienduranteuntiempoparaqueteaparezcaelderrapemaximo", textoMensaje, false, true);
                     }
                     string textoAux = "";
-                    if (Config.configInput == Config.ConfigsInput.Teclado || Config.configInput == Config.ConfigsInput.SensorTeclado)
+                    if (Config.configInput == Config.ConfigsInput.teclado || Config.configInput == Config.ConfigsInput.SensorTeclado)
                     {
                         textoAux = LanguageManager.instance.DameTexto("#TutorialDerrapeBoton", textoMensaje, false, true);
                         textoAux = textoAux.Replace("X", "Ctrl");
@@ -385,7 +385,7 @@ public class ControladorMensajePopUp : MonoBehaviour
                 spriteChicaDrift.SetActive(true);
                 string textoTutorialBase = LanguageManager.instance.DameTexto("#TutorialDerrapeBase", textoMensaje, false, true) + "\n\n";
                 string textoTutorialExtra = "";
-                if (Config.configInput == Config.ConfigsInput.Teclado || Config.configInput == Config.ConfigsInput.SensorTeclado)
+                if (Config.configInput == Config.ConfigsInput.teclado || Config.configInput == Config.ConfigsInput.SensorTeclado)
                 {
                     textoTutorialExtra = LanguageManager.instance.DameTexto("#TutorialDerrapeBoton", textoMensaje, false, true);
                     textoTutorialExtra = textoTutorialExtra.Replace("X", "Ctrl");
@@ -455,7 +455,7 @@ public class ControladorMensajePopUp : MonoBehaviour
                         textoTutoMano.text = LanguageManager.instance.DameTexto("#TutoLevantarManoNoVRMando", textoTutoMano, false, true);
                         objetoTutorialLevantarManoNoVR.SetActive(true);
                     }
-                    else if (Config.configInput == Config.ConfigsInput.Teclado)
+                    else if (Config.configInput == Config.ConfigsInput.teclado)
                     {
                         textoTutoMano.text = LanguageManager.instance.DameTexto("#TutoLevantarManoNoVRTeclado", textoTutoMano, false, true);
                         objetoTutorialLevantarManoNoVR.SetActive(true);
@@ -807,7 +807,7 @@ public class ControladorMensajePopUp : MonoBehaviour
     /// <param name="numVictorias"></param>
     /// <param name="mensajeConsegido"></param>
     /// <param name="code"></param>
-    public void SetMensajePopUpDemo(bool inicio, int numVictorias, bool mensajeConsegido, string code = null)
+    public void SetMensajePopUpDemo(bool inicio, int numVictorias = 0, bool mensajeConsegido = false, string code = null)
     {
         if (Config.monetizacion == Config.Monetizacion.Demo || Config.monetizacion == Config.Monetizacion.Premium)
         {
@@ -1342,7 +1342,7 @@ public class ControladorMensajePopUp : MonoBehaviour
        
 
         PhotonNetwork.AplicarVersionPUN(2);
-        float dificultad = 15f;
+        int dificultad = 15;
         Config.dificultadIA = dificultad;
         for (int i = 0; i < 4; i++)
         {

@@ -579,7 +579,7 @@ public class AnimacionesPiloto : Photon.PunBehaviour
         EnVolante();
     }
 
-    public void OnAnimacionCogerSuelo(bool Derecha, bool on, bool autoApagar = false)
+    public void OnAnimacionCogerSuelo(bool Derecha, bool on = false, bool autoApagar = false)
     {
         if (CogerSueloBoolDer == on && Derecha || CogerSueloBoolIzq == on && !Derecha)
             return;

@@ -203,7 +203,7 @@ public class ControladorMenuProgresoOffline : ControladorPantallaMenuBase
             Progreso.PlayerProgreso playerProgreso = Progreso.PlayerProgreso.instance;
             Config.porcentajeMejoraDeCochePlayer = playerProgreso.NivelDelCoche(playerProgreso.NumeroDeCocheConEsteNombre(((Coches)PersistentDataManager.GetInt("CochePersonal", 0)).ToString()));
 
-            Config.numeroVueltas[0] = GameManager.DameNumeroDeVueltasSegunCircuito(indexCircuitoActual);
+            Config.numeroVueltas[0] = SeleccionArcade.DameNumeroDeVueltasSegunCircuito(indexCircuitoActual);
 
             PersistentDataManager.SetInt("UltimoModoJugado", 0);
 
@@ -772,7 +772,7 @@ public class ControladorMenuProgresoOffline : ControladorPantallaMenuBase
 
 
         Progreso.PlayerProgreso.instance.dificultadActual = dificultad + 1;
-        Config.numeroVueltas[0] = GameManager.DameNumeroDeVueltasSegunCircuito(indexCircuitoActual);
+        Config.numeroVueltas[0] = SeleccionArcade.DameNumeroDeVueltasSegunCircuito(indexCircuitoActual);
 
         PersistentDataManager.SetFloat("valorInicialDificultad", Config.dificultadIA);
         

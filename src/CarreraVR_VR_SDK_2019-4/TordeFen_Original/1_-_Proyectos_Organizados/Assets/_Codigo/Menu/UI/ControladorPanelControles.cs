@@ -93,7 +93,7 @@ public class ControladorPanelControles : MonoBehaviour
                     panelWMR_only.SetActive(true);
                 }
 
-                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.Vive)
+                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.vive)
                 {
                     panelVive_Only.SetActive(true);
                 }
@@ -123,7 +123,7 @@ public class ControladorPanelControles : MonoBehaviour
                     panelWMR_Teclado.SetActive(true);
                 }
 
-                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.Vive)
+                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.vive)
                 {
                     panelVive_teclado.SetActive(true);
                 }
@@ -158,7 +158,7 @@ public class ControladorPanelControles : MonoBehaviour
                     panelWMR_volante.SetActive(true);
                 }
 
-                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.Vive)
+                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.vive)
                 {
                     panelVive_volante.SetActive(true);
                 }
@@ -193,7 +193,7 @@ public class ControladorPanelControles : MonoBehaviour
                     panelWMR_rudder.SetActive(true);
                 }
 
-                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.Vive)
+                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.vive)
                 {
                     panelVive_rudder.SetActive(true);
                 }
@@ -275,7 +275,7 @@ public class ControladorPanelControles : MonoBehaviour
                     botones_panel.enabled = true;
                 }
 
-                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.Vive)
+                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.vive)
                 {
                     botones_panel = panelVive_teclado.GetComponent<PantallaBotones>();
 
@@ -327,7 +327,7 @@ public class ControladorPanelControles : MonoBehaviour
                     botones_panel.enabled = true;
                 }
 
-                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.Vive)
+                else if (InputManager.instance.dispositivo.tipoDeSensor == InputManager.TipoSensores.vive)
                 {
                     botones_panel = panelVive_volante.GetComponent<PantallaBotones>();
 

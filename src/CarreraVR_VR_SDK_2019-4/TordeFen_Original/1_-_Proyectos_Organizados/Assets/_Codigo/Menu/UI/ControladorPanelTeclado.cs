@@ -4,8 +4,6 @@ using TMPro;
 using UnityEngine.Events;
 using Progreso;
 
-public class BoolEvent : UnityEvent<bool> { }
-
 public class ControladorPanelTeclado : MonoBehaviour
 {
     string texto="";

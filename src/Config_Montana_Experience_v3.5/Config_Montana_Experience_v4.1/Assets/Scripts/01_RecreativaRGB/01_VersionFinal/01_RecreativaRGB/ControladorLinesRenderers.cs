@@ -17,7 +17,7 @@ public class ControladorLinesRenderers : MonoBehaviour
 
         if (GameManager.instance)
         {
-            if (GameManager.instance.estadoActualDelJuego != GameManager.estadosDelJuego.Inicio)
+            if (GameManager.instance.estadoActualDelJuego != GameManager.estadosDelJuego.Menu)
             {
                 if (soyDeRecreativa)
                 {
@@ -31,7 +31,7 @@ public class ControladorLinesRenderers : MonoBehaviour
     {
         if (GameManager.instance)
         {
-            if (GameManager.instance.estadoActualDelJuego != GameManager.estadosDelJuego.Inicio)
+            if (GameManager.instance.estadoActualDelJuego != GameManager.estadosDelJuego.Menu)
             {
                 if (soyDeRecreativa)
                 {
