@@ -435,7 +435,7 @@ public class ControladorTablaLeaderboards : MonoBehaviour
 
     private void OnRecordSubido(object sender, int miScoreRecibido, string tabla)
     {
-        LogrosRecords.instance.ObtenerResultadosAlrededorMioConTop(tabla, numRanksPuntosPantalla, false);
+        LogrosRecords.instance.ObtenerResultadosAlrededorMioConTop(tabla, numRanksPuntosPantalla, true);
     }
 
     private bool ValidarListaResultados(List<LogrosRecords.Resultado> resultados)

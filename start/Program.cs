@@ -15,7 +15,7 @@ static class Program
     static readonly string[] ObjetosEscena =
     {
         "ManagerCalidad", "LoadingCamera", "Progreso.DataController", "InputManager", "ManagerSonidos",
-        "AssetsBundlesManager", "GameManager", "ControladorSofaPc",
+        "AssetsBundlesManager", "IGSteamManager", "Progreso.PlayerProgreso", "GameManager", "ControladorSofaPc",
     };
 
     const int FramesPorLinea = 50;
@@ -30,7 +30,8 @@ static class Program
             if (tipo == null) { Console.WriteLine("[Start] " + nombre + " is not in the build"); continue; }
             Engine.CreateSceneObject(tipo.Name, tipo);
         }
-        Correr(FramesPorLinea * 3);
+        ObjetosConNombre();
+        Correr(FramesPorLinea * 4); // the scene's own start-up: its fade-in and first device check take about three seconds
         string linea;
         while (!Engine.QuitRequested && (linea = Console.ReadLine()) != null)
         {
@@ -43,6 +44,39 @@ static class Program
             Correr(FramesPorLinea);
         }
         return 0;
+    }
+
+    // What the scene file holds besides the scripts: the objects the code finds by name or path, and the panels it keeps hidden until it shows them.
+    static void ObjetosConNombre()
+    {
+        var camara = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener)) { tag = "MainCamera" };
+        camara.transform.SetParent(Ruta(null, "EscenaSofa/CamaraSofa"), false);
+        Ruta(null, "EscenaSofa/Pilotos");
+        var gm = UnityEngine.Object.FindObjectOfType<GameManager>().transform;
+        foreach (var ruta in new[] { "helper-conduccion", "helper-rebufo", "helper-volantedios", "helper-offsetindicador", "helper-offsetVolanteDiosEnPuntoAnclajeKart", "puntoCamaraiRDS-Maxi", "puntoCamaraiRDS-Normal", "offset-ik-manovolante-izda", "offset-ik-manovolante-dcha" })
+            Ruta(gm, "offsets/" + ruta);
+        var sofa = UnityEngine.Object.FindObjectOfType<ControladorSofaPc>();
+        sofa.name = "ControladorSofa"; // the name PanelesVolanteSofa finds it by
+        sofa.controlesJugadorSofa = null; // added by the code for a VR headset, empty in the scene
+        foreach (var panel in new[] { sofa.canvasSeleccionJoystick, sofa.canvasSeleccionRotacion, sofa.panelesVolante, sofa.mensajeAlertaMandos, sofa.mensajeMailNoVR, sofa.mensajeMailVR, sofa.panelArcade, sofa.escenaTracker })
+            panel.SetActive(false);
+        foreach (var mensaje in new[] { sofa.mensajeMailNoVR, sofa.mensajeMailVR })
+        {
+            Ruta(mensaje.transform, "Pedir");
+            Ruta(mensaje.transform, "Enviado").gameObject.SetActive(false);
+        }
+    }
+
+    // Finds the path under the parent (or from the scene root), creating the blank objects it lacks.
+    static Transform Ruta(Transform padre, string ruta)
+    {
+        foreach (var nombre in ruta.Split('/'))
+        {
+            var hijo = padre ? padre.Find(nombre) : GameObject.Find("/" + nombre)?.transform;
+            if (!hijo) { hijo = new GameObject(nombre).transform; hijo.SetParent(padre, false); }
+            padre = hijo;
+        }
+        return padre;
     }
 
     static void Correr(int frames)

@@ -40,6 +40,7 @@ namespace Steamworks
             Shutdown();
             SteamDispatch.ForgetRegistrations();
             SteamUserStats.ResetState();
+            SteamFriends.LocalName = "Player";
         }
 
         internal static void Check()

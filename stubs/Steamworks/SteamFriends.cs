@@ -16,7 +16,7 @@ namespace Steamworks
 
     public static class SteamFriends
     {
-        internal const string LocalName = "Player";
+        internal static string LocalName = "Player";
 
         public static string GetPersonaName()
         {
@@ -63,5 +63,14 @@ namespace Steamworks
             SteamAPI.Check();
             return false;
         }
+    }
+}
+
+namespace StandIn
+{
+    // The stand-in's control of the signed-in Steam user: the persona name the client reports ("Player" again after Engine.Reset).
+    public static class Steam
+    {
+        public static void SetPersonaName(string name) { _ = Steamworks.SteamAPI.GameID; Steamworks.SteamFriends.LocalName = name; }
     }
 }

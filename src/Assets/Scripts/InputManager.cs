@@ -11,7 +11,7 @@ public class InputManager : MonoBehaviour
 
 	void Awake()
 	{
-		if(GameManager.instance != null && GameManager.instance != this) 
+		if(instance != null && instance != this) 
 		{
 			Destroy(gameObject);
 			return;

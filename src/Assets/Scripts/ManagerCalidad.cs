@@ -43,5 +43,6 @@ public class ManagerCalidad : MonoBehaviour
         retrovisoresBuenos = calidadActual >= Calidades.alta;
         niebla = calidadActual >= Calidades.alta;
         particulasBuff = calidadActual >= Calidades.media;
+        PersistentDataManager.SetInt("valorInicialCalidades", (int)calidadActual);
     }
 }

@@ -32,7 +32,7 @@ namespace StandIn
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
-                    if (f.GetCustomAttribute<HideInInspector>() != null || f.GetValue(owner) != null) continue;
+                    if (f.GetCustomAttribute<HideInInspector>() != null && typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || f.GetValue(owner) != null) continue; // hidden values are still serialized
                     var value = Placeholder(f.FieldType, f.Name, holder, depth);
                     if (value != null) f.SetValue(owner, value);
                 }

@@ -67,8 +67,9 @@ namespace StandIn
                 // 6) coroutines, 7) Invoke timers
                 ResumeCoroutines(WaitKind.Frame);
                 RunInvokes();
-                // 8) LateUpdate, 9) end-of-frame coroutines
+                // 8) LateUpdate, OnGUI (its layout event), 9) end-of-frame coroutines
                 RunMessage("LateUpdate");
+                RunMessage("OnGUI");
                 ResumeCoroutines(WaitKind.EndOfFrame);
                 // 10) destruction, scene loads
                 RunPendingDestroys();

@@ -108,7 +108,7 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneAt(int index) => new Scene(loaded[index].handle);
         public static Scene GetSceneByName(string name)
         {
-            foreach (var s in loaded) if (s.name == name || "Assets/Scenes/" + s.name + ".unity" == name) return new Scene(s.handle);
+            foreach (var s in loaded) if (string.Equals(s.name, name, StringComparison.OrdinalIgnoreCase) || "Assets/Scenes/" + s.name + ".unity" == name) return new Scene(s.handle); // names compare ignoring case, as in Unity
             return default;
         }
         public static Scene GetSceneByBuildIndex(int buildIndex)

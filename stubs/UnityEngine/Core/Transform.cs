@@ -164,6 +164,7 @@ namespace UnityEngine
         public Transform Find(string n)
         {
             if (n == null) return null;
+            if (n.StartsWith("/")) { var raiz = GameObject.Find(n); return raiz != null ? raiz.transform : null; } // an absolute path searches from the scene roots, as GameObject.Find
             var t = this;
             foreach (var part in n.Split('/'))
             {

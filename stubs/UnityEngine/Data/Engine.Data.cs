@@ -27,6 +27,8 @@ namespace StandIn
         public static void SetTouches(params Touch[] touches) => Input.SetTouches(touches);
         public static void SetAcceleration(Vector3 acceleration) => Input.acceleration = acceleration;
         public static void ReloadPlayerPrefs() => PlayerPrefs.Drop();
+        // Art under a Resources folder of the project (not shipped here): Resources.Load(path) answers this asset.
+        public static void AddResource(string path, UnityEngine.Object asset) => Resources.Add(path, asset);
 
         // An operation that becomes done at the end of the current (or next) frame.
         internal static void FinishAtEndOfFrame(AsyncOperation op) => dataOpsToFinish.Add(op);

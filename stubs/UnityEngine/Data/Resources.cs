@@ -51,6 +51,7 @@ namespace UnityEngine
             string file = type.IsAssignableFrom(typeof(TextAsset)) ? DataFile(path) : null;
             var key = (path, file != null ? typeof(TextAsset) : type);
             if (cache.TryGetValue(key, out Object found) && found != null) return found;
+            if (type == typeof(Object)) foreach (var kv in cache) if (kv.Key.Item1 == path && kv.Value != null && !(kv.Value is Component)) return kv.Value; // the asset already at the path, whatever its type
             Object asset = file != null ? new TextAsset(File.ReadAllBytes(file), LastSegment(path))
                 : AssetPlaceholder.Create(type, LastSegment(path), () => Prefab(path));
             if (asset != null) cache[key] = asset;
@@ -115,6 +116,9 @@ namespace UnityEngine
         internal static string LastSegment(string path) => path.Replace('\\', '/').TrimEnd('/').Split('/').Last();
 
         internal static void ResetState() { cache.Clear(); prefabs.Clear(); }
+
+        // An asset the project holds at path (art is not shipped, so the host hands it in): loaded untyped or by its type.
+        internal static void Add(string path, Object asset) { cache[(path, typeof(Object))] = asset; cache[(path, asset.GetType())] = asset; }
     }
 
     // Blank stand-ins for assets whose art is not shipped.

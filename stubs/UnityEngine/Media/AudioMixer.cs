@@ -73,3 +73,15 @@ namespace UnityEngine.Audio
         }
     }
 }
+
+namespace StandIn
+{
+    public static partial class Engine
+    {
+        // The groups a mixer asset holds (made in Unity's editor): the host declares them by name, under Master.
+        public static void AddMixerGroups(UnityEngine.Audio.AudioMixer mixer, params string[] names)
+        {
+            foreach (var n in names) mixer.AddGroup(n);
+        }
+    }
+}

@@ -11,7 +11,7 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] private bool m_IsOn;
-        [SerializeField] private ToggleGroup m_Group;
+        [SerializeField, HideInInspector] private ToggleGroup m_Group; // a scene's toggle is in no group unless one is set: the placeholder filler leaves it empty
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn { get => m_IsOn; set => Set(value, true); }

@@ -157,6 +157,7 @@ namespace Progreso
             {
                 PersistentDataManager.SetString("_particulasDerrapesDesbloqueados", separadoPorComas(PlayerProgreso.instance.particulasDerrapesDesbloqueados));
             }
+            PlayerProgreso.instance.LlamarAGuardarBackupEnUnTiempo();
         }     
 
         private MisionActual CreaPrimeraMision(string strMisionFacilODificil)

@@ -75,6 +75,7 @@ public class IosSocialManager : LogrosRecords
         if (Social.localUser.authenticated)
         {
             Debug.Log("SI");
+            tabla = ConvertirNombreEscenaANombreCircuito(tabla);
             Social.ReportScore(record, tabla, (bool ok) => {
             });
         }

@@ -157,7 +157,7 @@ public class ManagerPantallaConfig : ManagerPantallaBase
 	{
 		ActualizarNivelesDeSonido();
 
-		int calidad = PersistentDataManager.GetInt("Calidad", 1);
+		int calidad = PersistentDataManager.GetInt("valorInicialCalidades", 1);
 		calidadActual = (Calidad)calidad;
 
 

@@ -1,0 +1,72 @@
+using StandIn;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J5: pop-up messages in the current language and what their buttons do.
+    public class I6_J05_PopUpTests : I6_PruebaMenu
+    {
+        [Fact]
+        public void PopUp_salir_pregunta_en_el_idioma_actual_y_su_boton_cierra_el_juego()
+        {
+            PersistentDataManager.SetString("Language", "English");
+            I6_Menu.Persistentes();
+            I6_Menu.Objeto<LoadingCamera>();
+            var menu = I6_Menu.MenuPlano();
+            menu.MostrarPopUp(ControladorMensajePopUp.TiposMensaje.Salir);
+            var popUp = menu.mensajePopUp.transform;
+            Assert.True(popUp.gameObject.activeSelf);
+            Assert.Equal("Desea Salir", popUp.Find("Fondo/FondoBlanco/Txt_WarningPlayer").GetComponent<TextMeshProUGUI>().text);
+            Assert.True(popUp.Find("BotonesSalir").gameObject.activeSelf);
+            Assert.False(popUp.Find("BotonesStandard").gameObject.activeSelf);
+            Assert.False(Engine.QuitRequested);
+            menu.mensajePopUp.AccionBotonSalir();
+            Engine.RunSeconds(3);
+            Assert.True(Engine.QuitRequested);
+        }
+
+        [Fact]
+        public void Comprar_un_circuito_que_cuesta_mas_que_las_monedas_abre_el_panel_sin_dinero()
+        {
+            I6_Menu.Persistentes();
+            var ui = I6_Menu.MenuCursores();
+            ui.botonCerrarNoMoney = I6_Menu.BotonCursor("CerrarNoMoney", ui.transform);
+            var offline = (ManagerPantallaProgresoOffline)ui.pantallaProgresoOffline;
+            var ficha = ScriptableObject.CreateInstance<FichaCircuito>();
+            ficha.nombreDeMiEscena = "05_Catalunya_MD";
+            offline.circuitos = new[] { ficha };
+            Engine.RunSeconds(1);
+            var progreso = Progreso.PlayerProgreso.instance;
+            progreso.monedas = 100;
+            var antes = ui.controladorCursores.botonAcual;
+            offline.ComprarCircuito();
+            Assert.True(ui.popUpNotienesDinero.activeSelf);
+            Assert.Same(ui.botonCerrarNoMoney, ui.controladorCursores.botonAcual);
+            Assert.Equal(100, progreso.monedas);
+            Assert.DoesNotContain(2, progreso.circuitosDesbloqueados);
+            ui.CerrarPopUpNoTienesDinero();
+            Assert.False(ui.popUpNotienesDinero.activeSelf);
+            Assert.Same(antes, ui.controladorCursores.botonAcual);
+        }
+
+        [Fact]
+        public void PopUp_de_experiencia_compone_el_texto_con_los_puntos_y_cerrar_lo_oculta()
+        {
+            I6_Menu.Persistentes();
+            I6_Menu.Objeto<LoadingCamera>();
+            var menu = I6_Menu.MenuPlano();
+            Progreso.PlayerProgreso.instance.puntosXp = 120;
+            int necesarios = menu.infoParaMenu.experienciaParaSiguienteNivel;
+            menu.MostrarPopUp(ControladorMensajePopUp.TiposMensaje.MasExperiencia);
+            var texto = menu.mensajePopUp.transform.Find("Fondo/FondoBlanco/Txt_WarningPlayer").GetComponent<TextMeshProUGUI>().text;
+            Assert.Equal("Ayuda XP XP needed: " + necesarios + ", you have 120.", texto);
+            Assert.True(menu.mensajePopUp.transform.Find("BotonesStandard").gameObject.activeSelf);
+            menu.mensajePopUp.Cerrar();
+            Engine.RunSeconds(1);
+            Assert.False(menu.mensajePopUp.gameObject.activeSelf);
+            Assert.False(menu.mensajePopUp.transform.Find("BotonesStandard").gameObject.activeSelf);
+        }
+    }
+}

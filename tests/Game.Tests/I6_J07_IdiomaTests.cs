@@ -1,0 +1,66 @@
+using StandIn;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J7: texts in the saved language; changing language saves it and every translated text follows.
+    public class I6_J07_IdiomaTests : I6_PruebaMenu
+    {
+        [Fact]
+        public void CambiarIdioma_en_opciones_pasa_al_siguiente_lo_guarda_y_traduce_los_textos()
+        {
+            PersistentDataManager.SetString("Language", "English");
+            I6_Menu.Persistentes();
+            var ui = I6_Menu.MenuCursores();
+            var config = (ManagerPantallaConfig)ui.pantallaConfig;
+            Poner(config, "botonIdiomas", I6_Menu.BotonCursor("Idiomas", config.transform));
+            var go = new GameObject("Si");
+            go.SetActive(false);
+            go.transform.SetParent(config.transform, false);
+            go.AddComponent<TextMeshProUGUI>().text = "#yes";
+            go.AddComponent<TraducirEsteTexto>();
+            go.SetActive(true);
+            Engine.RunSeconds(1);
+            ui.IrConfig();
+            Engine.Step();
+            Assert.Equal("Yes", go.GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("English", config.textoIdioma.text);
+
+            config.CambiarIdioma();
+            Engine.Step();
+            Assert.Equal("Spanish", LanguageManager.instance.idiomaActual);
+            Assert.Equal("Spanish", PersistentDataManager.GetString("Language", ""));
+            Assert.Equal("Sí", go.GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Español", config.textoIdioma.text);
+        }
+
+        [Fact]
+        public void Idioma_desconocido_pasa_a_ingles_y_el_ciclo_carga_cada_fichero_y_vuelve_al_primero()
+        {
+            PersistentDataManager.SetString("Language", "Klingon");
+            var idioma = LanguageManager.instance;
+            Assert.Equal("English", idioma.idiomaActual);
+            Assert.Equal("English", PersistentDataManager.GetString("Language", ""));
+            Assert.Equal("#NoExiste", idioma.DameTexto("#NoExiste"));
+            var vistos = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < 11; i++)
+            {
+                Assert.NotEqual("#yes", idioma.DameTexto("#yes"));
+                Assert.NotEqual("#XPNecesaria", idioma.DameTexto("#XPNecesaria"));
+                vistos.Add(idioma.DameTexto(idioma.idiomaActual));
+                idioma.CambiarIdioma();
+            }
+            Assert.Equal("English", idioma.idiomaActual);
+            Assert.Equal(11, new System.Collections.Generic.HashSet<string>(vistos).Count);
+            Assert.Equal("はい", DameEn(idioma, "Japanese", "#yes"));
+        }
+
+        static string DameEn(LanguageManager idioma, string lengua, string clave)
+        {
+            while (idioma.idiomaActual != lengua) idioma.CambiarIdioma();
+            return idioma.DameTexto(clave);
+        }
+    }
+}
