@@ -93,7 +93,7 @@ namespace StandIn
             if (InFrame) throw new InvalidOperationException("Engine.Reset called from inside a frame.");
             foreach (var go in Objects.ToArray())
                 if (!go.destroyed && !go.assetRoot && go.transform.parent == null) DestroyNow(go);
-            Objects.RemoveAll(g => g.destroyed);
+            Objects.RemoveAll(g => g.destroyed || !g.InScene);   // assets stay usable by whoever holds them, but the frame loop no longer walks them
             coroutines.Clear();
             invokes.Clear();
             pendingDestroys.Clear();
