@@ -120,22 +120,11 @@ namespace Game.Tests
         }
     }
 
-    // Puts back Config's statics, the forced enemy and the singletons the I10 tests change.
+    // Puts back the singletons the I10 tests change.
     public abstract class I10_Prueba : PruebaMotor, System.IDisposable
     {
-        readonly System.Collections.Generic.Dictionary<System.Reflection.FieldInfo, object> config = new System.Collections.Generic.Dictionary<System.Reflection.FieldInfo, object>();
-        readonly TrampasPistas.Especiales forzado = Debugs.kForzarEnemigo;
-
-        protected I10_Prueba()
-        {
-            foreach (var f in typeof(Config).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
-                if (!f.IsLiteral && !f.IsInitOnly) config[f] = f.GetValue(null) is System.Array a ? a.Clone() : f.GetValue(null);
-        }
-
         void System.IDisposable.Dispose()
         {
-            foreach (var kv in config) kv.Key.SetValue(null, kv.Value);
-            Debugs.kForzarEnemigo = forzado;
             PhotonNetwork.offlineMode = false;
             Dispose();
             GameManager.instance = null;

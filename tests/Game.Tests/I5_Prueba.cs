@@ -6,23 +6,12 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // Base of the I5 tests: puts back the static settings (Config, Debugs, their arrays' contents too) that the start-up code changes.
-    public abstract class I5_Prueba : PruebaMotor, IDisposable
+    // Base of the I5 tests: no platform manager left from an earlier test; what the run prints; scene objects.
+    public abstract class I5_Prueba : PruebaMotor
     {
-        readonly List<(FieldInfo campo, object valor)> estaticos = new List<(FieldInfo, object)>();
-
         protected I5_Prueba()
         {
-            foreach (var t in new[] { typeof(Config), typeof(Debugs) })
-                foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!f.IsLiteral && !f.IsInitOnly) estaticos.Add((f, f.GetValue(null) is Array a ? a.Clone() : f.GetValue(null)));
             LogrosRecords.instance = null; // a platform manager of an earlier test is gone with its scene
-        }
-
-        void IDisposable.Dispose()
-        {
-            foreach (var (campo, valor) in estaticos) campo.SetValue(null, valor is Array a ? a.Clone() : valor);
-            Dispose();
         }
 
         // What the run prints to the console while the action runs.

@@ -6,21 +6,16 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // Menu tests: the game's static settings (Config) and the language singleton come back as they were after each test.
+    // Menu tests: the language singleton comes back as it was after each test.
     public abstract class I6_PruebaMenu : PruebaMotor, IDisposable
     {
-        readonly object[] config;
-        static readonly FieldInfo[] camposConfig = Array.FindAll(typeof(Config).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static), f => !f.IsLiteral && !f.IsInitOnly);
-
         protected I6_PruebaMenu()
         {
-            config = Array.ConvertAll(camposConfig, f => f.GetValue(null) is Array a ? a.Clone() : f.GetValue(null));
             I6_Menu.IdiomaNuevo();
         }
 
         void IDisposable.Dispose()
         {
-            for (int i = 0; i < camposConfig.Length; i++) camposConfig[i].SetValue(null, config[i] is Array a ? a.Clone() : config[i]);
             I6_Menu.IdiomaNuevo();
             Dispose();
         }

@@ -9,25 +9,9 @@ using UnityEngine.UI;
 
 namespace Game.Tests
 {
-    // The saved progress as the first scene brings it up (DataController, PlayerProgreso loaded from PlayerPrefs);
-    // the static settings (Config, Debugs) come back as they were after each test.
-    public abstract class I7_PruebaProgreso : PruebaMotor, IDisposable
+    // The saved progress as the first scene brings it up (DataController, PlayerProgreso loaded from PlayerPrefs).
+    public abstract class I7_PruebaProgreso : PruebaMotor
     {
-        readonly List<(FieldInfo campo, object valor)> estaticos = new List<(FieldInfo, object)>();
-
-        protected I7_PruebaProgreso()
-        {
-            foreach (var t in new[] { typeof(Config), typeof(Debugs) })
-                foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!f.IsLiteral && !f.IsInitOnly) estaticos.Add((f, f.GetValue(null)));
-        }
-
-        void IDisposable.Dispose()
-        {
-            Dispose();
-            foreach (var (campo, valor) in estaticos) campo.SetValue(null, valor);
-        }
-
         protected static PlayerProgreso ArrancarProgreso()
         {
             Engine.CreateSceneObject("DataController", typeof(DataController));

@@ -7,20 +7,9 @@ using UnityEngine.UI;
 
 namespace Game.Tests
 {
-    // Issue 8 tests: the race's persistent managers as the first scene holds them, and Config's statics put back after each test.
+    // Issue 8 tests: the race's persistent managers as the first scene holds them, and the race's static state put back after each test.
     public abstract class I8_Prueba : PruebaMotor, IDisposable
     {
-        readonly Dictionary<FieldInfo, object> configAntes = new Dictionary<FieldInfo, object>();
-
-        protected I8_Prueba()
-        {
-            foreach (var f in typeof(Config).GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
-                if (!f.IsLiteral && !f.IsInitOnly) configAntes[f] = Copia(f.GetValue(null));
-        }
-
-        static object Copia(object v) => v is Array a ? CopiaArray(a) : v;
-        static Array CopiaArray(Array a) { var c = (Array)a.Clone(); for (int i = 0; i < c.Length; i++) if (c.GetValue(i) is Array h) c.SetValue(h.Clone(), i); return c; }
-
         public new void Dispose()
         {
             base.Dispose();
@@ -30,7 +19,6 @@ namespace Game.Tests
             typeof(GameManager).GetField("OnCambioDeEstado", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
             IRDS.Game.IRDSStatistics.SetCanRace(false);
             IRDS.Game.IRDSStatistics.SetCurrentCar(null);
-            foreach (var kv in configAntes) kv.Key.SetValue(null, Copia(kv.Value));
         }
 
         // The persistent managers of the first scene (what the start creates), run until they are up.
