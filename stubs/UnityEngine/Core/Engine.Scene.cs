@@ -55,7 +55,9 @@ namespace StandIn
                 return null;
             }
             if (depth >= PlaceholderDepth || type.IsAbstract && typeof(Component).IsAssignableFrom(type) && type != typeof(Transform)) return null;
-            bool deJuego = typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Engine).Assembly;
+            // Scripts (the game's and the outside products') versus the engine's own components.
+            bool deJuego = typeof(Component).IsAssignableFrom(type) && (type.Assembly != typeof(Engine).Assembly
+                || !(type.Namespace ?? "").StartsWith("UnityEngine") && !(type.Namespace ?? "").StartsWith("TMPro"));
             if (deJuego)
             {
                 var live = UnityEngine.Object.FindObjectOfType(type);
@@ -63,7 +65,7 @@ namespace StandIn
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                // A game script the scene doesn't hold is referenced as a prefab: a blank asset that runs no messages.
+                // A script the scene doesn't hold is referenced as a prefab: a blank asset that runs no messages.
                 var child = deJuego ? GameObject.CreateAsset(name) : type == typeof(RectTransform) ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
                 if (holder != null && !deJuego) child.transform.SetParent(holder.transform, false);
                 if (type == typeof(GameObject)) return child;
