@@ -15,15 +15,7 @@ namespace Game.Tests
             var acciones = Crear<AccionesJugador>();
             var im = Crear<InputManager>();
             im.dispositivo.jugandoConInput = Config.configInput;
-            var go = new GameObject("[CameraRig]");
-            go.SetActive(false);
-            var p = go.AddComponent<PlayerSteamVR>();
-            var cabeza = new GameObject("Camera (head)");
-            cabeza.transform.SetParent(go.transform);
-            cabeza.AddComponent<Camera>();
-            cabeza.AddComponent<FlareLayer>();
-            p.tCabeza = cabeza.transform;
-            go.SetActive(true);
+            I11_Prueba.Jugador<PlayerSteamVR>("[CameraRig]");
             return acciones;
         }
 

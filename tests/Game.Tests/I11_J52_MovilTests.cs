@@ -17,15 +17,7 @@ namespace Game.Tests
             var canvas = Engine.CreateSceneObject("CanvasIOs", typeof(SwipeManager), typeof(ControladorMobile));
             var cm = canvas.GetComponent<ControladorMobile>();
             cm.enabled = false;
-            var go = new GameObject("PlayerIos");
-            go.SetActive(false);
-            var p = go.AddComponent<PlayerIos>();
-            var cabeza = new GameObject("Camera (head)");
-            cabeza.transform.SetParent(go.transform);
-            cabeza.AddComponent<Camera>();
-            cabeza.AddComponent<FlareLayer>();
-            p.tCabeza = cabeza.transform;
-            go.SetActive(true);
+            var p = I11_Prueba.Jugador<PlayerIos>("PlayerIos");
             return (p, cm, a);
         }
 

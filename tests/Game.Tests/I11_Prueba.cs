@@ -21,6 +21,21 @@ namespace Game.Tests
             StandIn.GameServer.Reset();
         }
 
+        // A player rig as its prefab holds it: the player component, then the head camera under it, then awake.
+        internal static T Jugador<T>(string nombre) where T : PlayerGenerico
+        {
+            var go = new UnityEngine.GameObject(nombre);
+            go.SetActive(false);
+            var p = go.AddComponent<T>();
+            var cabeza = new UnityEngine.GameObject("Camera (head)");
+            cabeza.transform.SetParent(go.transform);
+            cabeza.AddComponent<UnityEngine.Camera>();
+            cabeza.AddComponent<UnityEngine.FlareLayer>();
+            p.tCabeza = cabeza.transform;
+            go.SetActive(true);
+            return p;
+        }
+
         // What a device raises on its own (a headset put on or taken off): the event's subscribers are called.
         protected static void Lanzar(object origen, Type tipo, string evento)
         {

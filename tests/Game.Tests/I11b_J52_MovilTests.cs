@@ -92,15 +92,7 @@ namespace Game.Tests
             Engine.FillPlaceholders(canvas.GetComponent<SwipeManager>());
             canvas.SetActive(true);
 
-            var go = new GameObject("PlayerIos");
-            go.SetActive(false);
-            var p = go.AddComponent<PlayerIos>();
-            var cabeza = new GameObject("Camera (head)");
-            cabeza.transform.SetParent(go.transform);
-            cabeza.AddComponent<Camera>();
-            cabeza.AddComponent<FlareLayer>();
-            p.tCabeza = cabeza.transform;
-            go.SetActive(true);
+            var p = I11_Prueba.Jugador<PlayerIos>("PlayerIos");
             Engine.RunFrames(3);
         }
 
