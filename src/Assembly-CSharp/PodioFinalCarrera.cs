@@ -358,7 +358,6 @@ public class PodioFinalCarrera : MonoBehaviour
         {
             LoadingCamera.instance.CargarEscena("Inicio", false);
         }
-        LoadingCamera.instance.CargarEscena("Inicio", false);
     }
 
     void Update()

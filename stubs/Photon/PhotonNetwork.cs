@@ -27,6 +27,7 @@ public static partial class PhotonNetwork
         public readonly HashSet<int> reserved = new HashSet<int>();
         public readonly List<GameObject> instantiated = new List<GameObject>();
         public readonly Dictionary<int, object[]> instantiationData = new Dictionary<int, object[]>();
+        public readonly List<StandIn.PhotonRoom.Rpc> sent = new List<StandIn.PhotonRoom.Rpc>();
         public int lastSubId, lastSceneSubId;
         public int versionPUNModo;
         public string versionPUNInicio = "1.9";
@@ -126,11 +127,11 @@ public static partial class PhotonNetwork
     public static bool isMasterClient => S.offline || (S.room != null && S.room.masterClientId == S.local.ID);
     public static PhotonPlayer masterClient => S.offline ? S.local : S.room != null ? FindPlayer(S.room.masterClientId) : null;
     public static PhotonPlayer player => S.local;
-    public static PhotonPlayer[] playerList => new[] { S.local };
-    public static PhotonPlayer[] otherPlayers => new PhotonPlayer[0];
+    public static PhotonPlayer[] playerList => S.room != null && !S.offline ? S.room.players.ToArray() : new[] { S.local };
+    public static PhotonPlayer[] otherPlayers => S.room != null ? S.room.players.FindAll(p => !p.IsLocal).ToArray() : new PhotonPlayer[0];
     public static string playerName { get => S.local.NickName; set => S.local.NickName = value; }
 
-    internal static PhotonPlayer FindPlayer(int id) => S.local.ID == id ? S.local : null;
+    internal static PhotonPlayer FindPlayer(int id) => S.local.ID == id ? S.local : S.room?.players.Find(p => p.ID == id);
 
     public static bool CreateRoom(string roomName) => CreateRoom(roomName, null, null);
 
@@ -424,6 +425,8 @@ public static partial class PhotonNetwork
             : target == PhotonTargets.All || target == PhotonTargets.AllBuffered || target == PhotonTargets.AllViaServer
               || target == PhotonTargets.AllBufferedViaServer || (target == PhotonTargets.MasterClient && isMasterClient);
         if (local) ExecuteRpc(view, methodName, args, new PhotonMessageInfo(s.local, ServerTimestamp, view));
+        if (s.room != null) foreach (var p in otherPlayers)
+            if (toPlayer ? targetPlayer.ID == p.ID : target != PhotonTargets.MasterClient || p.IsMasterClient) s.sent.Add(new StandIn.PhotonRoom.Rpc(p, view.viewID, methodName, args));
     }
 
     // Calls every [PunRPC] method of that name on the view's MonoBehaviours whose parameters take the arguments (plus an optional trailing PhotonMessageInfo).

@@ -1,4 +1,4 @@
-// Stand-in for PUN classic's PhotonPlayer, Room, RoomOptions and TypedLobby: the local player (the only one in this process) and the room it is in.
+// Stand-in for PUN classic's PhotonPlayer, Room, RoomOptions and TypedLobby: the local player, the other players of its room (StandIn.PhotonRoom) and the room it is in.
 using System.Collections.Generic;
 
 public class PhotonPlayer

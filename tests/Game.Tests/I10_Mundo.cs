@@ -123,7 +123,9 @@ namespace Game.Tests
     // Puts back the singletons the I10 tests change.
     public abstract class I10_Prueba : PruebaMotor, System.IDisposable
     {
-        void System.IDisposable.Dispose()
+        void System.IDisposable.Dispose() => Limpiar();
+
+        protected virtual void Limpiar()
         {
             PhotonNetwork.offlineMode = false;
             Dispose();

@@ -46,7 +46,7 @@ namespace Game.Tests
         }
 
         // A race under way with the pause screen, for a player who has done the tutorial.
-        ManagerPantallaPause CarreraConPausa()
+        internal ManagerPantallaPause CarreraConPausa()
         {
             PersistentDataManager.SetInt("haHechoTutorial", 1);
             IRDSStatistics.SetCurrentCar(KartJugador());

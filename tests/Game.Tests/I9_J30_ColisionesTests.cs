@@ -15,7 +15,7 @@ namespace Game.Tests
             Engine.RunFrames(2);
             jugador.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 12);
             Engine.RunFrames(6);
-            Assert.Equal(0.75f, rival.dañosPorChoque);
+            Assert.InRange(rival.dañosPorChoque, 0.7f, 0.75f); // the hit, less one step of wearing off
             Assert.Equal(new Vector3(0, 0, 12 * 20 * 10 / 400f), rival.GetComponent<Rigidbody>().velocity);
             Assert.True(gm.misionChoqueConCoche);
             Assert.False(gm.sinChocarEnVuelta);
@@ -37,7 +37,7 @@ namespace Game.Tests
             Engine.RunFrames(2);
             ia.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 12);
             Engine.RunFrames(6);
-            Assert.Equal(0.15f, otra.dañosPorChoque);
+            Assert.InRange(otra.dañosPorChoque, 0.1f, 0.15f);
         }
 
         [Fact]

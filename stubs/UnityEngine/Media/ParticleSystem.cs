@@ -152,7 +152,8 @@ namespace UnityEngine
             public MinMaxCurve z { get => m_PS.D.velZ; set => m_PS.D.velZ = value; }
         }
 
-        // Settings and live state in one block tagged with its owner, so a copied system gets its own block on first use.
+        // Settings and live state in one block tagged with its owner, so a copied system gets its own block on first use; Instantiate copies it with the system.
+        [System.Serializable]
         sealed class Settings
         {
             public ParticleSystem owner;

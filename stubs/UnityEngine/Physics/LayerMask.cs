@@ -1,4 +1,4 @@
-// Stand-in for Unity's LayerMask: a 32-bit layer mask with the layer-name table (built-ins, other names get a free index 8..31).
+// Stand-in for Unity's LayerMask: a 32-bit layer mask with the layer-name table (built-ins, the project's "coche" at 9 as the code numbers it, other names get a free index 8..31).
 
 namespace UnityEngine
 {
@@ -7,7 +7,7 @@ namespace UnityEngine
         int m_Mask;
 
         static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
-            null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null,
+            null, "coche", null, null, null, null, null, null, null, null, null, null, null, null, null, null,
             null, null, null, null, null, null, null, null };
 
         public int value { get => m_Mask; set => m_Mask = value; }

@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         WheelHit m_Hit;
         bool m_Grounded;
-        float m_Compression;
 
         public Vector3 center { get; set; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
@@ -79,14 +78,15 @@ namespace UnityEngine
             if (!StandIn.PhysicsWorld.WheelCast(this, rb, origin, -up, reach, colliders, out var ray))
             {
                 m_Grounded = false;
-                m_Compression = 0f;
                 m_Hit = default;
                 return;
             }
             float travel = Math.Min(Math.Max(ray.distance - radius, 0f), suspensionDistance);
             float compression = suspensionDistance - travel;
-            float compressionSpeed = (compression - m_Compression) / dt;
-            m_Compression = compression;
+            var pointVelocity = rb != null ? rb.GetPointVelocity(ray.point) : Vector3.zero;
+            var otherBody = ray.collider.attachedRigidbody;
+            if (otherBody != null) pointVelocity -= otherBody.GetPointVelocity(ray.point);
+            float compressionSpeed = -Vector3.Dot(pointVelocity, ray.normal); // the suspension closes as fast as the body nears the ground
             var spring = suspensionSpring;
             float share = sprungMass;
             float force = Math.Max(0f, share * Physics.gravity.magnitude + spring.spring * (compression - spring.targetPosition * suspensionDistance) + spring.damper * compressionSpeed);
@@ -96,9 +96,6 @@ namespace UnityEngine
             var forward = (steered - normal * Vector3.Dot(steered, normal)).normalized;
             var sideways = Vector3.Cross(normal, forward);
             var appPoint = ray.point + up * forceAppPointDistance;
-            var pointVelocity = rb != null ? rb.GetPointVelocity(ray.point) : Vector3.zero;
-            var otherBody = ray.collider.attachedRigidbody;
-            if (otherBody != null) pointVelocity -= otherBody.GetPointVelocity(ray.point);
             float vSideways = Vector3.Dot(pointVelocity, sideways);
 
             float maxForward = force * forwardFriction.extremumValue * forwardFriction.stiffness;

@@ -367,6 +367,11 @@ public partial class ColisionesCoche : MonoBehaviour
 	{
 	}
 
+	private void FixedUpdate()
+	{
+		this.UpdateDerrape();
+	}
+
 	private void Update()
 	{
 		if (this.bEsUnCocheDeLaIA)

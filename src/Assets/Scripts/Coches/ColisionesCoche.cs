@@ -634,7 +634,7 @@ public partial class ColisionesCoche : MonoBehaviour
     public ParticleSystem particulasConBuff;
 
     #region Hackeo olfato
-    float limiteInferiorBuff = 30;
+    float limiteInferiorBuff = 0;
     bool inicio;
 
     //Por si pueden virar con una rueda o algo

@@ -1044,7 +1044,7 @@ public class PartidaSync : PunBehaviour, IPunObservable
 
 			instance.cochesEnPista.Remove(dc.photonView);
 			instance.cochesPhotonEnPista.Remove(dc);
-			GameManager.instance.cochesEnCircuito.Remove(dc.photonView.currentMasterID);
+			GameManager.instance.cochesEnCircuito.Remove(dc.photonView.viewID);
 
 			List<int> keys = new List<int>(datosCoches.Keys);
 			int contador = 0;

@@ -1098,12 +1098,12 @@ namespace IRDS.AI {
         CA = h * cl + 4f*wingca;
        }
        
+       GetOpponents();
        if (player1IndexDAC == -1)
        {
         enableDAC = false;
        }
   
-       GetOpponents();
        UpdateOppQuantity();
        SetPitsStopSettings();
        offTrackOffsetX = IRDSWPManager.waypoints[navigateTWaypoint.currentWaypointS].InverseTransformPoint(myTransform.position).x;
@@ -4023,6 +4023,7 @@ namespace IRDS.AI {
   private void GetOpponents()
   {
     OpponentsVar = new List<IRDSCarControllerAI>();
+    opponentsQty = 0;
     if (IRDSMonobehaviorSingleton<IRDSManager>.Instance.OpponentsVar.Count != 0)
     {
       foreach (IRDSCarControllerAI oo in IRDSMonobehaviorSingleton<IRDSManager>.Instance.OpponentsVar)
