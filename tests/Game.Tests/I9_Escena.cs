@@ -178,7 +178,7 @@ namespace Game.Tests
         }
 
         // A kart as its prefab holds it, with its iRDS driver, waypoint navigation and EVP adapter, on the circuit at this angle.
-        protected IRDSCarControllerAI Kart(string nombre, float grados, bool jugador)
+        protected IRDSCarControllerAI Kart(string nombre, float grados, bool jugador, bool enlazar = true)
         {
             var p = PuntoCircuito(grados);
             var ia = I9_Escena.Kart(nombre, p, jugador, go =>
@@ -188,7 +188,7 @@ namespace Game.Tests
                 go.AddComponent<IRDSNavigateTWaypoints>();
                 go.AddComponent<IRDSCarControllerAI>();
                 go.AddComponent<IRDSCarControllInputEdys>().frontWheels = new[] { go.transform.Find("WheelColliders/WheelFL"), go.transform.Find("WheelColliders/WheelFR") };
-                foreach (var c in go.GetComponents<MonoBehaviour>()) Enlazar(c);
+                if (enlazar) foreach (var c in go.GetComponents<MonoBehaviour>()) Enlazar(c);
                 go.GetComponent<Rigidbody>().isKinematic = true;
             }, true).GetComponent<IRDSCarControllerAI>();
             if (jugador) parrilla.AddNewPlayerCar(ia, new IRDSPlayerSettings(), nombre); else parrilla.AddNewAICar(ia, Color.white, nombre, IRDSLevelLoadVariables.Instance.driverSettings);

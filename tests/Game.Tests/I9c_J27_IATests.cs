@@ -14,18 +14,8 @@ namespace Game.Tests
         // every empty private Transform (e.g. the waypoint navigator's target marker) the iRDS manager's own transform, so the AI would drag the circuit along.
         IRDSCarControllerAI KartIA(string nombre, float grados, bool jugador = false)
         {
-            var p = PuntoCircuito(grados);
-            var ia = I9_Escena.Kart(nombre, p, jugador, go =>
-            {
-                go.transform.rotation = Quaternion.LookRotation(PuntoCircuito(grados + 1) - p);
-                go.AddComponent<IRDSCarControllInput>().body = go.GetComponent<Rigidbody>();
-                go.AddComponent<IRDSNavigateTWaypoints>();
-                go.AddComponent<IRDSCarControllerAI>();
-                go.AddComponent<IRDSCarControllInputEdys>().frontWheels = new[] { go.transform.Find("WheelColliders/WheelFL"), go.transform.Find("WheelColliders/WheelFR") };
-                go.GetComponent<Rigidbody>().isKinematic = true;
-            }, true).GetComponent<IRDSCarControllerAI>();
+            var ia = Kart(nombre, grados, jugador, enlazar: false);
             ia.copCurrentTarget = null; // no police chase in the prefab
-            if (jugador) parrilla.AddNewPlayerCar(ia, new IRDSPlayerSettings(), nombre); else parrilla.AddNewAICar(ia, Color.white, nombre, IRDSLevelLoadVariables.Instance.driverSettings);
             return ia;
         }
 
