@@ -8,7 +8,7 @@ namespace Game.Tests
     public class I10_J42_BazokaTests : I10_PruebaCarrera
     {
         // The "Misil" prefab as the project holds it: the homing missile with its attack trigger and its explosion inside.
-        static AimMisiles PrefabMisil()
+        internal static AimMisiles PrefabMisil()
         {
             var misil = Resources.Load<AimMisiles>("Misil");
             if (misil.explosion != null) return misil;

@@ -1108,9 +1108,9 @@ public class Bazoka : MonoBehaviour
             colisionesCoche.m_cochePhoton.EnviarEventoMisil(id_ia, tipo, misilPos.position, parentTransformIARotationFix);
 
             efectoDisparo.Play();
-            if (cocheTarget[inicio_ia])
+            if (cocheTarget[inicio_ia] && tipo != Powerup.TipoPowerup.bazokaPocionmini)
             {
-                yield break;
+                break;
             }
             cocheTarget[inicio_ia] = null;
             yield return esperaParaInstanciarMisiles;

@@ -100,6 +100,7 @@ namespace StandIn
             pendingLoads.Clear();
             SceneManager.ResetScenes();
             Time.ResetClocks();
+            UnityEngine.Random.ResetState();
             FrameStep = 0.02f;
             FixedStepCount = 0;
             QuitRequested = false;

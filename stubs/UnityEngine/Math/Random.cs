@@ -10,6 +10,9 @@ namespace UnityEngine
 
         static Random() { InitState(DefaultSeed); }
 
+        // Back to the fixed default seed when the engine resets, so a run does not depend on the draws made before it.
+        internal static void ResetState() => InitState(DefaultSeed);
+
         public static void InitState(int seed)
         {
             uint s = (uint)seed;
