@@ -16,11 +16,9 @@ namespace Game.Tests
         {
             carrera = new I8b_J33_PausaTests();
             Config.tipoControl = PlayerGenerico.TipoControlesVR.dosManos;
-            new GameObject("MeshCuerpo").transform.SetParent(Resources.Load<Piloto>("pivotPiloto_v3").transform, false); // the pilot prefab's body, which it looks for
             carrera.CarreraConPausa();
             gm = GameManager.instance;
             var piloto = gm.configKartJugador.piloto;
-            piloto.animacionesPiloto.miPiloto = piloto;
             // the hands as the race's "Manos" prefab holds them: manoDcha/manoIzda over their rayman hands, the right ones marked as such
             gm.manoRaymanDcha.soyManoDerecha = gm.configKartJugador.piloto.raymanManoRemotaDcha.soyManoDerecha = true;
             gm.tManoDchaVisible = new GameObject("manoDcha").transform;

@@ -26,7 +26,7 @@ namespace Game.Tests
             JuegoGameManager();
             Engine.CreateSceneObject("partida-sync", typeof(PartidaSync));
             Resources.Load<GameObject>("ParticulasPolvo").AddComponent<ParticleSystem>();
-            foreach (var n in new[] { "pivotPiloto_v3", "pivotPiloto_IA" }) Resources.Load<Piloto>(n);
+            foreach (var n in new[] { "pivotPiloto_v3", "pivotPiloto_IA" }) Hijo(Resources.Load<Piloto>(n).transform, "MeshCuerpo"); // the drivers' body, which their Start looks for
             gm = GameManager.instance;
             gm.escenaCircuito = Config.circuito[0];
             gm.inicializacionCircuitoOK = true;

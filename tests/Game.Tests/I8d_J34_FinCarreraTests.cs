@@ -31,7 +31,6 @@ namespace Game.Tests
                 p.miAnimator = p.gameObject.AddComponent<Animator>();
                 p.animacionesPiloto = Hijo(p.transform, "Modelo").AddComponent<AnimacionesPiloto>();
                 p.animacionesPiloto.miPiloto = p;
-                Hijo(p.transform, "MeshCuerpo");
                 p.raymanManoRemotaDcha = EnEscena<ManoRayman>(m => m.miAnimator = m.gameObject.AddComponent<Animator>(), p.transform);
                 p.raymanManoRemotaIzda = EnEscena<ManoRayman>(m => m.miAnimator = m.gameObject.AddComponent<Animator>(), p.transform);
                 p.tManoRemotaDcha = p.raymanManoRemotaDcha.transform; p.tManoRemotaIzda = p.raymanManoRemotaIzda.transform;

@@ -14,7 +14,6 @@ namespace Game.Tests
         // The player's kart on the grid with the hands' driving controller (head-only controls: steering and pedals come from the player's actions).
         void Parrilla()
         {
-            Hijo(Resources.Load<Piloto>("pivotPiloto_v3").transform, "MeshCuerpo"); // the driver prefab's body, which its Start looks for
             var kart = Kart("jugador", 5, true);
             IRDSStatistics.SetCurrentCar(kart);
             kart.gameObject.AddComponent<EVP.VehicleAudio>().engineExtras.turboAudioSource = kart.gameObject.AddComponent<AudioSource>(); // the prefab's engine sound

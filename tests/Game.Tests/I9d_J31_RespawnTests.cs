@@ -14,17 +14,13 @@ namespace Game.Tests
         readonly ColisionesCoche col;
         readonly int wp;
 
-        // The race under way with the player's first-person rig (I8b's), its driver prefab with the body its Start looks for and its animations
-        // wired to it, the vanishing smoke the respawn shows; the player's "respawn when stuck" option off, so only the rule under test moves the kart.
+        // The race under way with the player's first-person rig (I8b's), the vanishing smoke the respawn shows; the player's "respawn when stuck" option off, so only the rule under test moves the kart.
         public I9d_J31_RespawnTests()
         {
             carrera = new I8b_J33_PausaTests();
-            new GameObject("MeshCuerpo").transform.SetParent(Resources.Load<Piloto>("pivotPiloto_v3").transform, false);
             Resources.Load<GameObject>("ParticulasDesaparicionPiloto").AddComponent<ParticleSystem>();
             carrera.CarreraConPausa();
             Config.hacerRespawnsALaMinimaQueFalle = Config.TipoRespawn.No;
-            var piloto = GameManager.instance.configKartJugador.piloto;
-            piloto.animacionesPiloto.miPiloto = piloto;
             Engine.RunSeconds(3f);
             col = GameManager.instance.configKartJugador.miColisionesCoche;
             kart = col.GetComponent<IRDSCarControllerAI>();
