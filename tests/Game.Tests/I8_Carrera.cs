@@ -154,6 +154,17 @@ namespace Game.Tests
 
         protected static GameObject Hijo(Transform padre, string nombre) { var g = new GameObject(nombre); g.transform.SetParent(padre, false); return g; }
 
+        // What a driver prefab holds that the race reads: its animator, its animations wired to it, the remote hands the others see.
+        protected static void PartesPiloto(Piloto p)
+        {
+            p.miAnimator = p.gameObject.AddComponent<Animator>();
+            p.animacionesPiloto = Hijo(p.transform, "Modelo").AddComponent<AnimacionesPiloto>();
+            p.animacionesPiloto.miPiloto = p;
+            p.raymanManoRemotaDcha = EnEscena<ManoRayman>(m => m.miAnimator = m.gameObject.AddComponent<Animator>(), p.transform);
+            p.raymanManoRemotaIzda = EnEscena<ManoRayman>(m => m.miAnimator = m.gameObject.AddComponent<Animator>(), p.transform);
+            p.tManoRemotaDcha = p.raymanManoRemotaDcha.transform; p.tManoRemotaIzda = p.raymanManoRemotaIzda.transform;
+        }
+
         // The race's pause and results screen as the circuit scene holds it, with what it reaches through the GameManager once the race is set up:
         // the player's head camera, play area, wheel, hands (with the "powerups" props prefab they take), the iRDS camera and the camera manager.
         protected ManagerPantallaPause PantallaPausa()

@@ -26,12 +26,7 @@ namespace Game.Tests
                 p.limbCabeza = Hijo(p.transform, "Cabeza").AddComponent<RootMotion.FinalIK.LimbIK>();
                 p.limbManoDcha = Hijo(p.transform, "ManoDcha").AddComponent<RootMotion.FinalIK.LimbIK>();
                 p.limbManoIzda = Hijo(p.transform, "ManoIzda").AddComponent<RootMotion.FinalIK.LimbIK>();
-                p.miAnimator = p.gameObject.AddComponent<Animator>();
-                p.animacionesPiloto = Hijo(p.transform, "Modelo").AddComponent<AnimacionesPiloto>();
-                p.animacionesPiloto.miPiloto = p;
-                p.raymanManoRemotaDcha = EnEscena<ManoRayman>(m => m.miAnimator = m.gameObject.AddComponent<Animator>(), p.transform);
-                p.raymanManoRemotaIzda = EnEscena<ManoRayman>(m => m.miAnimator = m.gameObject.AddComponent<Animator>(), p.transform);
-                p.tManoRemotaDcha = p.raymanManoRemotaDcha.transform; p.tManoRemotaIzda = p.raymanManoRemotaIzda.transform;
+                PartesPiloto(p);
                 Engine.FillPlaceholders(p);
             }
             var kart = Kart("jugador", 5, true);

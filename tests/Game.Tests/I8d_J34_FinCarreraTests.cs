@@ -28,12 +28,7 @@ namespace Game.Tests
             foreach (var n in new[] { "pivotPiloto_v3", "pivotPiloto_IA" })
             {
                 var p = Resources.Load<Piloto>(n);
-                p.miAnimator = p.gameObject.AddComponent<Animator>();
-                p.animacionesPiloto = Hijo(p.transform, "Modelo").AddComponent<AnimacionesPiloto>();
-                p.animacionesPiloto.miPiloto = p;
-                p.raymanManoRemotaDcha = EnEscena<ManoRayman>(m => m.miAnimator = m.gameObject.AddComponent<Animator>(), p.transform);
-                p.raymanManoRemotaIzda = EnEscena<ManoRayman>(m => m.miAnimator = m.gameObject.AddComponent<Animator>(), p.transform);
-                p.tManoRemotaDcha = p.raymanManoRemotaDcha.transform; p.tManoRemotaIzda = p.raymanManoRemotaIzda.transform;
+                PartesPiloto(p);
                 Engine.FillPlaceholders(p);
             }
             jugador = Kart("jugador", 5, true); rival1 = Kart("rival1", 10, false); rival2 = Kart("rival2", 0, false);
