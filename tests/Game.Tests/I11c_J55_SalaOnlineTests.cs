@@ -31,10 +31,7 @@ namespace Game.Tests
             gm.particulasPowerUps = new[] { "aplastar", "suspension", "buff", "explosion" }.Select(n => Resources.Load<GameObject>(n)).ToArray();
             Television();
             pausa = PantallaPausa();
-            // The pits' team boards: eight pits, a board per team in each.
-            var boxes = new GameObject("Boxes");
-            for (int i = 0; i < 8; i++) { var pit = Hijo(boxes.transform, "pit" + i).transform; for (int j = 0; j < 10; j++) Hijo(pit, "cartel" + j); }
-            boxes.AddComponent<EleccionCartelEnBoxes>();
+            I8c_Prefabs.CartelesBoxes();
             Engine.RunFrames(1);
             gm.StartCoroutine("CorutinaInicializarPartida");
             for (int i = 0; i < 100 && gm.estadoActualDelJuego != GameManager.estadosDelJuego.EnCarrera; i++) Engine.RunSeconds(0.2f); // the countdown
@@ -50,7 +47,7 @@ namespace Game.Tests
             I8c_Prefabs.En<AudioSource>(p, "Audio/Engine");
             I8c_Prefabs.En<ParticleSystem>(p, "ParticulasAgua");
             I8c_Prefabs.En<Transform>(p, "TrailTurboDePuntos");
-            I8c_Prefabs.En<ParticleSystem>(Resources.Load<GameObject>("PariculasEfectoEnArea").transform, "onda");
+            I8c_Prefabs.ParticulasEfectoEnArea();
             var info = Resources.Load<GameObject>("nombreEnCabezaJugadorFantasma").AddComponent<InfoJugadorFantasmaEnLaCabeza>();
             info.canvas = I8c_Prefabs.En<CanvasGroup>(info.transform, "Canvas");
             info.textoNombre = I8c_Prefabs.En<UnityEngine.UI.Text>(info.canvas.transform, "Nombre");

@@ -14,7 +14,7 @@ namespace Game.Tests
             // The layers the race's GameManager caches when it starts, and the dust and area-effect prefabs each kart takes.
             gm.numLayerCoche = LayerMask.NameToLayer("coche"); gm.numLayerCocheInvisible = LayerMask.NameToLayer("cocheInvisible"); gm.numLayerColliderFantasmaOnline = LayerMask.NameToLayer("ColliderFantasmaOnline");
             Resources.Load<GameObject>("ParticulasPolvo").AddComponent<ParticleSystem>();
-            new GameObject("onda", typeof(ParticleSystem)).transform.SetParent(Resources.Load<GameObject>("PariculasEfectoEnArea").transform, false);
+            I8c_Prefabs.ParticulasEfectoEnArea();
             // The drift-effect prefab the garage set-up hands to each kart ("dinamicas/standard").
             var derrape = Resources.Load<ControladorParticulasDerrape>("standard");
             ParticleSystem Particulas(string n)
