@@ -51,8 +51,8 @@ namespace Game.Tests
             Engine.RunSeconds(60);
         }
 
-        [Fact]
-        public void Leaderboard_muestra_el_record_subido_a_steam_y_marca_la_fila_del_jugador()
+        // The Catalunya board opened after the player's 01:23:456 went up to Steam.
+        static ControladorTablaLeaderboards TablaConRecord()
         {
             TablasSteam();
             LogrosRecords.instance.SubirRecord("05_Catalunya_MD", 83456);
@@ -61,6 +61,13 @@ namespace Game.Tests
             Engine.Step();
             tabla.AbrirTabla("05_Catalunya_MD", "");
             Engine.RunSeconds(3);
+            return tabla;
+        }
+
+        [Fact]
+        public void Leaderboard_muestra_el_record_subido_a_steam_y_marca_la_fila_del_jugador()
+        {
+            var tabla = TablaConRecord();
             Assert.True(tabla.tablas.activeSelf);
             Assert.False(tabla.loading.activeSelf);
             Assert.Equal("1", Celda(tabla, "Tabla9Primeros", 0, "Pos").text);
@@ -74,13 +81,7 @@ namespace Game.Tests
         [Fact]
         public void Leaderboard_abierta_se_actualiza_al_subir_un_record_mejor_y_sin_tabla_muestra_error()
         {
-            TablasSteam();
-            LogrosRecords.instance.SubirRecord("05_Catalunya_MD", 83456);
-            Engine.RunSeconds(3);
-            var tabla = Tabla();
-            Engine.Step();
-            tabla.AbrirTabla("05_Catalunya_MD", "");
-            Engine.RunSeconds(3);
+            var tabla = TablaConRecord();
             LogrosRecords.instance.SubirRecord("05_Catalunya_MD", 80000);
             Engine.RunSeconds(4);
             Assert.Equal("01:20:000", Celda(tabla, "Tabla9Primeros", 0, "Tiempo").text);

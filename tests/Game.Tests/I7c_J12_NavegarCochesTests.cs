@@ -62,8 +62,8 @@ namespace Game.Tests
             return g;
         }
 
-        [Fact]
-        public void Siguiente_y_anterior_llevan_a_la_plataforma_de_cada_coche_con_su_coche_encima()
+        // The garage with the Bmw and the Mini, with the player's actions and the menu's sounds.
+        static I7_Garaje GarajeBmwMini()
         {
             var p = ArrancarProgreso();
             Engine.CreateSceneObject("AccionesJugador", typeof(AccionesJugador));
@@ -71,6 +71,13 @@ namespace Game.Tests
             Engine.AddMixerGroups(ManagerMenu.instance.audioMixer, "FX");
             Engine.CreateSceneObject("ManagerSonidos", typeof(ManagerSonidos));
             Engine.RunFrames(1);
+            return g;
+        }
+
+        [Fact]
+        public void Siguiente_y_anterior_llevan_a_la_plataforma_de_cada_coche_con_su_coche_encima()
+        {
+            var g = GarajeBmwMini();
             var bmw = g.plataformas[0]; var mini = g.plataformas[1];
             Assert.Same(bmw, g.selector.plataformaActual);
             Assert.Equal("Bmw(Clone)", bmw.cocheEnPlataforma.name);
@@ -93,12 +100,7 @@ namespace Game.Tests
         [Fact]
         public void Anterior_en_el_primer_coche_y_siguiente_en_el_ultimo_no_salen_de_la_fila()
         {
-            var p = ArrancarProgreso();
-            Engine.CreateSceneObject("AccionesJugador", typeof(AccionesJugador));
-            var g = Garaje(p, Coches.Bmw, Coches.Mini);
-            Engine.AddMixerGroups(ManagerMenu.instance.audioMixer, "FX");
-            Engine.CreateSceneObject("ManagerSonidos", typeof(ManagerSonidos));
-            Engine.RunFrames(1);
+            var g = GarajeBmwMini();
 
             g.taller.AccionBotonSiguienteAnteriorCoche(false);
             Engine.RunSeconds(1.5f);
