@@ -18,7 +18,7 @@ namespace Game.Tests
             menu.MostrarPopUp(ControladorMensajePopUp.TiposMensaje.Salir);
             var popUp = menu.mensajePopUp.transform;
             Assert.True(popUp.gameObject.activeSelf);
-            Assert.Equal("Desea Salir", popUp.Find("Fondo/FondoBlanco/Txt_WarningPlayer").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Do you want to quit the game?", popUp.Find("Fondo/FondoBlanco/Txt_WarningPlayer").GetComponent<TextMeshProUGUI>().text);
             Assert.True(popUp.Find("BotonesSalir").gameObject.activeSelf);
             Assert.False(popUp.Find("BotonesStandard").gameObject.activeSelf);
             Assert.False(Engine.QuitRequested);
@@ -61,12 +61,30 @@ namespace Game.Tests
             int necesarios = menu.infoParaMenu.experienciaParaSiguienteNivel;
             menu.MostrarPopUp(ControladorMensajePopUp.TiposMensaje.MasExperiencia);
             var texto = menu.mensajePopUp.transform.Find("Fondo/FondoBlanco/Txt_WarningPlayer").GetComponent<TextMeshProUGUI>().text;
-            Assert.Equal("Ayuda XP XP needed: " + necesarios + ", you have 120.", texto);
+            Assert.Equal("Complete missions to earn XP. With enough XP you reach the next level and open its rewards. XP needed: " + necesarios + ", you have 120.", texto);
             Assert.True(menu.mensajePopUp.transform.Find("BotonesStandard").gameObject.activeSelf);
             menu.mensajePopUp.Cerrar();
             Engine.RunSeconds(1);
             Assert.False(menu.mensajePopUp.gameObject.activeSelf);
             Assert.False(menu.mensajePopUp.transform.Find("BotonesStandard").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void Los_mensajes_ponen_el_precio_el_rango_y_los_niveles_donde_va_cada_valor()
+        {
+            PersistentDataManager.SetString("Language", "English");
+            I6_Menu.Persistentes();
+            I6_Menu.Objeto<LoadingCamera>();
+            var menu = I6_Menu.MenuPlano();
+            var texto = menu.mensajePopUp.transform.Find("Fondo/FondoBlanco/Txt_WarningPlayer").GetComponent<TextMeshProUGUI>();
+            menu.MostrarPopUp(ControladorMensajePopUp.TiposMensaje.ConfirmacionDeCompra, "350", 2);
+            Assert.Equal("Do you want to buy this horn for 350$?", texto.text);
+            menu.MostrarPopUp(ControladorMensajePopUp.TiposMensaje.RangoNecesarioCascos, "", 12);
+            Assert.Equal("This helmet unlocks at rank 12 or higher. Keep racing!", texto.text);
+            var p = Progreso.PlayerProgreso.instance;
+            int nivel = p.NivelDelCoche(p.NumeroDeCocheConEsteNombre(((Coches)PersistentDataManager.GetInt("CochePersonal", 0)).ToString()));
+            menu.MostrarPopUp(ControladorMensajePopUp.TiposMensaje.UpgradeCoche, "10");
+            Assert.Equal("For this difficulty your car should be at level 10. It is at level " + nivel + " now. Upgrade it in the garage!", texto.text);
         }
     }
 }

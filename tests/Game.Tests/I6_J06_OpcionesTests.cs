@@ -37,9 +37,9 @@ namespace Game.Tests
 
             config.gameObject.SetActive(true);
             Engine.Step();
-            Assert.Equal("Alto", config.textoCalidad.text);
+            Assert.Equal("High", config.textoCalidad.text);
             config.CambiarCalidad();
-            Assert.Equal("Bajo", config.textoCalidad.text);
+            Assert.Equal("Low", config.textoCalidad.text);
             Assert.Equal(ManagerCalidad.Calidades.baja, ManagerCalidad.Instance.calidadActual);
             Assert.False(ManagerCalidad.Instance.particulasBuff);
             Assert.Equal(0, PersistentDataManager.GetInt("valorInicialCalidades", -1));

@@ -62,5 +62,40 @@ namespace Game.Tests
             while (idioma.idiomaActual != lengua) idioma.CambiarIdioma();
             return idioma.DameTexto(clave);
         }
+
+        // Each language holds every text of the English file, in its own words, and keeps the marks the code fills in
+        // (a capital N, M, X, the digit 1, %, & where a value goes; a missing key shows the raw key to the player).
+        [Fact]
+        public void Cada_idioma_tiene_todos_los_textos_traducidos_con_las_marcas_de_los_valores()
+        {
+            PersistentDataManager.SetString("Language", "English");
+            var idioma = LanguageManager.instance;
+            var claves = new System.Collections.Generic.List<string>();
+            foreach (var linea in Resources.Load<TextAsset>("Language/English").text.Split('\n'))
+                if (linea.StartsWith("\"#")) claves.Add(linea.Split('"')[1]);
+            var ingles = claves.ConvertAll(k => idioma.DameTexto(k));
+            var misiones = I6_Menu.Objeto<Progreso.DataController>().LoadTiposMisionesData();
+            var marcas = new System.Collections.Generic.Dictionary<string, string>
+            {
+                { "#ConfirmarCompraClaxon", "1" }, { "#Reach", " N " }, { "#MensajeCascosPorRango", " N " }, { "#RangoObtenido", "N" },
+                { "#AchievementsUnlocked", "N" }, { "#TutorialDerrapeBoton", "X" }, { "#CompraFusiones", "%" }, { "#mensajeDemoEventoTituloNumVictorias", "&" }
+            };
+            foreach (var m in misiones) marcas["#" + m.descripcion.Replace(" ", "")] = m.parametro;
+            for (int i = 0; i < 11; i++)
+            {
+                string lengua = idioma.idiomaActual;
+                for (int k = 0; k < claves.Count; k++)
+                    Assert.True(idioma.DameTexto(claves[k]) != claves[k], lengua + " " + claves[k]);
+                foreach (var marca in marcas)
+                {
+                    string texto = idioma.DameTexto(marca.Key);
+                    int veces = marca.Value == "" ? 0 : (texto.Length - texto.Replace(marca.Value, "").Length) / marca.Value.Length;
+                    Assert.True(veces == (marca.Value == "" ? 0 : 1) && (marca.Value != "" || !texto.Contains("N")), lengua + " " + marca.Key + ": " + texto);
+                }
+                Assert.Equal(2, idioma.DameTexto("#XPNecesaria").Split('&').Length - 1);
+                if (lengua != "English") Assert.NotEqual(ingles[claves.IndexOf("#DeseaSalir")], idioma.DameTexto("#DeseaSalir"));
+                idioma.CambiarIdioma();
+            }
+        }
     }
 }

@@ -46,7 +46,7 @@ namespace Game.Tests
             var t = Tutorial();
             Engine.RunSeconds(2);
             Assert.True(t.pantallas[11].activeSelf);
-            Assert.Equal("Texto Tutorial 11", t.chicaEscritura.GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Congratulations! You have finished your first race.", t.chicaEscritura.GetComponent<UnityEngine.UI.Text>().text);
             for (int i = 0; i < 4; i++) { Aceptar(); Engine.RunSeconds(6); }
             Assert.Equal(2, PersistentDataManager.GetInt("haHechoTutorial", -1));
             Engine.RunSeconds(3);

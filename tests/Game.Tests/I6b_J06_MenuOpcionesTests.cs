@@ -65,7 +65,7 @@ namespace Game.Tests
             Assert.Equal(1f, Config.volumenMusica);
             Assert.NotEqual(calidad, ManagerCalidad.Instance.calidadActual);
             Assert.Equal((int)ManagerCalidad.Instance.calidadActual, PersistentDataManager.GetInt("valorInicialCalidades", -1));
-            Assert.Contains(ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja ? "Bajo" : "Muy", texto);
+            Assert.Contains(ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja ? "Low" : "Very", texto);
         }
     
         [Fact]

@@ -28,5 +28,20 @@ namespace Game.Tests
             Engine.RunSeconds(0.3f);
             Assert.Equal("25", hud.textoVelocidad2digitos.text);
         }
+
+        [Fact]
+        public void Las_misiones_del_casco_salen_en_el_idioma_del_jugador_con_su_numero()
+        {
+            PersistentDataManager.SetString("Language", "Spanish");
+            I6_Menu.IdiomaNuevo();
+            try
+            {
+                var hud = gm.indicadores;
+                hud.PonerMisiones();
+                Assert.Equal("Termina en la posición 3 o mejor", hud.misionFacil.text);
+                Assert.Equal("Termina sin salirte del circuito", hud.misionDificil.text);
+            }
+            finally { I6_Menu.IdiomaNuevo(); }
+        }
     }
 }
