@@ -116,6 +116,8 @@ namespace Game.Tests
             config.renderersCarroceria = new MeshRenderer[] { go.transform.Find("RotadorParaAnimacionesCarroceria/LODsCarroceria").gameObject.AddComponent<MeshRenderer>() };
             go.SetActive(true);
             config.DefinirEstadoDelCocheParaPartidaOnline(ConfiguracionKart.EstadoKartEnPartidaOnline.cocheOffline);
+            // the test's karts stand where it puts them: an AI one doesn't respawn for standing still (bloquearRespawnIA, the game's own switch)
+            go.GetComponent<ColisionesCoche>().bloquearRespawnIA = true;
             return go.GetComponent<ColisionesCoche>();
         }
     }

@@ -31,6 +31,7 @@ namespace Game.Tests
             string cuerpo = Uri.UnescapeDataString(partes[1].Split('\n')[0]);
             Assert.StartsWith("NEW!", cuerpo);
             Assert.Contains("Nombre: Player", cuerpo);
+            Assert.Equal(2, cuerpo.Split(Config.versionString()).Length);
             Assert.Contains("Teclado : Detectado", cuerpo);
             Assert.Contains("Mando : No Detectado", cuerpo);
             Assert.True(sofa.mensajeMailNoVR.transform.GetChild(1).gameObject.activeSelf);

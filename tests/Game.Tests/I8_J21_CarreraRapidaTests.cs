@@ -42,5 +42,56 @@ namespace Game.Tests
             Assert.Equal(0, PersistentDataManager.GetInt("QuieroFusiones", 1));
             Assert.Equal(9, Config.powerupsEnCarrera[0].Length);
         }
+
+        // The flat menu's quick-race screen with what the scene holds under it (circuit, difficulty, power-up and car panels), set up by the game.
+        static ControladorMenuCarreraRapida PantallaMenuCarreraRapida(ControladorMenu menu)
+        {
+            var rapida = menu.pantallasMenu[6].GetComponent<ControladorMenuCarreraRapida>();
+            var t = rapida.transform;
+            I6_Menu.Objeto<ControladorSeleccionCoches>().name = "Plataformas";
+            I6_Menu.Ruta(t.parent, "CanvasLeaderboards").AddComponent<ControladorTablaLeaderboards>();
+            I6_Menu.Ruta(t, "SeleccionCircuito").AddComponent<PantallaBotones>();
+            I6_Menu.Ruta(t, "SeleccionCircuito/Botones/CambiarCircuito/Txt_NombreCircuito").AddComponent<TMPro.TextMeshProUGUI>();
+            I6_Menu.Ruta(t, "SeleccionCircuito/Botones/ImagenCircuito").AddComponent<Image>();
+            I6_Menu.Ruta(t, "SeleccionCircuito/Botones/Circuitos/SeleccionCircuito");
+            I6_Menu.Ruta(t, "SeleccionDificultad").AddComponent<PantallaBotones>();
+            I6_Menu.Ruta(t, "SeleccionDificultad/Botones/Circuitos/Btn_SinAmigos/Btn_DificultadNormal").AddComponent<BotonOvaloGenerico>();
+            I6_Menu.Ruta(t, "SeleccionDificultad/Botones/Circuitos/Btn_ConAmigos/Btn_DificultadSinBots").AddComponent<BotonOvaloGenerico>();
+            I6_Menu.Ruta(t, "SeleccionPowerUp/WarningRecords");
+            for (int i = 0; i < 9; i++)
+            {
+                var b = I6_Menu.Ruta(t, "SeleccionPowerUp/PanelPWUps/PwUp" + i);
+                foreach (var n in new[] { "ConFocus", "SinFocus" }) I6_Menu.Ruta(b.transform, n);
+                I6_Menu.Ruta(b.transform, "ImagenPwUp").AddComponent<Image>();
+                b.AddComponent<BotonPwUpCarreraRapida>().m_tipoPwUp = (Powerup.TipoPowerup)i;
+            }
+            I6_Menu.Ruta(t, "SeleccionPowerUp/Btn_FusionesOnOff/Img_Check").AddComponent<Image>();
+            var ir = I6_Menu.Ruta(t, "SeleccionPowerUp/Btn_IrACarrera").AddComponent<BotonOvaloGenerico>();
+            I6_Menu.Ruta(t, "SeleccionCoche");
+            menu.infoCircuitos = new[] { Ficha(0, "Aleatorio"), Ficha(3, "05_Catalunya_MD") };
+            foreach (var c in t.GetComponentsInChildren<MonoBehaviour>(true)) Engine.FillPlaceholders(c);
+            menu.controladorMenuConBotones.SetBotonActual(ir);
+            rapida.gameObject.SetActive(true);
+            return rapida;
+        }
+
+        // The quick race is raced with the quick-race car at its own level, not with the career car's.
+        [Fact]
+        public void La_carrera_rapida_se_corre_con_el_nivel_del_coche_elegido_para_ella()
+        {
+            I6_Menu.Persistentes();
+            I6_Menu.Objeto<LoadingCamera>();
+            var p = Progreso.PlayerProgreso.instance;
+            PersistentDataManager.SetInt("CochePersonal", (int)Coches.Mini);
+            PersistentDataManager.SetInt("CochePersonalCarreraRapida", (int)Coches.Bugatti);
+            PersistentDataManager.SetInt("mejoraCoche_" + p.NumeroDeCocheConEsteNombre(Coches.Bugatti.ToString()), 20);
+            var rapida = PantallaMenuCarreraRapida(I6_Menu.MenuPlano());
+            rapida.circuitos = new System.Collections.Generic.List<int> { 1 };
+            rapida.AccionBotonEmpezarCarrera();
+            Engine.RunSeconds(3);
+            Assert.Equal("Inicio", Engine.LoadedSceneName);
+            Assert.Equal("05_Catalunya_MD", Config.circuito[0]);
+            Assert.Equal(20, Config.porcentajeMejoraDeCochePlayer);
+        }
     }
 }

@@ -66,5 +66,19 @@ namespace Game.Tests
             Engine.RunSeconds(0.3f);
             DeVueltaEnLaPista();
         }
+
+        // A request refused in the race's first two seconds does not leave the kart in respawn, so a later request brings it back.
+        [Fact]
+        public void Un_respawn_rechazado_al_empezar_no_impide_el_siguiente()
+        {
+            GameManager.instance.tiempoCarrera = 1f;
+            col.RespawnPlayer(0f);
+            Assert.Equal(ColisionesCoche.EstadoVehiculo.normal, col.EstadoActualVehiculo);
+            Engine.RunSeconds(0.2f);
+            GameManager.instance.tiempoCarrera = 20f;
+            kart.transform.rotation = Quaternion.Euler(0, 0, 180) * kart.transform.rotation;
+            Engine.RunSeconds(1.2f);
+            DeVueltaEnLaPista();
+        }
     }
 }

@@ -446,6 +446,8 @@ public partial class ColisionesCoche : MonoBehaviour
     {
         if ((bloquearRespawnIA && bEsUnCocheDeLaIA) || (GameManager.instance.tiempoCarrera < 2f && GameManager.instance.estadoActualDelJuego != GameManager.estadosDelJuego.EnCarreraDeEspera))
         {
+            estadoActualVehiculo = EstadoVehiculo.normal;
+            yield return null;
             respawnCor = null;
             yield break;
         }

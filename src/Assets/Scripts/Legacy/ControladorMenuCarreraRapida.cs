@@ -780,7 +780,6 @@ public class ControladorMenuCarreraRapida : ControladorPantallaMenuBase
             panelSeleccionPwUps.transform.Find("Btn_IrACarrera").GetComponent<BotonBase>().bloqueado = true;
 
             PhotonNetwork.Desconectarse();
-            Config.porcentajeMejoraDeCochePlayer = PlayerProgreso.instance.NivelDelCoche(PlayerProgreso.instance.NumeroDeCocheConEsteNombre(((Coches)PersistentDataManager.GetInt("CochePersonal", 0)).ToString()));
             ManagerMenu.instance.camaraMenuUI.enabled = false;
             ManagerMenu.instance.camaraMenuCoches.enabled = false;
             LoadingCamera.instance.ActivarCamaraNegraAsync(1f);

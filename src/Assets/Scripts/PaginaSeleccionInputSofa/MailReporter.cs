@@ -8,7 +8,7 @@ public class MailReporter : MonoBehaviour
 
     public void SendReport(string asunto, string mensaje)
     {
-        string cuerpo = mensaje + "\n\n" + Config.versionString() + "\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        string cuerpo = mensaje + "\n" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         Application.OpenURL("mailto:" + destinatario + "?subject=" + Uri.EscapeDataString(asunto) + "&body=" + Uri.EscapeDataString(cuerpo));
     }
 }
