@@ -81,10 +81,8 @@ namespace Game.Tests
             Assert.Equal("Do you want to buy this horn for 350$?", texto.text);
             menu.MostrarPopUp(ControladorMensajePopUp.TiposMensaje.RangoNecesarioCascos, "", 12);
             Assert.Equal("This helmet unlocks at rank 12 or higher. Keep racing!", texto.text);
-            var p = Progreso.PlayerProgreso.instance;
-            int nivel = p.NivelDelCoche(p.NumeroDeCocheConEsteNombre(((Coches)PersistentDataManager.GetInt("CochePersonal", 0)).ToString()));
             menu.MostrarPopUp(ControladorMensajePopUp.TiposMensaje.UpgradeCoche, "10");
-            Assert.Equal("For this difficulty your car should be at level 10. It is at level " + nivel + " now. Upgrade it in the garage!", texto.text);
+            Assert.Equal("For this difficulty your car should be at level 10. It is at level 1 now. Upgrade it in the garage!", texto.text);
         }
     }
 }

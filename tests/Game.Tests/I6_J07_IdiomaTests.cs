@@ -73,7 +73,7 @@ namespace Game.Tests
             var claves = new System.Collections.Generic.List<string>();
             foreach (var linea in Resources.Load<TextAsset>("Language/English").text.Split('\n'))
                 if (linea.StartsWith("\"#")) claves.Add(linea.Split('"')[1]);
-            var ingles = claves.ConvertAll(k => idioma.DameTexto(k));
+            string salirEnIngles = idioma.DameTexto("#DeseaSalir");
             var misiones = I6_Menu.Objeto<Progreso.DataController>().LoadTiposMisionesData();
             var marcas = new System.Collections.Generic.Dictionary<string, string>
             {
@@ -88,12 +88,13 @@ namespace Game.Tests
                     Assert.True(idioma.DameTexto(claves[k]) != claves[k], lengua + " " + claves[k]);
                 foreach (var marca in marcas)
                 {
-                    string texto = idioma.DameTexto(marca.Key);
-                    int veces = marca.Value == "" ? 0 : (texto.Length - texto.Replace(marca.Value, "").Length) / marca.Value.Length;
-                    Assert.True(veces == (marca.Value == "" ? 0 : 1) && (marca.Value != "" || !texto.Contains("N")), lengua + " " + marca.Key + ": " + texto);
+                    // a mission with no number must hold no capital N either: the code replaces every one
+                    string texto = idioma.DameTexto(marca.Key), senal = marca.Value == "" ? "N" : marca.Value;
+                    int veces = (texto.Length - texto.Replace(senal, "").Length) / senal.Length;
+                    Assert.True(veces == (marca.Value == "" ? 0 : 1), lengua + " " + marca.Key + ": " + texto);
                 }
                 Assert.Equal(2, idioma.DameTexto("#XPNecesaria").Split('&').Length - 1);
-                if (lengua != "English") Assert.NotEqual(ingles[claves.IndexOf("#DeseaSalir")], idioma.DameTexto("#DeseaSalir"));
+                if (lengua != "English") Assert.NotEqual(salirEnIngles, idioma.DameTexto("#DeseaSalir"));
                 idioma.CambiarIdioma();
             }
         }

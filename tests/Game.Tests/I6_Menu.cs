@@ -6,19 +6,9 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // Menu tests: the language singleton comes back as it was after each test.
-    public abstract class I6_PruebaMenu : PruebaMotor, IDisposable
+    // Menu tests.
+    public abstract class I6_PruebaMenu : PruebaMotor
     {
-        protected I6_PruebaMenu()
-        {
-            I6_Menu.IdiomaNuevo();
-        }
-
-        void IDisposable.Dispose()
-        {
-            I6_Menu.IdiomaNuevo();
-            Dispose();
-        }
     }
 
     // The persistent managers the menu scenes find when they open, created as the first scene leaves them.

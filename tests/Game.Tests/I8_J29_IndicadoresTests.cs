@@ -34,14 +34,10 @@ namespace Game.Tests
         {
             PersistentDataManager.SetString("Language", "Spanish");
             I6_Menu.IdiomaNuevo();
-            try
-            {
-                var hud = gm.indicadores;
-                hud.PonerMisiones();
-                Assert.Equal("Termina en la posición 3 o mejor", hud.misionFacil.text);
-                Assert.Equal("Termina sin salirte del circuito", hud.misionDificil.text);
-            }
-            finally { I6_Menu.IdiomaNuevo(); }
+            var hud = gm.indicadores;
+            hud.PonerMisiones();
+            Assert.Equal("Termina en la posición 3 o mejor", hud.misionFacil.text);
+            Assert.Equal("Termina sin salirte del circuito", hud.misionDificil.text);
         }
     }
 }

@@ -41,23 +41,6 @@ namespace Game.Tests
             return kart;
         }
 
-        // The HUD's online players' rows (name, rank over its badge image with the empty-slot sign first, microphone), which the pause screen's Start fills.
-        void FilasJugadoresOnline()
-        {
-            var i = gm.indicadores;
-            var filas = new GameObject("JugadoresOnline").transform;
-            UnityEngine.UI.Text[] nombres = new UnityEngine.UI.Text[8], rangos = new UnityEngine.UI.Text[8]; var mics = new UnityEngine.UI.Image[8];
-            for (int n = 0; n < 8; n++)
-            {
-                var insignia = Hijo(filas, "insignia" + n).AddComponent<UnityEngine.UI.Image>().transform;
-                Hijo(insignia, "vacio");
-                rangos[n] = Hijo(insignia, "rango").AddComponent<UnityEngine.UI.Text>();
-                nombres[n] = Hijo(filas, "nombre" + n).AddComponent<UnityEngine.UI.Text>();
-                mics[n] = Hijo(filas, "mic" + n).AddComponent<UnityEngine.UI.Image>();
-            }
-            Poner(i, "JugadoresOnline_nombre", nombres); Poner(i, "JugadoresOnline_rango", rangos); Poner(i, "JugadoresOnline_mic", mics);
-        }
-
         // A race under way with the pause screen, for a player who has done the tutorial.
         internal ManagerPantallaPause CarreraConPausa()
         {
@@ -112,7 +95,7 @@ namespace Game.Tests
         [Fact]
         public void La_pausa_muestra_las_misiones_del_jugador_con_su_numero()
         {
-            FilasJugadoresOnline();
+            I8d_J34_FinCarreraTests.FilasOnline(gm.indicadores);
             var pausa = CarreraConPausa();
             Assert.Equal("Finish in position 3 or better", pausa.textoMisionFacil.text);
             Assert.Equal("Finish without leaving the track", pausa.textoMisionDificil.text);

@@ -99,7 +99,7 @@ namespace Game.Tests
         }
 
         // The HUD's online players panel: eight rows (a rank badge holding its icon, the name, the rank and the mic).
-        static void FilasOnline(Indicadores ind)
+        internal static void FilasOnline(Indicadores ind)
         {
             var n = new Text[8]; var r = new Text[8]; var m = new Image[8];
             for (int i = 0; i < 8; i++)

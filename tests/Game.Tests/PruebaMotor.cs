@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Each test starts from an empty scene at time 0, with its own saved-data folder; the game's static settings
+    // Each test starts from an empty scene at time 0, with its own saved-data folder and the language read from it; the game's static settings
     // (Config, Debugs, their arrays' contents too) come back as they were after it.
     public abstract class PruebaMotor : IDisposable
     {
@@ -21,6 +21,7 @@ namespace Game.Tests
         {
             Engine.Reset();
             Engine.SetPersistentDataPath(carpetaDatos);
+            I6_Menu.IdiomaNuevo();
             foreach (var t in new[] { typeof(Config), typeof(Debugs) })
                 foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     if (!f.IsLiteral && !f.IsInitOnly) estaticos.Add((f, Copia(f.GetValue(null))));
