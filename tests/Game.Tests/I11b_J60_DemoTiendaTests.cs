@@ -80,7 +80,7 @@ namespace Game.Tests
     }
 
     // J60: the pop-up's "buy the game" button opens the store page.
-    public class I11b_J60_ComprarJuegoTests : I6_PruebaMenu
+    public class I11b_J60_ComprarJuegoTests : PruebaMotor
     {
         [Fact]
         public void Comprar_el_juego_abre_la_pagina_de_la_tienda_y_cierra_el_aviso()

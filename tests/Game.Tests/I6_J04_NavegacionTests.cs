@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J4: moving between menu screens and buttons, by keys or pad, cursor and laser; back and quit.
-    public class I6_J04_NavegacionTests : I6_PruebaMenu
+    public class I6_J04_NavegacionTests : PruebaMotor
     {
         static BotonOvaloGenerico Boton(string nombre)
         {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class I6_J04_PantallasTests : I6_PruebaMenu
+    public class I6_J04_PantallasTests : PruebaMotor
     {
         [Fact]
         public void UIManager_abre_opciones_vuelve_al_menu_y_desde_el_menu_sale()

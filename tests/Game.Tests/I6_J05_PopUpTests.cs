@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J5: pop-up messages in the current language and what their buttons do.
-    public class I6_J05_PopUpTests : I6_PruebaMenu
+    public class I6_J05_PopUpTests : PruebaMotor
     {
         [Fact]
         public void PopUp_salir_pregunta_en_el_idioma_actual_y_su_boton_cierra_el_juego()

@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J6: the options screen raises and lowers settings within their bounds, cycles the quality and saves.
-    public class I6_J06_OpcionesTests : I6_PruebaMenu
+    public class I6_J06_OpcionesTests : PruebaMotor
     {
         ManagerPantallaConfig AbrirConfig()
         {

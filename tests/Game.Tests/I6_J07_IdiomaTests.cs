@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J7: texts in the saved language; changing language saves it and every translated text follows.
-    public class I6_J07_IdiomaTests : I6_PruebaMenu
+    public class I6_J07_IdiomaTests : PruebaMotor
     {
         [Fact]
         public void CambiarIdioma_en_opciones_pasa_al_siguiente_lo_guarda_y_traduce_los_textos()

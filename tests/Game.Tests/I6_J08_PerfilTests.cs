@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J8: the player profile: name and plate on the keyboards, flag, stats.
-    public class I6_J08_PerfilTests : I6_PruebaMenu
+    public class I6_J08_PerfilTests : PruebaMotor
     {
         UIManager ui;
         ManagerPantallaRango rango;

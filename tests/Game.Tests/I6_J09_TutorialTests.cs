@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J9: the tutorial on the first run, remembered once done, and the controls help for the device in use.
-    public class I6_J09_TutorialTests : I6_PruebaMenu
+    public class I6_J09_TutorialTests : PruebaMotor
     {
         ManagerTutorial Tutorial()
         {

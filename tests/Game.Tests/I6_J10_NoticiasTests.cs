@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J10: the news ticker fed by the game's server (stand-in), its links, and the moving menu backgrounds.
-    public class I6_J10_NoticiasTests : I6_PruebaMenu
+    public class I6_J10_NoticiasTests : PruebaMotor
     {
         [Fact]
         public void Ticker_muestra_la_noticia_del_servidor_y_su_pestana_abre_el_enlace()

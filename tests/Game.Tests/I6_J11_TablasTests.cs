@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J11: the leaderboard table from the Steam leaderboards (stand-in) and the tournament table.
-    public class I6_J11_TablasTests : I6_PruebaMenu
+    public class I6_J11_TablasTests : PruebaMotor
     {
         // The leaderboard window as the menu prefab holds it: three tables of rows under the flat menu.
         static ControladorTablaLeaderboards Tabla()

@@ -6,11 +6,6 @@ using UnityEngine;
 
 namespace Game.Tests
 {
-    // Menu tests.
-    public abstract class I6_PruebaMenu : PruebaMotor
-    {
-    }
-
     // The persistent managers the menu scenes find when they open, created as the first scene leaves them.
     public static class I6_Menu
     {

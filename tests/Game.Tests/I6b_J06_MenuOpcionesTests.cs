@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J6 through the flat menu's options screen (ControladorMenuOpciones): volumes and wheel settings, graphics quality, saving.
-    public class I6b_J06_MenuOpcionesTests : I6_PruebaMenu
+    public class I6b_J06_MenuOpcionesTests : PruebaMotor
     {
         // The options screen of the flat menu with the children its prefab holds, initialised and opened as the menu does.
         static ControladorMenuOpciones AbrirOpciones()

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J8: choosing the flag on the flags panel (ControladorPanelBanderas) by clicking a flag button (BotonBandera).
-    public class I6b_J08_BanderasTests : I6_PruebaMenu
+    public class I6b_J08_BanderasTests : PruebaMotor
     {
         // The flags panel as its prefab holds it, under the menu root that carries the button navigation.
         static ControladorPanelBanderas Panel(out Image actual)
