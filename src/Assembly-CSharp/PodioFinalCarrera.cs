@@ -212,6 +212,7 @@ public class PodioFinalCarrera : MonoBehaviour
                 Destroy(GameManager.instance.gameObject);
             }
             LoadingCamera.instance.CargarEscena("EscenaTutorial", false);
+            yield break;
         }
 
 

@@ -185,6 +185,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void La_primera_vez_sin_tutorial_hecho_tras_el_podio_se_carga_el_tutorial_y_no_el_menu()
+        {
+            Carrera();
+            PersistentDataManager.SetInt("haHechoTutorial", 0);
+            UltimaVuelta();
+            Engine.RunSeconds(31);
+            Assert.Equal("EscenaTutorial", Engine.LoadedSceneName);
+            Assert.Equal(1, PersistentDataManager.GetInt("haHechoTutorial", 0));
+        }
+
+        [Fact]
         public void En_un_torneo_tras_el_podio_se_sigue_con_la_siguiente_carrera()
         {
             Torneo(1);
