@@ -234,16 +234,19 @@ public partial class GameManager : MonoBehaviour
         cocheIaInstanciada.GetComponent<PhotonView>().RequestOwnership();
         PartidaSync.instance.ConocerDatosDelCocheNuevo(cp.photonView.viewID, cp.datosPiloto.rango, cp.datosPiloto.rangoCoche, (int)cp.particulaDerrape, cp.cascoPiloto, cp.datosPiloto.nombre, cp.datosPiloto.nick, cp.datosPiloto.pais);
 
+        bool enArray = false;
         for (int i = 0; i < ArrayCochesCircuitoParaNonMasterClients.Length; i++)
         {
             if (ArrayCochesCircuitoParaNonMasterClients[i] == null)
             {
                 ArrayCochesCircuitoParaNonMasterClients[i] = cocheIaInstanciada.gameObject;
-                return cocheIaInstanciada.NavigateTWaypoints;
+                enArray = true;
+                break;
             }
         }
 
-        cp.SetParticulasAparicion(false);
+        if (!enArray)
+            cp.SetParticulasAparicion(false);
 
         PartidaSync.instance.datosCoches.Remove(cochePhotonIaAApagar.photonView.viewID);
         cochePhotonIaAApagar.SetParticulasAparicion(false);
@@ -261,7 +264,7 @@ public partial class GameManager : MonoBehaviour
             }
         }
 
-        if (Progreso.PlayerProgreso.instance.partidaConAmigosSinBots)
+        if (!enArray && Progreso.PlayerProgreso.instance.partidaConAmigosSinBots)
         {
             cfKart.transform.position = Vector3.one * 5000;
             cfKart.GetComponent<ColisionesCoche>().bloquearRespawnIA = true;
