@@ -703,7 +703,8 @@ public class ManoRayman : MonoBehaviour
         if (GameManager.instance.movimientoManos && GameManager.instance.movimientoManos.martilloJugador)
         {
             if (!soyManoRemota) GameManager.instance.movimientoManos.martilloJugador.SetActive(false);
-            else GameManager.instance.movimientoManos.martilloMarioneta.SetActive(false);
+            else if (GameManager.instance.movimientoManos.martilloMarioneta)
+                GameManager.instance.movimientoManos.martilloMarioneta.SetActive(false);
         }
         tBazoka.gameObject.SetActive(false);
         tTocho.gameObject.SetActive(false);
@@ -937,6 +938,7 @@ public class ManoRayman : MonoBehaviour
                     if (bazoquita)
                     {
                         bazoquita.deRecreativa = true;
+                        if (GameManager.instance.movimientoManos.ScriptBazokaMarioneta)
                         GameManager.instance.movimientoManos.ScriptBazokaMarioneta
                             .TranspasarIndicadorEntreBazokas(GameManager.instance.movimientoManos.BazokaJugador
                                                             .GetComponentInChildren<Bazoka>());
