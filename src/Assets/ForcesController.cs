@@ -1210,13 +1210,13 @@ public class ForcesController : MonoBehaviour
             m_fsmi.SendTopTablePosPhy(ref m_platformPosition);
         }
 
-        Roll = (Mathf.Round(Roll * 100f)) / 100f * fuerzaMotionSystem;
-        Yaw = (Mathf.Round(Yaw * 100f)) / 100f * fuerzaMotionSystem;
-        Vibration = Vibration * fuerzaMotionSystem; 
-        Pitch = (Mathf.Round(Pitch * 100f)) / 100f * fuerzaMotionSystem;
+        float roll = (Mathf.Round(Roll * 100f)) / 100f * fuerzaMotionSystem;
+        float yaw = (Mathf.Round(Yaw * 100f)) / 100f * fuerzaMotionSystem;
+        float vibration = Vibration * fuerzaMotionSystem; 
+        float pitch = (Mathf.Round(Pitch * 100f)) / 100f * fuerzaMotionSystem;
 
         velocidad = (Mathf.Round(velocidad * 10000f)) / 10000f;
-        float aux = Pitch * -1f;
+        float aux = pitch * -1f;
 
         string Data1 = "0";
         string Data2 = "0";
@@ -1224,10 +1224,10 @@ public class ForcesController : MonoBehaviour
         string Data4 = "0";
 
         //Estos 4 son los importantes, que son los que cambian
-        string Data5 = Roll.ToString().Replace(',', '.');
+        string Data5 = roll.ToString().Replace(',', '.');
         Data1 = aux.ToString().Replace(',', '.');
-        Data2 = Yaw.ToString().Replace(',', '.');
-        Data3 = Vibration.ToString().Replace(',', '.');
+        Data2 = yaw.ToString().Replace(',', '.');
+        Data3 = vibration.ToString().Replace(',', '.');
         Data4 = velocidad.ToString().Replace(',', '.');
 
 
