@@ -2204,7 +2204,7 @@ namespace IRDS.AI {
       {
         flat = float.MaxValue;
       }
-      return Hill < float.MaxValue ? Hill : flat;
+      return Mathf.Min(Hill, flat);
     }
     return float.MaxValue;
   }
@@ -2232,7 +2232,7 @@ namespace IRDS.AI {
         flat = float.MaxValue;
       }
 
-      return Hill < float.MaxValue ? Hill : flat;
+      return Mathf.Min(Hill, flat);
     }
     return float.MaxValue;
   }
@@ -2891,7 +2891,6 @@ namespace IRDS.AI {
       float mag = (s.obstacleDistance.magnitude * Mathf.Sign(s.obstacleDistance.z));
       float magX = Mathf.Abs(s.obstacleDistance.x);
       Vector3 relDistVec = RotateAroundPoint(s.obstacleDistance, Vector3.zero, Quaternion.Euler(0, -steering * maxSteerLock, 0));
-      float cumWidth = halfCarWidth + s.width/2;
       if (s.obstacleDistance.z > halfCarDepth && mag < closestDistance && magX < closestDistanceX)
       {
         closestDistance = mag;
@@ -2902,6 +2901,7 @@ namespace IRDS.AI {
       float d = Mathf.Abs(Vector3.Dot(myTransform.forward, s.vars.MyTransform.forward));
       s.width = Mathf.Abs(s.vars.CarWidth * d + s.vars.CarDepth * (1-d));
       s.depth = Mathf.Abs(s.vars.CarDepth * d + s.vars.CarWidth * (1-d));
+      float cumWidth = halfCarWidth + s.width/2;
       if (mag > -halfCarDepth)
       {
         float dist = s.vars.CarDepth / 2 + halfCarDepth;
@@ -4184,7 +4184,7 @@ namespace IRDS.AI {
     }
     else
     {
-     respawnVector += Vector3.up * respawnHeight;
+     respawnVector = myTransform.position + Vector3.up * respawnHeight;
     }
     bool isTrue = true;
 
@@ -4398,8 +4398,8 @@ namespace IRDS.AI {
    hour = (int)(Mathf.Floor(tiempito / 3600));
    minute = (int)(Mathf.Floor((tiempito - (hour * 3600)) / 60));
    seconds = (int)(Mathf.Floor(tiempito - (hour * 3600) - (minute * 60)));
-   miliseconds = (int)(Mathf.Floor((tiempito - (hour * 3600) - (minute * 60) - seconds) * 100));
-   string tiempo1;
+   miliseconds = (int)(Mathf.Floor((tiempito - (hour * 3600) - (minute * 60) - seconds) * 1000));
+   string tiempo1 = null;
    if (day == 0)
    {
      tiempo1 = string.Format("{0:00}:{1:00}:{2:00}:{3:000}", hour, minute, seconds, miliseconds);
@@ -4408,7 +4408,7 @@ namespace IRDS.AI {
    {
      tiempo1 = string.Format("{0:00}:{1:00}:{2:000}", minute, seconds, miliseconds);
    }
-   else
+   else if (day != 0)
    {
      tiempo1 = string.Format("{0:00}:{1:00}:{2:00}:{3:00}:{4:000}", day, hour, minute, seconds, miliseconds);
    }
