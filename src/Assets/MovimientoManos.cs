@@ -227,12 +227,12 @@ public class MovimientoManos : MonoBehaviour
                     else
                     {
                         manoIzdaVisible.position = posicionTargetManoIzquierda;
-                        manoIzdaVisible.rotation = rotacionTargetManoDerecha;
+                        manoIzdaVisible.rotation = rotacionTargetManoIzquierda;
                         manoDchaVisible.position = posicionTargetManoDerecha;
 
                         if (!GameManager.instance.playerGenerico.manoAgarradaAlVolanteParaGirarConLaRotacionDelMandoVR)
                         {
-                            manoIzdaVisible.rotation = rotacionTargetManoDerecha;
+                            manoDchaVisible.rotation = rotacionTargetManoDerecha;
                         }
                     }
 
@@ -988,8 +988,8 @@ public class MovimientoManos : MonoBehaviour
                     }
                 }
 
-                indiceAnteriorAncladoManoDcha = indiceQueGanaDcha;
-                indiceAnteriorAncladoManoIzda = indiceQueGanaIzda;
+                if (indiceQueGanaDcha != -1) indiceAnteriorAncladoManoDcha = indiceQueGanaDcha;
+                if (indiceQueGanaIzda != -1) indiceAnteriorAncladoManoIzda = indiceQueGanaIzda;
             }
             else
             {
@@ -1006,8 +1006,8 @@ public class MovimientoManos : MonoBehaviour
                     }
                 }
 
-                indiceAnteriorAncladoManoIzda = indiceQueGanaIzda;
-                indiceAnteriorAncladoManoDcha = indiceQueGanaDcha;
+                if (indiceQueGanaIzda != -1) indiceAnteriorAncladoManoIzda = indiceQueGanaIzda;
+                if (indiceQueGanaDcha != -1) indiceAnteriorAncladoManoDcha = indiceQueGanaDcha;
             }
         }
 
