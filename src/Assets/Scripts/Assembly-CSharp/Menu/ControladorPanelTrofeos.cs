@@ -152,7 +152,7 @@ public class ControladorPanelTrofeos : MonoBehaviour
 				this.pistasTrofeosOffline[j].trofeoNormal.sprite = this.m_ControladorMenu.spriteTrofeos[num2];
 				this.pistasTrofeosOffline[j].trofeoDificil.sprite = this.m_ControladorMenu.spriteTrofeos[num3];
 				this.pistasTrofeosOffline[j].trofeoAchilles.sprite = this.m_ControladorMenu.spriteTrofeos[num4];
-				if (num + num2 + num3 < 8)
+				if (num + num2 + num3 < 9)
 				{
 					flag = false;
 				}
@@ -220,7 +220,7 @@ public class ControladorPanelTrofeos : MonoBehaviour
 				this.pistasTrofeosOnline[k].trofeoNormal.sprite = this.m_ControladorMenu.spriteTrofeos[num6];
 				this.pistasTrofeosOnline[k].trofeoDificil.sprite = this.m_ControladorMenu.spriteTrofeos[num7];
 				this.pistasTrofeosOnline[k].trofeoAchilles.sprite = this.m_ControladorMenu.spriteTrofeos[num8];
-				if (num5 + num6 + num7 < 8)
+				if (num5 + num6 + num7 < 9)
 				{
 					flag2 = false;
 				}
