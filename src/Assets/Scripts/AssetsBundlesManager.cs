@@ -181,6 +181,10 @@ public class AssetsBundlesManager : MonoBehaviour
         {
             bundlesActuales.Add(nombreBundle, myLoadedAssetBundle);
         }
+        else
+        {
+            myLoadedAssetBundle.Unload(false);
+        }
     }
 
     public void DescachearBundle(string nombreBundle, bool unloadAllLoadedObjects = false)
