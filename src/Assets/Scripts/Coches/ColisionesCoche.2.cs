@@ -263,27 +263,27 @@ public partial class ColisionesCoche : MonoBehaviour
 			{
 				Vector3 vector = this.miRigidBody.angularVelocity;
 				float num5 = this.m_VehicelCtl.steerInput;
-				if (num5 < 0.1f)
+				if (Mathf.Abs(num5) < 0.1f)
 				{
 					num5 *= 0.7f;
 				}
-				else if (num5 < 0.15f)
+				else if (Mathf.Abs(num5) < 0.15f)
 				{
 					num5 *= 0.75f;
 				}
-				else if (num5 < 0.2f)
+				else if (Mathf.Abs(num5) < 0.2f)
 				{
 					num5 *= 0.8f;
 				}
-				else if (num5 < 0.25f)
+				else if (Mathf.Abs(num5) < 0.25f)
 				{
 					num5 *= 0.85f;
 				}
-				else if (num5 < 0.3f)
+				else if (Mathf.Abs(num5) < 0.3f)
 				{
 					num5 *= 0.9f;
 				}
-				else if (num5 < 0.35f)
+				else if (Mathf.Abs(num5) < 0.35f)
 				{
 					num5 *= 0.95f;
 				}
@@ -321,13 +321,14 @@ public partial class ColisionesCoche : MonoBehaviour
 		}
 		if (!this.derrapeActivado && this.miRigidBody.velocity.magnitude > 5f)
 		{
-			if (AccionesJugador.instance.gas < -0.1f)
+			float gasActual = this.bEsUnCocheDeLaIA ? this.m_VehicelCtl.throttleInput : AccionesJugador.instance.gas;
+			if (gasActual < -0.1f)
 			{
-				this.miRigidBody.velocity += 0.17f * this.miRigidBody.velocity.magnitude * AccionesJugador.instance.gas * new Vector3(-base.transform.forward.x, 0f, -base.transform.forward.z);
+				this.miRigidBody.velocity += 0.17f * this.miRigidBody.velocity.magnitude * gasActual * new Vector3(-base.transform.forward.x, 0f, -base.transform.forward.z);
 			}
 			else if (this.m_VehicelCtl.onGround || this.estoyEnTurbo)
 			{
-				Vector3 vector2 = 0.04f * this.miRigidBody.velocity.magnitude * AccionesJugador.instance.gas * new Vector3(base.transform.forward.x, 0f, base.transform.forward.z) * (1f - this.dañosPorChoque);
+				Vector3 vector2 = 0.04f * this.miRigidBody.velocity.magnitude * gasActual * new Vector3(base.transform.forward.x, 0f, base.transform.forward.z) * (1f - this.dañosPorChoque);
 				this.miRigidBody.velocity += vector2;
 			}
 			float d4 = 0.18f;
