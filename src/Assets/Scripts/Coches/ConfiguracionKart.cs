@@ -295,7 +295,7 @@ public class ConfiguracionKart : MonoBehaviour
                             GameManager.instance.manoRaymanIzda.EncenderApagarPowerupQueToca(GameManager.instance.movimientoManos.PowerupActualEnMano, true);
                             if (!Powerup.PowerupDelTipoMartillo(GameManager.instance.movimientoManos.PowerupActualEnMano))
                                 GameManager.instance.manoRaymanDcha.EncenderApagarPowerupQueToca(GameManager.instance.movimientoManos.PowerupActualEnMano, false);
-                            GameManager.instance.configKartJugador.piloto.raymanManoRemotaDcha.EncenderApagarPowerupQueToca(GameManager.instance.movimientoManos.PowerupActualEnMano, true);
+                            GameManager.instance.configKartJugador.piloto.raymanManoRemotaIzda.EncenderApagarPowerupQueToca(GameManager.instance.movimientoManos.PowerupActualEnMano, true);
                             if (!Powerup.PowerupDelTipoMartillo(GameManager.instance.movimientoManos.PowerupActualEnMano))
                                 GameManager.instance.configKartJugador.piloto.raymanManoRemotaDcha.EncenderApagarPowerupQueToca(GameManager.instance.movimientoManos.PowerupActualEnMano, false);
                         }
