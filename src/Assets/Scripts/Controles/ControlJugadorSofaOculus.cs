@@ -192,6 +192,7 @@ public class ControlJugadorSofaOculus : ControlesJugadorSofa
     {
         while(!exit)
         {
+            volver = false;
 
             // Si el control derecho está activo
             if(modeloMandoDer)
@@ -265,6 +266,9 @@ public class ControlJugadorSofaOculus : ControlesJugadorSofa
 			}
 
 
+			// Guardamos si el laser derecho apunta al botón cancelar
+			bool volverDer = modeloMandoDer && volver;
+
 			// Si el control izquierdo está activo
 			if(modeloMandoIzq)
             {
@@ -334,6 +338,9 @@ public class ControlJugadorSofaOculus : ControlesJugadorSofa
                     tipoDeControlIzq = -1;
                 }
             }
+
+            // Cancelar si cualquiera de los dos laser apunta al botón
+            volver = volver || volverDer;
 
             // Reseteamos trigger de coger objeto
             triggerSensorDer = false; triggerSensorIzq = false; 
