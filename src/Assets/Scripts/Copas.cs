@@ -57,7 +57,7 @@ public class Copas : MonoBehaviour
             CogerCopa(true, GameManager.instance.movimientoManos.manoRaymanDcha.transform);
         }
         else if (other.transform ==
-            GameManager.instance.movimientoManos.manoRaymanDcha.transform)
+            GameManager.instance.configKartJugador.piloto.tHuesoManoIzda)
         {
             CogerCopa(false, GameManager.instance.movimientoManos.manoRaymanIzda.transform);
         }
