@@ -6,6 +6,7 @@ public class CosacoTetrisLook : MonoBehaviour {
     }
 	
 	void Update () {
+        if (player == null) player = GameManager.instance.tJugador;
         transform.LookAt(player);
 	}
 }
