@@ -71,6 +71,7 @@ public partial class ColisionesCoche : MonoBehaviour
             if (gravedadCorrutina != null) StopCoroutine(gravedadCorrutina);
 
             gravedadCorrutina = StartCoroutine(DevolverGravedad(fuerte));
+            if (!sinGravedad) gravedadCorrutina = null;
         }
         else
         {
@@ -137,6 +138,7 @@ public partial class ColisionesCoche : MonoBehaviour
         configKart.miRigidBody.useGravity = true;
         configKart.miRigidBody.constraints = RigidbodyConstraints.None;
         sinGravedad = false;
+        gravedadCorrutina = null;
     }
 
     public void AplicarHipnosis(bool activar)
@@ -433,7 +435,7 @@ public partial class ColisionesCoche : MonoBehaviour
 
             GestionarEstadisticasVehiculoPorPowerUps(CasosParaGestionarEstadisticasCoches.inicioMini);
 
-            miRigidBody.mass = pesoBase / 0.5f;
+            miRigidBody.mass = pesoBase * 0.5f;
 
         }
 
@@ -696,7 +698,7 @@ public partial class ColisionesCoche : MonoBehaviour
 
 
         if (cocheVisible != null) StopCoroutine(cocheVisible);
-        StartCoroutine(PonerCocheVencible(tipo));
+        cocheVisible = StartCoroutine(PonerCocheVencible(tipo));
 
     }
 
