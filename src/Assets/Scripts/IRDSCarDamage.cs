@@ -200,6 +200,7 @@ public class IRDSCarDamage : MonoBehaviour
             for (int i = 0; i < meshColliders.Length; i++)
             {
                 originalColliders[i] = new Vertices();
+                meshColliders[i].sharedMesh = Instantiate(meshColliders[i].sharedMesh);
                 originalColliders[i].position = meshColliders[i].sharedMesh.vertices;
             }
         }
@@ -252,6 +253,7 @@ public class IRDSCarDamage : MonoBehaviour
                 }
                 for (int j = 0; j < meshColliders.Length; j++)
                 {
+                    Mesh oldSharedMesh = meshColliders[j].sharedMesh;
                     Mesh CSharedMesh = new Mesh();
                     CSharedMesh.vertices = meshColliders[j].sharedMesh.vertices;
                     CSharedMesh.triangles = meshColliders[j].sharedMesh.triangles;
@@ -260,6 +262,7 @@ public class IRDSCarDamage : MonoBehaviour
                         repairedRenderer = true;
                     }
                     meshColliders[j].sharedMesh = CSharedMesh;
+                    Destroy(oldSharedMesh);
                 }
                 for (int j = 0; j < transforms.Length; j++)
                 {
@@ -473,7 +476,7 @@ public class IRDSCarDamage : MonoBehaviour
         Vector3[] verts = Meshes.vertices;
         Matrix4x4 worldToLocal = thisTransform.worldToLocalMatrix;
         Vector3 localPos = worldToLocal.MultiplyPoint3x4(originPos);
-        Vector3 localForce = worldToLocal.MultiplyPoint3x4(force);
+        Vector3 localForce = worldToLocal.MultiplyVector(force);
         Vector3 noise = Random.onUnitSphere * maxNoiseDeform;
 
         for (int i = 0; i < verts.Length; i++)
@@ -562,11 +565,16 @@ public class IRDSCarDamage : MonoBehaviour
         if (angles.x > 180) angles.x += -360;
         if (angles.y > 180) angles.y += -360;
         if (angles.z > 180) angles.z += -360;
+        Vector3 orgAngles = orgTransformAngle;
+        if (orgAngles.x > 180) orgAngles.x += -360;
+        if (orgAngles.y > 180) orgAngles.y += -360;
+        if (orgAngles.z > 180) orgAngles.z += -360;
 
         thisTransform.localPosition = Vector3.Slerp(thisTransform.localPosition, orgTransformPosition, repairDelta);
-        thisTransform.localEulerAngles = Vector3.Slerp(angles, orgTransformAngle, repairDelta);
+        thisTransform.localEulerAngles = Vector3.Slerp(angles, orgAngles, repairDelta);
         Vector3 diff = thisTransform.localPosition - orgTransformPosition;
-        Vector3 diffAngle = thisTransform.localEulerAngles - orgTransformAngle;
+        Vector3 curAngles = thisTransform.localEulerAngles;
+        Vector3 diffAngle = new Vector3(Mathf.DeltaAngle(orgTransformAngle.x, curAngles.x), Mathf.DeltaAngle(orgTransformAngle.y, curAngles.y), Mathf.DeltaAngle(orgTransformAngle.z, curAngles.z));
         if (diff.magnitude > repairDelta || diffAngle.magnitude > repairDelta)
         {
             flag = true;
