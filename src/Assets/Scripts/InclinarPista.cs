@@ -48,6 +48,10 @@ public class InclinarPista : MonoBehaviour
         if(cor == null)
         {
             cor = StartCoroutine(AnimarPista(tiempo));
+            if(tiempo <= 0)
+            {
+                cor = null;
+            }
         }
     }
 
