@@ -567,7 +567,7 @@ public class Indicadores : MonoBehaviour {
     public void ActualizarVuelta(int vuelta)
     {
         //evitamos ir por mal encaminados
-        if (vuelta > Config.numeroVueltas[Config.numeroActualDeCarrera - 1])
+        if (Config.numeroVueltas[Config.numeroActualDeCarrera - 1] >= 1 && vuelta > Config.numeroVueltas[Config.numeroActualDeCarrera - 1])
         {
             vuelta = Config.numeroVueltas[Config.numeroActualDeCarrera - 1];
         }
