@@ -177,7 +177,7 @@ public class PlayerMenuNoVR : MonoBehaviour
 
 
         AccionesJugador.instance.inputHorizontal = player.GetAxis("Giro Volante");
-        AccionesJugador.instance.inputVertical = player.GetAxis(InputManager.instance.dispositivo.inputVerIzqStr);
+        AccionesJugador.instance.inputVertical = player.GetAxis(InputManager.instance ? InputManager.instance.dispositivo.inputVerIzqStr : dispositivo.inputVerIzqStr);
 
         AccionesJugador.instance.movimientoEnUI.x = player.GetAxisRaw("MovimientoEnUI_X") * 3f;
         AccionesJugador.instance.movimientoEnUI.y = player.GetAxisRaw("MovimientoEnUI_Y") * 3f;
