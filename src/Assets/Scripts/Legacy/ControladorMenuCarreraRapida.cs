@@ -599,8 +599,8 @@ public class ControladorMenuCarreraRapida : ControladorPantallaMenuBase
         if (Config.inputMenu == Config.InputEnMenu.Teclas)
         {
             m_ControladorBotones.pantallaActual = m_PantallaBotones;
-            m_ControladorBotones.SetBotonActivo(botonDificultadNormal, false);
-            m_PantallaBotones.botonInicial = botonDificultadNormal;
+            m_ControladorBotones.SetBotonActivo(btn_leaderBoards.GetComponent<BotonBase>(), false);
+            m_PantallaBotones.botonInicial = btn_leaderBoards.GetComponent<BotonBase>();
         }
     }
 
