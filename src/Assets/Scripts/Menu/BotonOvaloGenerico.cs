@@ -17,6 +17,10 @@ public class BotonOvaloGenerico : BotonBase
 
     private bool mouseOver;
 
+    private Vector3 escalaClickInicial;
+    private Vector3 escalaClickInicial2;
+    private Vector3 escalaClickInicial3;
+
     public bool boton_customizeControl;
 
     public bool textoArcade;
@@ -45,6 +49,10 @@ public class BotonOvaloGenerico : BotonBase
 
     private IEnumerator AnimacionClick()
     {
+        escalaClickInicial = conFocus.transform.localScale;
+        if (extraParaEscalarConClick != null) escalaClickInicial2 = extraParaEscalarConClick.localScale;
+        if (extra2ParaEscalarConClick != null) escalaClickInicial3 = extra2ParaEscalarConClick.localScale;
+
         if(boton_customizeControl)
         {
             accionBoton.Invoke();
@@ -74,6 +82,7 @@ public class BotonOvaloGenerico : BotonBase
 
         while (t < 1)
         {
+            if (!haciendoAnimacionClick) yield break;
             t += Time.deltaTime * 5;
             if (t > 1) t = 1;
             s = Vector3.Lerp(escalaInicial, escalaFinal, acClick.Evaluate(t));
@@ -138,6 +147,13 @@ public class BotonOvaloGenerico : BotonBase
 
     private void OnDisable()
     {
+        if (haciendoAnimacionClick)
+        {
+            haciendoAnimacionClick = false;
+            conFocus.transform.localScale = escalaClickInicial;
+            if (extraParaEscalarConClick != null) extraParaEscalarConClick.localScale = escalaClickInicial2;
+            if (extra2ParaEscalarConClick != null) extra2ParaEscalarConClick.localScale = escalaClickInicial3;
+        }
         SetFocus(false);
     }
 
