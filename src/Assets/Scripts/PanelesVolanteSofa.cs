@@ -182,6 +182,10 @@ public class PanelesVolanteSofa : MonoBehaviour
                     PersistentDataManager.SetInt("mensajesVolanteMostrados", 1);
                     return;
                 case PanelesVolanteSofa.Paneles.panel2:
+                    if (this.botonActivo == -1)
+                    {
+                        return;
+                    }
                     this.AccionBoton(this.botonActivo);
                     PersistentDataManager.SetInt("mensajesVolanteMostrados", 5);
                     return;
