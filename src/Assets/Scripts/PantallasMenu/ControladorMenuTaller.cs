@@ -887,7 +887,7 @@ public class ControladorMenuTaller : ControladorPantallaMenuBase
     {
         if (cascosCargados)
         {
-            if (primeraVez)
+            if (primeraVez && !PlayerProgreso.instance.cascosDesbloqueados.Contains(4))
             {
                 PlayerProgreso.instance.cascosDesbloqueados.Add(4);
                 DataController.instance.GrabarPlayerProgresoEnPlayerPrefs();
