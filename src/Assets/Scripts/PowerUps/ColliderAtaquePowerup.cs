@@ -86,7 +86,7 @@ public class ColliderAtaquePowerup : MonoBehaviour
 	        if (photonQueMeHaLanzado != null)
 	        {
 		        cochePhotonDelLanzador = photonQueMeHaLanzado.GetComponent<CochePhoton>();
-		        if (cochePhotonDelLanzador != null && cochePhotonDelLanzador.colliderDelChasis == null)
+		        if (cochePhotonDelLanzador != null && cochePhotonDelLanzador.colliderDelChasis != null)
 		        {
 			        if (m_Collider && cochePhotonDelLanzador.colliderDelChasis) Physics.IgnoreCollision(m_Collider, cochePhotonDelLanzador.colliderDelChasis);
 
