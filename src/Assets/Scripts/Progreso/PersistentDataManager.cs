@@ -53,7 +53,7 @@ public static class PersistentDataManager
             return;
         }
         guardando = true;
-        Task.Run(() => PlayerPrefs.Save()).ContinueWith(t => guardando = false);
+        try { PlayerPrefs.Save(); } finally { guardando = false; }
     }
 
     public static void GuardarArchivoDeBackup()
