@@ -218,8 +218,8 @@ public class UIManager : MonoBehaviour {
 
         ApagarObjetosBarraSuperior(false);
         ApagarTodasLasPantallas();
-        mano.managerPantallaActual = pantallaFinPartida;
-        pantallaFinPartida.gameObject.SetActive(true);
+        mano.managerPantallaActual = pantallaMisiones;
+        pantallaMisiones.gameObject.SetActive(true);
     }
 
     public void IrConfig() {        
