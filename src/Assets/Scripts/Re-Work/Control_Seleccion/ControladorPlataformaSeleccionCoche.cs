@@ -1136,24 +1136,24 @@ public class ControladorPlataformaSeleccionCoche : MonoBehaviour
             corColocarAccesorio = null;
 
             // Volvemos a dejar todos los objetos a su estado inicial de la corrutina anterior, SIEMPRE QUE EXISTA
-            if (infoAccesorios[numeroAccesorio].tAccesorioBase)
+            if (infoAccesorios[ultimoAccesorio].tAccesorioBase)
             {
-                infoAccesorios[numeroAccesorio].tAccesorioBase.localPosition = posicionInicialDelUltimoAccesorioBaseMovido;
+                infoAccesorios[ultimoAccesorio].tAccesorioBase.localPosition = posicionInicialDelUltimoAccesorioBaseMovido;
             }
 
-            if (infoAccesorios[numeroAccesorio].tAccesorioBase)
+            if (infoAccesorios[ultimoAccesorio].tAccesorioBase)
             {
-                infoAccesorios[numeroAccesorio].tAccesorioBase.localScale = escalaInicialDelUltimoAccesorioBaseMovido;
+                infoAccesorios[ultimoAccesorio].tAccesorioBase.localScale = escalaInicialDelUltimoAccesorioBaseMovido;
             }
 
-            if (infoAccesorios[numeroAccesorio].tAccesorio)
+            if (infoAccesorios[ultimoAccesorio].tAccesorio)
             {
-                infoAccesorios[numeroAccesorio].tAccesorio.localPosition = posicionInicialDelUltimoAccesorioAMoverMovido;
+                infoAccesorios[ultimoAccesorio].tAccesorio.localPosition = posicionInicialDelUltimoAccesorioAMoverMovido;
             }
 
-            if (infoAccesorios[numeroAccesorio].tAccesorio)
+            if (infoAccesorios[ultimoAccesorio].tAccesorio)
             {
-                infoAccesorios[numeroAccesorio].tAccesorio.localScale = escalaInicialDelUltimoAccesorioAMoverMovido;
+                infoAccesorios[ultimoAccesorio].tAccesorio.localScale = escalaInicialDelUltimoAccesorioAMoverMovido;
             }
             // Y los eliminammos por pura seguridad
             if (infoAccesorios[numeroAccesorio].esRueda) EliminarRuedas();
@@ -1259,7 +1259,6 @@ public class ControladorPlataformaSeleccionCoche : MonoBehaviour
         estadoActualPlataforma = EstadosPlataforma.colocandoAccesorio;
 
         // Guardamos el estado inicial de los objetos antes de girar el coche, por si hay que interrumpir la animacion
-        if (ponerAcc)
         {
             if (infoAccesorios[numeroAccesorio].tAccesorioBase != null)
             {
