@@ -244,8 +244,11 @@ public class TrampasPistas : MonoBehaviour {
                 }
                 break;
             case Especiales.especial:
+                bool esEnemigoDeVuelta = enemigoASalir == this.enemigoASalir;
                 yield return WaitsForCorutines.dameEspera(tiempoSalidaEspecial);
                 enemigoEspecial.IniciarAtaque();
+                if (!esEnemigoDeVuelta)
+                    yield break;
                 break;
         }
         bichosRarosQueHanSalido++;
@@ -263,7 +266,7 @@ public class TrampasPistas : MonoBehaviour {
         }
         StartCoroutine(ActivarBicho(enemigoASalir));
 
-        if(GameManager.instance.PackMejoraCircuitos2019Activado && dimeSiEsteBichoEsta(Especiales.especial)) {
+        if(enemigoASalir != Especiales.especial && GameManager.instance.PackMejoraCircuitos2019Activado && dimeSiEsteBichoEsta(Especiales.especial)) {
             StartCoroutine(ActivarBicho(Especiales.especial));
         }
     }
