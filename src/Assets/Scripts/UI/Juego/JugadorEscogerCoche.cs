@@ -407,29 +407,33 @@ public class JugadorEscogerCoche : MonoBehaviour
         }
     }
 
+    private Coroutine corutinaFov;
+    private Coroutine corutinaMovimientoCamara;
+
     private void AcercarFOV()
     {
         if (!estoyMenuTK)
         {
-            StartCoroutine(AnimacionFov(false));
+            corutinaFov = StartCoroutine(AnimacionFov(false));
         }
         else
         {
             if (managerUI && managerUI.estoyEscogiendoCocheCarreraRapida)
-                StartCoroutine(AnimacionFov(false));
+                corutinaFov = StartCoroutine(AnimacionFov(false));
         }
 
 
         if (!plataformaActual) plataformaActual = EncontrarPlataforma(GameManager.instance.DimeMiCoche());
 
 
-        StartCoroutine(AnimacionMovimientoCamara(camaraGO.transform.position.x, plataformaActual.puntoCamara.position.x));
+        corutinaMovimientoCamara = StartCoroutine(AnimacionMovimientoCamara(camaraGO.transform.position.x, plataformaActual.puntoCamara.position.x));
 
         fovAcercado = true;
     }
     private void AlejarFOV()
     {
-        StopAllCoroutines();
+        if (corutinaFov != null) StopCoroutine(corutinaFov);
+        if (corutinaMovimientoCamara != null) StopCoroutine(corutinaMovimientoCamara);
 
         if (!estoyMenuTK)
         {
@@ -781,7 +785,7 @@ public class JugadorEscogerCoche : MonoBehaviour
 
             if (!yaHeElegidoCoche)
             {
-                if (!pantallaTaller.enCorutinaEnable)
+                if (!pantallaTaller || !pantallaTaller.enCorutinaEnable)
                 {
                     ElegirCoche();
 
