@@ -294,7 +294,7 @@ public class Meteoritos : MonoBehaviour
         {
             //Mundial corregido PintaCircuito.cs (9-Silverstone   10-Hockenheim)
             if (GameManager.instance.escenaCircuito != "10_Hockenheim_MD" && GameManager.instance.escenaCircuito != "10_Hockenheim_MD")
-                agua.color = new Color(0, 69, 191, 255);
+                agua.color = new Color32(0, 69, 191, 255);
         }
         else if (agua)
         {
@@ -309,7 +309,7 @@ public class Meteoritos : MonoBehaviour
         if (!aguaLow && aguaInclinada)
         {//Mundial corregido PintaCircuito.cs (9-Silverstone   10-Hockenheim)
             if (GameManager.instance.escenaCircuito != "10_Hockenheim_MD" && GameManager.instance.escenaCircuito != "10_Hockenheim_MD")
-                aguaInclinada.color = new Color(0, 69, 191, 255);
+                aguaInclinada.color = new Color32(0, 69, 191, 255);
         }
         else if (aguaInclinada)
         {
