@@ -18,9 +18,11 @@ namespace Game.Tests
             Config.volumenMusica = 0.25f;
             p.GuardarSettings();
             Config.volumenMusica = 1f;
+            p.SetRachaVictoriasDerrotas(true); p.SetRachaVictoriasDerrotas(true); p.SetRachaVictoriasDerrotas(false);
             p = Reiniciar();
             Assert.Equal(5000 - 750, p.monedas);
             Assert.Contains(3, p.claxonsDesbloqueados);
+            Assert.Equal((0, 1), (p.rachaDeVictorias, p.rachaDeVictoriasAcumulado));
             p.CargarSettings();
             Assert.Equal(0.25f, Config.volumenMusica);
         }

@@ -394,7 +394,7 @@ namespace Progreso
             fusionesHechas = new int[48];
             fusionesHechasAntesDeCarrera = new int[48];
             rachaDeVictorias = PersistentDataManager.GetInt("RachaDeVictorias", 0);
-            rachaDeVictoriasAcumulado = PersistentDataManager.GetInt("RachaDeVictorias", 0);
+            rachaDeVictoriasAcumulado = PersistentDataManager.GetInt("rachaDeVictoriasAcumulado", 0);
             regalosList = DataController.instance.LoadRegalosData();
 
             if (DataController.instance.LoadMisionesData() != null)
