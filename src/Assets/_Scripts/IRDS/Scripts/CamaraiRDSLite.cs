@@ -173,6 +173,7 @@ public class CamaraiRDSLite : MonoBehaviour
 
 	private void Start()
 	{
+		this.myCamera = base.GetComponent<Camera>();
 	}
 
 	private void Update()
