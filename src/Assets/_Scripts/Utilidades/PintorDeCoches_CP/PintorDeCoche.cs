@@ -6,6 +6,18 @@ public class PintorDeCoche : MonoBehaviour {
 	[SerializeField] private MeshRenderer[] renderersCarroceria;
     public Coches miTipoDeCoche;
 
+	private int misCochesAProcesar = 0;
+	private int misCochesProcesando = 0;
+
+	void OnDisable(){
+		if (CarPainter.intance){
+			CarPainter.intance.numCochesAProcesar -= misCochesAProcesar;
+			CarPainter.intance.procesandoCoches -= misCochesProcesando;
+		}
+		misCochesAProcesar = 0;
+		misCochesProcesando = 0;
+	}
+
 	/// <summary>
 	/// Crea un modelo al que se le pone la textura indicada y la textura se aplica al coche. 
 	/// El material del coche original se queda intacto.
@@ -20,11 +32,13 @@ public class PintorDeCoche : MonoBehaviour {
 
 	IEnumerator Procesar(bool[] accesorios, int numero, bool esDeRecreativa, bool forzarPintado = false){
 		CarPainter.intance.numCochesAProcesar++;
+		misCochesAProcesar++;
 		while(CarPainter.intance.procesandoCoches >=5){
 			yield return null;
 		}
 
 		CarPainter.intance.procesandoCoches++;
+		misCochesProcesando++;
 
 		string deDondeCojoElCoche = miTipoDeCoche.ToString()+"_CP";
 
@@ -106,18 +120,22 @@ public class PintorDeCoche : MonoBehaviour {
         }
 		CarPainter.intance.numCochesAProcesar--;
 		CarPainter.intance.procesandoCoches--;
+		misCochesAProcesar--;
+		misCochesProcesando--;
         cocheAPintar.SetActive(false);
     }
 
     IEnumerator ProcesarDespacio( bool[] accesorios, int numero, ControladorPlataformaSeleccionCoche pantalla)
     {
         CarPainter.intance.numCochesAProcesar++;
+        misCochesAProcesar++;
         while (CarPainter.intance.procesandoCoches > 0)
         {
             yield return null;
         }
 
         CarPainter.intance.procesandoCoches++;
+        misCochesProcesando++;
 
         string deDondeCojoElCoche = miTipoDeCoche.ToString() + "_CP";
 
@@ -183,6 +201,8 @@ public class PintorDeCoche : MonoBehaviour {
 
         CarPainter.intance.numCochesAProcesar--;
         CarPainter.intance.procesandoCoches--;
+        misCochesAProcesar--;
+        misCochesProcesando--;
         cocheAPintar.SetActive(false);
         if (pantalla)
         {
