@@ -202,8 +202,8 @@ public class IRDSCarVisuals : MonoBehaviour {
 		lastPosition = new List<List<Vector3[]>>();
 		if (skid != null) {
 			for (int q = 0; q < skid.physicsMaterials.Count; q++) {
+				lastPosition.Add (new List<Vector3[]> ());
 				for (int w = 0; w < skid.physicsMaterials[q].newParticlesEmitters.Count; w++) {
-					lastPosition.Add (new List<Vector3[]> ());
 					lastPosition [q].Add (new Vector3[carController.wheels.Length]);
 				}
 			}
@@ -217,7 +217,7 @@ public class IRDSCarVisuals : MonoBehaviour {
 		brakeLightsIndex = getBrakeLights ();
 		i = 0;
 		if (skid != null && skid.trackPhysicMaterial != null && skid.trackPhysicMaterial.newParticlesEmitters != null&& skid.trackPhysicMaterial.newParticlesEmitters.Count > 0) {
-			if (skid.trackPhysicMaterial.newParticlesEmitters [0].shurikenTire != null) {
+			if (skid.trackPhysicMaterial.newParticlesEmitters [0].shurikenTire != null && !skid.trackPhysicMaterial.newParticlesEmitters [0].useLegacy) {
 				tireSmoke = new ParticleSystem[carController.wheels.Length];
 			}
 			if (tireSmoke.Length != 0) {
@@ -686,8 +686,14 @@ public class IRDSCarVisuals : MonoBehaviour {
 		LensFlare[] sourcefirstMesh;
 		LensFlare[,] flares;
 		//Find total amount of back light flares.
-		if (brakeLightsTransform [0]!=null) {
-			flares = new LensFlare[brakeLightsTransform.Length, brakeLightsTransform [0].GetComponentsInChildren<LensFlare> ().Length];
+		int maxFlares = 0;
+		foreach (Transform light in brakeLightsTransform) {
+			if (light != null) {
+				maxFlares = Mathf.Max (maxFlares, light.GetComponentsInChildren<LensFlare> ().Length);
+			}
+		}
+		if (maxFlares != 0) {
+			flares = new LensFlare[brakeLightsTransform.Length, maxFlares];
 		}else {
 			flares = new LensFlare[0,0];
 		}
@@ -708,12 +714,20 @@ public class IRDSCarVisuals : MonoBehaviour {
 
 			
 		//Put flares in the global array
-		brakeLightsFlare = new LensFlare[flares.Length];
+		int totalFlares = 0;
+		foreach (LensFlare f in flares) {
+			if (f != null) {
+				totalFlares += 1;
+			}
+		}
+		brakeLightsFlare = new LensFlare[totalFlares];
 		int currentFlare = 0;
-		for(int i=0; i<brakeLightsTransform.Length; i++){
-			for(int j=0; j<flareCount; j++){
-				brakeLightsFlare[currentFlare] = flares[i, j];
-				currentFlare +=1;
+		for(int i=0; i<flares.GetLength(0); i++){
+			for(int j=0; j<flares.GetLength(1); j++){
+				if (flares[i, j] != null) {
+					brakeLightsFlare[currentFlare] = flares[i, j];
+					currentFlare +=1;
+				}
 			}
 		}
 		objectCount=0;
