@@ -172,5 +172,16 @@ namespace Game.Tests
             }
             finally { GameServer.Stop(); }
         }
+
+        [Fact]
+        public void PanelTeclado_id_de_amigos_vacio_se_acepta_sin_cambiar_la_sala()
+        {
+            I6_Menu.Persistentes();
+            I6_Menu.Objeto<ManagerMenu>();
+            var panel = PanelTeclado(out _);
+            panel.AbrirTeclado(2);
+            panel.AccionBotonAceptarTexto();
+            Assert.Equal(-1, ManagerMenu.instance.idOnlineConAmigos);
+        }
     }
 }

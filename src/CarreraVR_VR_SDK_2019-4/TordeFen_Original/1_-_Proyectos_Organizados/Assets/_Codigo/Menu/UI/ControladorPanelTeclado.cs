@@ -156,7 +156,11 @@ public class ControladorPanelTeclado : MonoBehaviour
             m_Controlador.AccionBotonVolverAPantallaPrincipal();
         }else if(tipoTeclado == 2)
         {
-            ManagerMenu.instance.idOnlineConAmigos = System.Int32.Parse(textoInput.text);
+            int idAmigos;
+            if (System.Int32.TryParse(textoInput.text, out idAmigos))
+            {
+                ManagerMenu.instance.idOnlineConAmigos = idAmigos;
+            }
             
             m_Controlador.AccionBotonVolverAPantallaQueHaLLamadoAlTeclado();
         }
