@@ -462,8 +462,8 @@ namespace IRDS.Game
                     if (!OpponentsVar[i].cochePhoton)
                     {
                         if (OpponentsVar[i] == null) { continue; }
-                        OpponentsVar[i].GetComponent<CochePhoton>();
-                        if (!OpponentsVar[i].cochePhoton) { return; }
+                        OpponentsVar[i].cochePhoton = OpponentsVar[i].GetComponent<CochePhoton>();
+                        if (!OpponentsVar[i].cochePhoton) { continue; }
                     }
 
                     if (!OpponentsVar[i].cochePhoton.finCarrera)
