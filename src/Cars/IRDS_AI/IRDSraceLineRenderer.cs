@@ -151,7 +151,7 @@ namespace IRDS.Game
 
             for (int i = 0; i < numMarks && i < maxMarks; i++)
             {
-                if (skidmarks[i].lastIndex != -1 && skidmarks[i].lastIndex > numMarks - maxMarks)
+                if (i == (numMarks - 1) % maxMarks && skidmarks[i].lastIndex != -1 && skidmarks[i].lastIndex > numMarks - maxMarks)
                 {
                     availableMarks++;
                 }
@@ -168,7 +168,7 @@ namespace IRDS.Game
 
             for (int i = 0; i < numMarks && i < maxMarks; i++)
             {
-                if (skidmarks[i].lastIndex != -1 && skidmarks[i].lastIndex > numMarks - maxMarks)
+                if (i == (numMarks - 1) % maxMarks && skidmarks[i].lastIndex != -1 && skidmarks[i].lastIndex > numMarks - maxMarks)
                 {
                     var curSkid = skidmarks[i];
                     var lastSkid = skidmarks[curSkid.lastIndex % maxMarks];
