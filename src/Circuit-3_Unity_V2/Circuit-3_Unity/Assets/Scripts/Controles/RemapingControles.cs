@@ -469,6 +469,12 @@ public class RemapingControles : MonoBehaviour
 
 	private void DrawPage()
 	{
+		if ((tipoControl == TipoControl.Mando || tipoControl == TipoControl.Volante) && joystickActivo == null)
+		{
+			CambiarDeJoystick(true);
+			if (joystickActivo == null)
+				return;
+		}
 		this.DrawPlayerSelector();
 		this.DrawJoystickSelector();
 		this.DrawControllerSelector();
@@ -507,13 +513,8 @@ public class RemapingControles : MonoBehaviour
 		{
 			joystickActual = 0;
 		}
-		foreach (Joystick joystick in ReInput.controllers.Joysticks)
-		{
-			if (joystick.id == joystickActual)
-			{
-				joystickActivo = joystick;
-			}
-		}
+		Joystick[] joysticksConectados = ReInput.controllers.GetJoysticks();
+		joystickActivo = joystickActual < joysticksConectados.Length ? joysticksConectados[joystickActual] : null;
 		
 	}
 	private void DrawJoystick5Selector()
