@@ -185,7 +185,7 @@ public class ControladorMobile : MonoBehaviour
             activo = false;
         }
     }
-    TablaJugadores[] tablaJugadores;
+    TablaJugadores[] tablaJugadores = new TablaJugadores[8];
 
     //Este array lleva registro de si un hueco en la tabla está ocupado por algún jugador, si todos los huecos están ocupado, el juego empieza.
     bool[] posicionesOcupadas = new bool[8]; 
