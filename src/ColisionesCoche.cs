@@ -549,6 +549,10 @@ public partial class ColisionesCoche : MonoBehaviour
            
         }
 
+        if (velocidadCocheGolpe <= 1)
+        {
+            yield return null;
+        }
         recolocarDespuesDelGolpeCorutina = null;
 
     }

@@ -45,6 +45,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Tras_rozar_un_muro_muy_despacio_el_siguiente_choque_fuerte_tambien_endereza_el_kart()
+        {
+            var jugador = Jugador();
+            Muro("muro de atras", -2.7f);
+            var rb = jugador.GetComponent<Rigidbody>();
+            rb.velocity = new Vector3(0, 0, -0.8f);
+            Engine.RunSeconds(0.5f);
+            Muro("muro", 8);
+            rb.velocity = new Vector3(0, 0, 12);
+            Engine.RunSeconds(0.9f);
+            Assert.InRange(jugador.transform.eulerAngles.y, 50f, 60f);
+        }
+
+        [Fact]
         public void Un_obstaculo_de_la_capa_obstacle_cuenta_el_choque_sin_enderezar_y_en_la_salida_no_hay_choques()
         {
             var jugador = Jugador();
