@@ -68,9 +68,10 @@ public class ControladorIndicadorDeFusiones : MonoBehaviour
 
     void GuardarIndicadorEnPool(int idexAGuardar) {      
         if (poolIndicadores == null || poolIndicadores.Length <= idexAGuardar) { return; }
+        poolIndicadores[idexAGuardar].activo = false; 
+        if (!poolIndicadores[idexAGuardar].transform) { return; }
         poolIndicadores[idexAGuardar].transform.gameObject.SetActive(false);
         poolIndicadores[idexAGuardar].transform.SetParent(null);
-        poolIndicadores[idexAGuardar].activo = false; 
     }
 
     void Update() {
