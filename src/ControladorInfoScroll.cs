@@ -994,6 +994,18 @@ public class ControladorInfoScroll : MonoBehaviour
                 FotoCargada();
             }
         }
+        else
+        {
+            contadorFoto++;
+            if (contadorFoto < 3)
+            {
+                CargarFotos();
+            }
+            else
+            {
+                contadorFoto = 0;
+            }
+        }
     }
 
     private bool BuscarFotoReource(string nombre)
