@@ -272,6 +272,7 @@ public class ControladorTablaLeaderboards : MonoBehaviour
 
     private void CargarTablaTorneo()
     {
+        PlayerProgreso.instance.participantesTorneoIA.RemoveAll(p => PlayerProgreso.instance.participantesTorneo.Contains(p));
         if (PlayerProgreso.instance.participantesTorneo.Count + PlayerProgreso.instance.participantesTorneoIA.Count > 8)
         {
             PlayerProgreso.instance.participantesTorneoIA.Sort((p2,p1) => p1.puntuacion.CompareTo(p2.puntuacion));
@@ -307,7 +308,7 @@ public class ControladorTablaLeaderboards : MonoBehaviour
                     seleccion.position = leaderboardMenu.jugadoresTorneo[i].transform.position;
                     Vector3 pos = seleccion.localPosition;
                     pos.x = -4;
-                    seleccion.position = pos;
+                    seleccion.localPosition = pos;
                 }
             }
             else

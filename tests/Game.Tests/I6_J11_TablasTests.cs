@@ -112,6 +112,10 @@ namespace Game.Tests
             Assert.Equal("2", Celda(tabla, "TablaTorrneo", 1, "Pos").text);
             Assert.Equal("9", Celda(tabla, "TablaTorrneo", 2, "Tiempo").text);
             Assert.True(tabla.seleccion.gameObject.activeSelf);
+            // opened again, the player is not added to the AI drivers a second time
+            tabla.AccionCerrarLeaderboardTorneo();
+            tabla.AccionAbrirLeaderboardTorneo();
+            Assert.Equal("Clint Fastwood", Celda(tabla, "TablaTorrneo", 2, "Nombre").text);
         }
     }
 }
