@@ -425,6 +425,7 @@ public class ManagerTutorial : MonoBehaviour
         yield return WaitsForCorutines.dameEspera(tiempo);
 
         puedeAvanzar = true;
+        poderPasar = false;
 
         // Empiezo a contar para enseñar el botón X, me voy a la funcion para entenderlo mejor
         if (enseñarBotonXConRetrasoCor != null)
