@@ -445,7 +445,8 @@ public partial class GameManager : MonoBehaviour
                 foreach (int id in PartidaSync.instance.datosCoches.Keys)
                 {
 
-                    GameObject go = PartidaSync.instance.DameCochePhotonView(id).gameObject;
+                    PhotonView ph = PartidaSync.instance.DameCochePhotonView(id);
+                    GameObject go = ph ? ph.gameObject : null;
 
                     temp[i] = go;
                     i++;
