@@ -924,8 +924,13 @@ public class CameraIRDSModificada : MonoBehaviour
 
 			viewIndex = IncreaseIndex(viewIndex, cameraViewsTransform.GetLength(1));
 
+			int viewTries = 0;
 			while (!cameraViewsTransform[targetIndex, viewIndex])
             {
+				if (++viewTries >= cameraViewsTransform.GetLength(1))
+				{
+					return target;
+				}
 				viewIndex = IncreaseIndex(viewIndex, cameraViewsTransform.GetLength(1));
 			}
 
