@@ -93,6 +93,7 @@ public class LanguageManager
         fuenteRusaSinBorde = Resources.Load<TMP_FontAsset>("Fuentes/Fuente_Ruso_StandardSinBorde");
         fuenteRusa = Resources.Load<TMP_FontAsset>("Fuentes/Fuente_Ruso_Standard");
         fuenteRusaNegra = Resources.Load<TMP_FontAsset>("Fuentes/Fuente_Ruso_Negra");
+        fuenteStandardRusa = Resources.Load<Font>("Fuentes/FuenteStandard_Ruso");
 
         idiomaActual = PersistentDataManager.HasKey("Language") ? PersistentDataManager.GetString("Language", "") : lenguajeSistema;
 
