@@ -66,7 +66,7 @@ public partial class GameManager : MonoBehaviour
         {
             PhotonView piv = PartidaSync.instance.DameCochePhotonView(key);
 
-            if (finalDeCarrera)
+            if (finalDeCarrera && piv != null)
             {
                 var cochePhotonRaw = piv.GetComponent<CochePhoton>();
                 if (cochePhotonRaw.posicion == pos)
