@@ -1085,9 +1085,9 @@ public class ManagerNuevaPantallaTaller : ManagerPantallaBase
     public ParticleSystem particulasAccesorio;
     public IEnumerator AnimacionAccesorio(GameObject accesorio)
     {
-        tAccesorio = 0;
-        alturaBaseAccesorio = accesorio.transform.position.y;
-        escalaBaseAccesorio = accesorio.transform.localScale.x;
+        float tAccesorio = 0;
+        float alturaBaseAccesorio = accesorio.transform.position.y;
+        float escalaBaseAccesorio = accesorio.transform.localScale.x;
         while (tAccesorio < 1)
         {
             tAccesorio += Time.deltaTime*1;
