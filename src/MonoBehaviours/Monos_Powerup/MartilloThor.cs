@@ -34,7 +34,7 @@ public class MartilloThor : MonoBehaviour {
 			StopCoroutine(corrutinaAutoActivar);
 		}
 
-		StartCoroutine(AutoActivar());
+		corrutinaAutoActivar = StartCoroutine(AutoActivar());
 	}
 
 	IEnumerator AutoActivar(){
@@ -118,7 +118,9 @@ public class MartilloThor : MonoBehaviour {
 
 		if (aplicando != null) {
 			StopCoroutine (aplicando);
+			aplicando = null;
 		}
+		idsYaAtacadas.Clear();
 
 		StopAllCoroutines();
 	}
