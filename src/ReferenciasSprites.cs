@@ -204,7 +204,7 @@ public class ReferenciasSprites : MonoBehaviour
                 break;
             case 30:
                 listaSprites[0] = spritesFusiones[29];
-                listaSprites[1] = spritesPowerUpsBase[6];
+                listaSprites[1] = spritesPowerUpsBase[8];
                 listaSprites[2] = spritesPowerUpsBase[4];
                 break;
             case 31:
