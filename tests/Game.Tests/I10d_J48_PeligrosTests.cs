@@ -61,6 +61,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Bomba_que_tocan_dos_karts_a_la_vez_explota_una_sola_vez()
+        {
+            I10_Mundo.Explosion(Resources.Load<GameObject>("Explosion_V2"));
+            KartEnSuelo("izquierda", new Vector3(-1.5f, 0, 0));
+            KartEnSuelo("derecha", new Vector3(1.5f, 0, 0));
+            var go = new GameObject("bomba");
+            go.transform.position = new Vector3(0, 1, 0);
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            go.AddComponent<SphereCollider>().isTrigger = true;
+            var modelo = new GameObject("modelo");
+            modelo.transform.SetParent(go.transform, false);
+            modelo.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+            go.AddComponent<Bomba>();
+            Engine.RunFrames(2);
+            Assert.True(go == null);
+            Assert.Single(Object.FindObjectsOfType<explosionv2>());
+        }
+
+        [Fact]
         public void Chocolate_gira_tras_la_cuenta_atras_y_lanza_su_trozo_hacia_su_derecha()
         {
             CuentaAtrasAcabada();

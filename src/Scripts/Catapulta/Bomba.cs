@@ -135,6 +135,11 @@ public class Bomba : MonoBehaviour
 
     public IEnumerator ActivarBomba()
     {
+        if (haExplotado)
+        {
+            yield break;
+        }
+        haExplotado = true;
         
        
         if (!esPorDisparo)
