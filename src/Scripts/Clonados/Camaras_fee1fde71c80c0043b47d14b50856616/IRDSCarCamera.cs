@@ -319,7 +319,7 @@ namespace IRDS.Camara
             foreach (IRDSCarControllInput iRDSCarControllInput in array)
             {
                 IRDSCarControllerAI component = iRDSCarControllInput.GetComponent<IRDSCarControllerAI>();
-                if ((iRDSCarControllInput.Drivetrain && component != null && !potentialTarget.Contains(iRDSCarControllInput)) || component.isExternalCarPhysics)
+                if ((iRDSCarControllInput.Drivetrain || (component != null && component.isExternalCarPhysics)) && !potentialTarget.Contains(iRDSCarControllInput))
                 {
                     potentialTarget.Add(iRDSCarControllInput);
                 }
@@ -431,9 +431,12 @@ namespace IRDS.Camara
                     }
                     target1 = GameManager.instance.tJugador;
                 }
-                target = target1;
-                targetRigidbody = target.root.GetComponent<Rigidbody>();
-                IRDSStatistics.CurrentCar = target.GetComponent<IRDSCarControllerAI>();
+                if (!initialView)
+                {
+                    target = target1;
+                    targetRigidbody = target.root.GetComponent<Rigidbody>();
+                }
+                IRDSStatistics.CurrentCar = target1.GetComponent<IRDSCarControllerAI>();
                 justOnce = true;
                 if ((bool)loadedSettings)
                 {
@@ -446,9 +449,12 @@ namespace IRDS.Camara
                 {
                     target1 = potentialTarget[0].transform;
                 }
-                target = target1;
-                targetRigidbody = target.root.GetComponent<Rigidbody>();
-                IRDSStatistics.CurrentCar = target.GetComponent<IRDSCarControllerAI>();
+                if (!initialView)
+                {
+                    target = target1;
+                    targetRigidbody = target.root.GetComponent<Rigidbody>();
+                }
+                IRDSStatistics.CurrentCar = target1.GetComponent<IRDSCarControllerAI>();
                 justOnce = true;
                 if ((bool)loadedSettings)
                 {
@@ -907,9 +913,15 @@ namespace IRDS.Camara
                 return target;
             }
             viewIndex = IncreaseIndex(viewIndex, cameraViewsTransform.GetLength(1));
-            while (!cameraViewsTransform[targetIndex, viewIndex])
+            int tries = 0;
+            while (!cameraViewsTransform[targetIndex, viewIndex] && tries < cameraViewsTransform.GetLength(1))
             {
                 viewIndex = IncreaseIndex(viewIndex, cameraViewsTransform.GetLength(1));
+                tries++;
+            }
+            if (!cameraViewsTransform[targetIndex, viewIndex])
+            {
+                return target;
             }
             target = ((!(cameraViewsTransform[targetIndex, viewIndex].name == "ExteriorViewFar") && !(cameraViewsTransform[targetIndex, viewIndex].name == "ExteriorViewNear")) ? cameraViewsTransform[targetIndex, viewIndex].transform : potentialTarget[targetIndex].transform);
             targetRigidbody = target.root.GetComponent<Rigidbody>();
