@@ -68,6 +68,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Turbo_que_acaba_con_la_pocion_mini_aun_activa_no_le_quita_la_pocion_al_kart()
+        {
+            var kart = KartConRuedas("ia", Vector3.zero);
+            Engine.RunSeconds(0.5f);
+            float maxima = Leer<float>(kart, "velocidadMaximaBase");
+            kart.SufrirImpactoPowerup(Powerup.TipoPowerup.pocionmini);
+            Engine.RunFrames(2);
+            kart.SufrirImpactoPowerup(Powerup.TipoPowerup.brirero);
+            Engine.RunSeconds(4.05f);
+            Assert.False(kart.estoyEnTurbo);
+            Assert.Equal(ColisionesCoche.EstadoVehiculo.mini, kart.EstadoActualVehiculo);
+            Assert.True(kart.m_VehicelCtl.maxSpeedForward < maxima * 0.6f);
+        }
+
+        [Fact]
         public void Hielo_congela_al_kart_en_su_cubo_y_pasado_su_tiempo_lo_descongela()
         {
             var cubo = Resources.Load<GameObject>("iceCube");

@@ -26,6 +26,8 @@ public partial class ColisionesCoche : MonoBehaviour
 		forzarEstadoInicial
 	};
 
+	private bool finTurboGradualIncluyePocion;
+
 	void GestionarEstadisticasVehiculoPorPowerUps(CasosParaGestionarEstadisticasCoches casoActual, Powerup.TipoPowerup tipo = Powerup.TipoPowerup.ninguno)
     {
         switch (casoActual)
@@ -38,12 +40,15 @@ public partial class ColisionesCoche : MonoBehaviour
 			case CasosParaGestionarEstadisticasCoches.finMini:
 				if (corrutinaFinTurbo == null)
 				{
+                    finTurboGradualIncluyePocion = true;
                     corrutinaFinTurbo = StartCoroutine(FinTurboGradual());
 				}
 				else
                 {
                     StopCoroutine(corrutinaFinTurbo);
+                    corrutinaFinTurbo = null;
                     modificadorPocion = 0;
+                    modificadorTurbo = 0;
                 }				
 				break;
 
@@ -85,12 +90,16 @@ public partial class ColisionesCoche : MonoBehaviour
 
                 if (corrutinaFinTurbo == null)
                 {
+                    finTurboGradualIncluyePocion = corutinaPocion == null;
                     corrutinaFinTurbo = StartCoroutine(FinTurboGradual());
                 }
                 else
                 {
                     StopCoroutine(corrutinaFinTurbo);
+                    corrutinaFinTurbo = null;
                     modificadorTurbo = 0;
+                    if (finTurboGradualIncluyePocion)
+                        modificadorPocion = 0;
                 }
 
                 break;
@@ -137,7 +146,8 @@ public partial class ColisionesCoche : MonoBehaviour
                 t = 1;
 
 			modificadorTurbo = Mathf.Lerp(modificadorTurboActual, 0f, t);
-            modificadorPocion = Mathf.Lerp(modificadorPocionActual, 0f, t);
+            if (finTurboGradualIncluyePocion)
+                modificadorPocion = Mathf.Lerp(modificadorPocionActual, 0f, t);
 			yield return null;
 		}
 		corrutinaFinTurbo = null;
@@ -427,7 +437,7 @@ public partial class ColisionesCoche : MonoBehaviour
 
 		foreach (GameObject coche in GameManager.instance.ArrayCochesCircuitoParaNonMasterClients)
 		{
-			if (coche.transform != transform)
+			if (coche != null && coche.transform != transform)
 			{
 				float dist = Vector3.Distance(coche.transform.position, transform.position);
 
