@@ -86,7 +86,7 @@ namespace Game.Tests
                 c.PedirInfoServidor();
                 Engine.RunSeconds(2.5f);
                 Assert.False(c.datosObtenidosOk);
-                Assert.False(avisado);
+                Assert.True(avisado);
                 Assert.Equal(ControladorMenu.EstadoOnline.ServerOff, c.DameEstadoOnline());
             }
             finally { GameServer.Start(); }

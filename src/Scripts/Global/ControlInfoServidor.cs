@@ -180,8 +180,9 @@ public class ControlInfoServidor: MonoBehaviour {
             }
 
             if (www.isNetworkError || www.isHttpError || asyncOp.progress < 1) {
-                GuardarInfoEnArchivo();
                 infoServidor.estatusOnlineServer = InfoServidor.EstatusOnlineServer.Offline;
+                GuardarInfoEnArchivo();
+                onInfoConseguida.Invoke();
             }
             else {
                 infoServidor.tiempoQuePediLaInfo = Time.time;
@@ -199,7 +200,7 @@ public class ControlInfoServidor: MonoBehaviour {
                     DameVersiones();
 
                     for (int i = 0; i < 3; i++) {
-                        if (infoServidor.eventosActuales[i].idEvento.Contains("~")) {
+                        if (infoServidor.eventosActuales[i].idEvento != null && infoServidor.eventosActuales[i].idEvento.Contains("~")) {
                             string nombreImagenURL = infoServidor.eventosActuales[i].idEvento.Split('~')[1].Replace("~", "");
                             url = "www.kartserver.example/TK_Resources/" + nombreImagenURL + ".png";
                             using (UnityWebRequest uwr = UnityWebRequestTexture.GetTexture(url)) {
