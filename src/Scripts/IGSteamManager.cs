@@ -313,8 +313,13 @@ public class IGSteamManager : LogrosRecords {
 
                 b = Steamworks.SteamUtils.GetImageRGBA(a, image, (int)(alto * ancho * 4));
 
+                byte[] invertida = new byte[image.Length];
+                int fila = (int)alto * 4;
+                for (int y = 0; y < (int)ancho; y++)
+                    Array.Copy(image, y * fila, invertida, ((int)ancho - 1 - y) * fila, fila);
+
                 Texture2D o = new Texture2D((int)alto, (int)ancho, TextureFormat.RGBA32, false, true);
-                o.LoadRawTextureData(image);
+                o.LoadRawTextureData(invertida);
                 o.Apply();
 
                 return o;
@@ -676,7 +681,8 @@ public class IGSteamManager : LogrosRecords {
             ejecutandoOperacion = false;
             resultadoActual = null;
         }
-        ejecutandoOperacion = false;
+        if (resultadoActual == null)
+            ejecutandoOperacion = false;
     }
 
 
