@@ -1108,7 +1108,7 @@ public class Bazoka : MonoBehaviour
             colisionesCoche.m_cochePhoton.EnviarEventoMisil(id_ia, tipo, misilPos.position, parentTransformIARotationFix);
 
             efectoDisparo.Play();
-            if (cocheTarget[inicio_ia] && tipo != Powerup.TipoPowerup.bazokaPocionmini)
+            if (tipo != Powerup.TipoPowerup.bazokaPocionmini)
             {
                 break;
             }
