@@ -161,7 +161,7 @@ public class TelevisionManager : MonoBehaviour
 
         if (GameManager.instance.miCochePhoton == null && GameManager.instance.tJugador != null)
         {
-            GameManager.instance.miCochePhoton = GameManager.instance.miCochePhoton;
+            GameManager.instance.miCochePhoton = GameManager.instance.tJugador.GetComponent<CochePhoton>();
         }
 
         if (GameManager.instance.miCochePhoton == null)
@@ -296,7 +296,7 @@ public class TelevisionManager : MonoBehaviour
         logoTK.gameObject.SetActive(true);
         logoTK.localPosition = posLogoinicial;
 
-        CuentaAtras.gameObject.SetActive(false);
+        if (CuentaAtras != null) CuentaAtras.gameObject.SetActive(false);
 
         if (ponerVideo)
         {
