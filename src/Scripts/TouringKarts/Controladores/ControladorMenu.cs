@@ -902,11 +902,13 @@ public class ControladorMenu : MonoBehaviour
     IEnumerator CorroutinaAbrirURLAlQuitarteElCasco(string link)
     {
         #if UNITY_STANDALONE_WIN
+        isUserPresent = false;
+        m_HasOpenedURL = false;
         while (!isUserPresent)
         {
             isUserPresent = AccionesJugador.instance.pausaPorQuitarseLasGafas;
             Debug.Log("Tiene el casco puesto? " + isUserPresent);
-            if (!isUserPresent && !m_HasOpenedURL)
+            if (isUserPresent && !m_HasOpenedURL)
             {
                 Debug.Log("Mostramos el link");
                 m_HasOpenedURL = true;
