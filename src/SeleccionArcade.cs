@@ -472,6 +472,7 @@ public class SeleccionArcade : MonoBehaviour
         string[] cadena_aux = PersistentDataManager.GetString("CircuitosSeleccionadosCarreraRapida", "").Split(new char[] { ',' });
 
         circuitosLista = new List<int>();
+        circuitosBotonLista.Clear();
         for (int i = 0; i < cadena_aux.Length; i++)
         {
             try
@@ -491,6 +492,8 @@ public class SeleccionArcade : MonoBehaviour
         MontarTextoCircuitosSeleccionados();
 
         string powerUpCad = PersistentDataManager.GetString("powerUpsCarreraRapida", "111111111");
+        powerUpsLista.Clear();
+        powerUpsBotonLista.Clear();
         for (int i = 0; i < powerups.Length; i++)
         {
             powerups[i].Inicializar(false);
@@ -502,7 +505,8 @@ public class SeleccionArcade : MonoBehaviour
                 powerups[i].seleccionado = true;
             }
         }
-        permitirFusiones.SetActive(PersistentDataManager.GetInt("QuieroFusiones", 1) == 1);
+        fusiones = PersistentDataManager.GetInt("QuieroFusiones", 1) == 1;
+        permitirFusiones.SetActive(fusiones);
 
         Config.dificultadCircuito = PersistentDataManager.GetInt("dificultadArcade", 0);
         AccionBotonDificultad(true);

@@ -176,5 +176,19 @@ namespace Game.Tests
             Assert.Equal(3, new HashSet<string>(Config.circuito).Count - 1);
             Assert.Equal(3, PersistentDataManager.GetString("CircuitosSeleccionadosCarreraRapida").Split(',').Length);
         }
+
+        [Fact]
+        public void SeleccionArcade_al_volver_a_entrar_no_duplica_powerups_y_respeta_las_fusiones_apagadas()
+        {
+            PersistentDataManager.SetInt("QuieroFusiones", 0);
+            var a = Arcade();
+            a.IniciarPorMenuArcade();
+            a.CerrarMenuArcadeYVovlerAlPanelInicio();
+            a.IniciarPorMenuArcade();
+            a.AbrirPanelPartida(0);
+            a.Empezar();
+            Assert.Equal(9, Config.powerupsEnCarrera[0].Length);
+            Assert.False(Config.carreraConFusiones[0]);
+        }
     }
 }
