@@ -28,6 +28,10 @@ public class MutacionMartillo : Mutacion
 
     public MeshRenderer[] meshes;
 
+    private Vector3 escalaOriginal;
+
+    private bool escalaGuardada;
+
     private void Start()
     {
         martilloNormal.SetActive(false);
@@ -264,7 +268,12 @@ public class MutacionMartillo : Mutacion
                 }
                 else
                 {
-                    base.transform.localScale *= 2f;
+                    if (!escalaGuardada)
+                    {
+                        escalaOriginal = base.transform.localScale;
+                        escalaGuardada = true;
+                    }
+                    base.transform.localScale = escalaOriginal * 2f;
                 }
                 if (esDeIA)
                 {
