@@ -71,7 +71,7 @@ namespace IRDS.Game {
 				IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.preloadedCopsCarsPath = IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.preloadedCarsPath;
 				IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.copPatrolSpeed = float.MaxValue;
 				IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.dontAddCops = false;
-				copCarsList = aiCarsList;
+				this.copCarsList = aiCarsList;
 				IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.spawnCopsAtRandomPos = false;
 				IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.numberOfCops = IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.numberOfAiCars;
 				IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.firstPlayerSettings.imACop = true;
@@ -165,7 +165,7 @@ namespace IRDS.Game {
 					IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.numberOfAiCars = (maxCars - 1) - IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.otherPlayers.Length;
 				}
 			}
-			if(IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.numberOfAiCars + 1 < maxCars) {
+			if(IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.numberOfAiCars + 1 + IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.otherPlayers.Length < maxCars) {
 				maxCars = IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.numberOfAiCars + 1 + IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.otherPlayers.Length;
 			}
 			if(maxCars == 0) {
@@ -356,7 +356,7 @@ namespace IRDS.Game {
 							randomAiCarIndex = UnityEngine.Random.Range(0, aiCarsList.Count);
 						}
 						if(IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.spawnCopsAtRandomPos == false) {
-							usedGridPosition[randomPos[playerCounts + aiCarsInstantiated]] = true;
+							usedGridPosition[randomPos[IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.otherPlayers.Length + 1 + specificAIIndex]] = true;
 						}
 						GameObject tempObj;
 						IRDSCarControllerAI AIcar;
@@ -1107,7 +1107,9 @@ namespace IRDS.Game {
 			}
 			carController.carPilot = false;
 			AI.IsPlayer = false;
-			AI.GetComponent<IRDSCarDamage>().disableDamage = IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.disableDamage;
+			if(!AI.isExternalCarPhysics) {
+				AI.GetComponent<IRDSCarDamage>().disableDamage = IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.disableDamage;
+			}
 			AI.enabled = true;
 			AI.threeWideStyle = IRDSMonobehaviorSingleton<IRDSLevelLoadVariables>.Instance.threeWideStyle;
 			AI.pitsAutopilot = false;
@@ -1134,7 +1136,7 @@ namespace IRDS.Game {
 				AI.respawn = false;
 			}
 			MeshRenderer[] cehldRenderers = AI.GetComponentsInChildren<MeshRenderer>();
-			if(specificDriverSetting != null) {
+			if(specificDriverSetting != null && specificDriverSetting.Length > 0) {
 				loadAI(ref AI,
 				driverName,
 				specificDriverSetting
@@ -1227,7 +1229,7 @@ namespace IRDS.Game {
 				AI.respawn = false;
 			}
 			MeshRenderer[] cehldRenderers = AI.GetComponentsInChildren<MeshRenderer>();
-			if(specificDriverSetting != null) {
+			if(specificDriverSetting != null && specificDriverSetting.Length > 0) {
 				loadAI(ref AI,
 				driverName,
 				specificDriverSetting
