@@ -441,6 +441,9 @@ public partial class GameManager : MonoBehaviour
 
     #region Funciones relacionadas con la "misión contrincantes"
 
+    // momento en el que se llegó al último puesto
+    float tiempoLlegadaUltimoPuesto = float.NegativeInfinity;
+
     // la N (segundos) de la misión de pasar de último a primero, la que me toca hacer
     float misionValorN
     {
@@ -458,7 +461,11 @@ public partial class GameManager : MonoBehaviour
         // misión de pasar de ser ultimo a primero en N segundos
         if (posicionNueva == 8)
         {
-            if (Time.time - tiemposAdelantamiento[1] < misionValorN)
+            tiempoLlegadaUltimoPuesto = Time.time;
+        }
+        else if (posicionNueva == 1)
+        {
+            if (Time.time - tiempoLlegadaUltimoPuesto < misionValorN)
             {
                 misionPasaDeSerUltimoAPrimeroEnNSegundos = true;
             }
@@ -688,6 +695,7 @@ public partial class GameManager : MonoBehaviour
             if (instance)
                 Destroy(instance.gameObject);
             LoadingCamera.instance.CargarEscena("EscenaTutorial", false);
+            yield break;
         }
         if (Progreso.PlayerProgreso.instance.lanzandoElJuegoDesdeElMenuEspecialDeArcades)
         {

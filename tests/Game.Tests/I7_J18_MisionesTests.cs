@@ -64,16 +64,23 @@ namespace Game.Tests
             Assert.Equal(1500, p.misionFacilQueMeTocaHacer.PuntosXpRequeridosParaLaMisionActual());
         }
 
-        [Fact]
-        public void Adelantar_4_coches_en_menos_de_4_segundos_cumple_su_mision_y_mas_despacio_no()
+        // The progress on overtaking mission n (of type n) with neither of its missions done, and the data of a race of eight cars.
+        PlayerProgreso MisionEnCarreraDeOcho(int n)
         {
-            PersistentDataManager.SetInt("_numeroMisionActual", 40);
+            PersistentDataManager.SetInt("_numeroMisionActual", n);
             PersistentDataManager.SetString("_estadoMisionFacilActual", "sinCompletar");
             PersistentDataManager.SetString("_estadoMisionDificilActual", "sinCompletar");
             var p = ArrancarProgreso();
-            Assert.Equal(40, p.misionFacilQueMeTocaHacer.tipoMisionDatos.tipo);
+            Assert.Equal(n, p.misionFacilQueMeTocaHacer.tipoMisionDatos.tipo);
             var sync = new GameObject("PartidaSync").AddComponent<PartidaSync>();
             for (int i = 0; i < 8; i++) sync.datosCoches.Add(i, new PartidaSync.DatosOnlineKart());
+            return p;
+        }
+
+        [Fact]
+        public void Adelantar_4_coches_en_menos_de_4_segundos_cumple_su_mision_y_mas_despacio_no()
+        {
+            var p = MisionEnCarreraDeOcho(40);
             foreach (var segundos in new[] { 1.5f, 0.5f })
             {
                 var gm = Carrera(8);
@@ -88,6 +95,20 @@ namespace Game.Tests
                 Assert.Equal(segundos < 1.3f, p.misionFacilQueMeTocaHacer.estadoMision == MisionActual.EstadoMision.completadaSinCobrar);
                 Object.DestroyImmediate(gm.gameObject);
             }
+        }
+
+        [Fact]
+        public void Pasar_de_ultimo_a_primero_en_menos_de_N_segundos_cumple_su_mision()
+        {
+            var p = MisionEnCarreraDeOcho(42);
+            var gm = Carrera(1);
+            gm.estadoActualDelJuego = GameManager.estadosDelJuego.EnCarrera;
+            Engine.RunSeconds(3);
+            // the player drops to last, then overtakes all seven within the mission's N (1 s)
+            for (int posicion = 8; posicion >= 1; posicion--) { gm.ComprobarMisionesDeAdelantamiento(posicion); Engine.RunSeconds(0.1f); }
+            Assert.True(gm.misionPasaDeSerUltimoAPrimeroEnNSegundos);
+            p.ComprobarMisionesCarreraAlFinalizar();
+            Assert.Equal(MisionActual.EstadoMision.completadaSinCobrar, p.misionFacilQueMeTocaHacer.estadoMision);
         }
     }
 }
