@@ -393,7 +393,7 @@ public class PlayerSteamVR : PlayerGenerico
 						}
 						else
 						{
-							tSensorIzquierdoCorregido = transform.Find("Controller (right)/offset");
+							tSensorIzquierdoCorregido = transform.Find("Controller (left)/offset");
 							if (!estoyEnSofa)
 							{
 
@@ -524,7 +524,7 @@ public class PlayerSteamVR : PlayerGenerico
 			{
 				AccionesJugador.instance.menu = mandoDerecho.botonAplicationPressUp;
 			}
-			else 
+			else if (mandoIzquierdoCargado)
 			{
 				AccionesJugador.instance.menu = mandoIzquierdo.botonMenu;
 			}
@@ -543,7 +543,7 @@ public class PlayerSteamVR : PlayerGenerico
 
 			if (GameManager.instance.movimientoManos.estadoConduccionVolanteActual == MovimientoManos.EstadoConduccionVolante.manoIzquierdaManda)
 			{
-				Debug.Log("ManoDerecha" + mandoDerecho.trigger);
+				Debug.Log("ManoIzquierda" + mandoIzquierdo.trigger);
 				AccionesJugador.instance.gas = mandoIzquierdo.trigger;
 			}
 			if (GameManager.instance.movimientoManos.estadoConduccionVolanteActual == MovimientoManos.EstadoConduccionVolante.manoDerechaManda
@@ -571,7 +571,8 @@ public class PlayerSteamVR : PlayerGenerico
 				AccionesJugador.instance.recolocarCamaraUp = mandoIzquierdo.botonAXOculusPressUp;
 			}
 
-			AccionesJugador.instance.claxon = mandoDerecho.botonBYOculusPressDown;
+			if (mandoDerechoCargado)
+				AccionesJugador.instance.claxon = mandoDerecho.botonBYOculusPressDown;
 			AccionesJugador.instance.agarrarPwUpConManoIzda = mandoIzquierdo.triggerPress;
 		}
 
@@ -872,7 +873,8 @@ public class PlayerSteamVR : PlayerGenerico
 			AccionesJugador.instance.recolocarCamaraUp = mandoIzquierdo.botonBYOculusPressUp;
 			//cambiar camara
 			AccionesJugador.instance.cambiarVistaUp = mandoIzquierdo.botonAXOculusPressUp;
-						AccionesJugador.instance.menu = mandoDerecho.botonMenu;
+			if (mandoDerechoCargado)
+				AccionesJugador.instance.menu = mandoDerecho.botonMenu;
 		}
 
 		if (GameManager.instance && GameManager.instance.movimientoManos &&  GameManager.instance.movimientoManos.manoQueEstaAgarrandoPowerup == MovimientoManos.ManoQueAgarraPowerup.ninguna)
@@ -1506,7 +1508,7 @@ public class PlayerSteamVR : PlayerGenerico
 					AccionesJugador.instance.claxon = AccionesJugador.instance.claxon ? AccionesJugador.instance.claxon : mandoDerecho.botonAXOculusPress;
 				}
 
-				if (!AccionesJugador.instance.respawn)
+				if (AccionesJugador.instance.respawn)
 				{
 					AccionesJugador.instance.atras = AccionesJugador.instance.respawn;
 				}
