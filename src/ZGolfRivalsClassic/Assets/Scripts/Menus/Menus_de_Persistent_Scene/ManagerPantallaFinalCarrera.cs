@@ -1108,14 +1108,14 @@ public class ManagerPantallaFinalCarrera : ManagerPantallaBase
             {
                 fusionesCarta1.SetActive(false);
                 carta1Frente.sprite = managerUI.pantallaProgresoOffline.GetComponent<ManagerPantallaProgresoOffline>()
-                    .circuitos[numeroRegalo -1].imagenCircuito;
+                    .circuitos[managerUI.playerProgreso.dimeElRegaloConcreto(numeroRegalo) - 1].imagenCircuito;
                 textoCarta1.text = "";
                 textoCarta1.font = fuenteBase;
             }
             else
             {
                 carta2Frente.sprite = managerUI.pantallaProgresoOffline.GetComponent<ManagerPantallaProgresoOffline>()
-                    .circuitos[numeroRegalo - 1].imagenCircuito;
+                    .circuitos[managerUI.playerProgreso.dimeElRegaloConcreto(numeroRegalo) - 1].imagenCircuito;
                 textoCarta2.text = "";
                 textoCarta2.font = fuenteBase;
                 fusionesCarta2.SetActive(false);
@@ -1820,7 +1820,7 @@ public class ManagerPantallaFinalCarrera : ManagerPantallaBase
                     int numeroCoche = (int)((float)datoConcreto / 100f);
                     Progreso.DataController.instance.HeMontadoEsteAccesorioPorDefecto(datoConcreto, true);
 
-                    if (managerUI.selectorCoche.plataformaActual.cocheAInstanciar.name != managerUI.playerProgreso.NombreDelCocheConEsteNumero(numeroRegalo2))
+                    if (managerUI.selectorCoche.plataformaActual.cocheAInstanciar.name != managerUI.playerProgreso.NombreDelCocheConEsteNumero(numeroCoche))
                     {
                         managerUI.selectorCoche.BajarUnaPlataforma();
                         managerUI.selectorCoche.camaraGO.transform.position = new Vector3(DameXCamaraEnFuncionDelCoche(numeroCoche), managerUI.selectorCoche.camaraGO.transform.position.y, managerUI.selectorCoche.camaraGO.transform.position.z);
@@ -1868,7 +1868,7 @@ public class ManagerPantallaFinalCarrera : ManagerPantallaBase
                     int numeroCoche = (int)((float)datoConcreto / 100f);
                     Progreso.DataController.instance.HeMontadoEsteAccesorioPorDefecto(datoConcreto, true);
 
-                    if (managerUI.selectorCoche.plataformaActual.cocheAInstanciar.name != managerUI.playerProgreso.NombreDelCocheConEsteNumero(numeroRegalo2))
+                    if (managerUI.selectorCoche.plataformaActual.cocheAInstanciar.name != managerUI.playerProgreso.NombreDelCocheConEsteNumero(numeroCoche))
                     {
                         managerUI.selectorCoche.BajarUnaPlataforma();
                         managerUI.selectorCoche.camaraGO.transform.position = new Vector3(DameXCamaraEnFuncionDelCoche(numeroCoche), managerUI.selectorCoche.camaraGO.transform.position.y, managerUI.selectorCoche.camaraGO.transform.position.z);
