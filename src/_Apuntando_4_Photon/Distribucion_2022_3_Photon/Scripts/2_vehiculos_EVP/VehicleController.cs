@@ -498,6 +498,7 @@ namespace EVP
       }
       int indexRuedas = 0;
       numRuedasQuePisanCesped = 0;
+      numRuedasQuePisanRoca = 0;
       bool estoyPisandoPiano = false;
       muchaSuspension = false;
       foreach (var wd in m_wheelData)
