@@ -245,7 +245,7 @@ public class OculusNetworkManager : LogrosRecords
 
         if (Debugs.logs)
         {
-            Debug.Log("*** Obtenidos " + msg.Data.Count + " resultados, tabla actual: " + tablaSolicitada);
+            Debug.Log("*** Obtenidos " + (msg.Data == null ? 0 : msg.Data.Count) + " resultados, tabla actual: " + tablaSolicitada);
         }
 
         List<Resultado> resultadoAux = new List<Resultado>();
@@ -254,6 +254,11 @@ public class OculusNetworkManager : LogrosRecords
 
         if (msg.Data == null || msg.Data.Count == 0)
         {
+            // Sin record no hay resultados alrededor mío: enseñamos los top que ya teníamos
+            if ((int)tipoDatosActual == (int)TipoDatos.alrededorMio && resultadoActual != null)
+            {
+                resultadoAux = resultadoActual.Count > nResultadosQueQuiero ? resultadoActual.GetRange(0, nResultadosQueQuiero) : resultadoActual;
+            }
             OnResultadosObtenidos(this,resultadoAux,false, tablaSolicitada);
             ejecutandoOperacion = false;
 
@@ -316,7 +321,7 @@ public class OculusNetworkManager : LogrosRecords
             }
 
             //menos resultados en la red de los que quiero
-            if ((!esTop && msg.Data.Count < nResultadosQueQuiero) || (!meEncuentro))
+            if ((!esTop && msg.Data.Count < nResultadosQueQuiero) || (!meEncuentro && msg.Data.Count < kRangoResultados))
             {
                 esTop = true;
             }
