@@ -527,7 +527,7 @@ public class PartidaSync : PunBehaviour, IPunObservable
 					catch
 					{
 						Destroy(cochesInstanciadosPorPhoton[idPhoton].miConfigKart.gameObject);
-						cochesInstanciadosPorPhoton.Remove(idPhoton);
+						aEliminar.Add(idPhoton);
 					}
 				}
 			}
@@ -909,9 +909,9 @@ public class PartidaSync : PunBehaviour, IPunObservable
 				}
 				else
 				{
-					foreach (int key in datosCoches.Keys)
+					foreach (int key in new List<int>(datosCoches.Keys))
 					{
-						if (datosCoches[key].ownerId == -1)
+						if (datosCoches.ContainsKey(key) && datosCoches[key].ownerId == -1)
 						{
 							DestruirCoche(key);
 							if (GameManager.instance.estadoActualDelJuego != GameManager.estadosDelJuego.EnCarrera && GameManager.instance.estadoActualDelJuego != GameManager.estadosDelJuego.IniciandoCarrera)
@@ -997,7 +997,7 @@ public class PartidaSync : PunBehaviour, IPunObservable
 			}
 			try
 			{
-				foreach (int key in datosCoches.Keys)
+				foreach (int key in new List<int>(datosCoches.Keys))
 				{
 					DatosOnlineKart dol = datosCoches[key];
 					if (dol.ownerId == otherPlayer.ID || dol.ownerId == -1)
