@@ -242,6 +242,7 @@ namespace IRDS.AI
 					if (this.manager.waypointsManager.checkPoints[i].myCheckPointWaypoint >= wpNumber)
 					{
 						this.carControllerAI.currentCheckPoint = i;
+						break;
 					}
 				}
 				this.heHechoSwitchtrackEnTiempo = Time.time;
@@ -270,6 +271,7 @@ namespace IRDS.AI
 						if (this.manager.mainManager[trackToNumber - 1].checkPoints[i].myCheckPointWaypoint >= wpNumber)
 						{
 							this.carControllerAI.currentCheckPoint = i;
+							break;
 						}
 					}
 				}
