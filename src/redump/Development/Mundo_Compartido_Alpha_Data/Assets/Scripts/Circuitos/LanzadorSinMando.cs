@@ -21,6 +21,7 @@ public class LanzadorSinMando : MonoBehaviour
 
     void Start()
     {
+        posAnteriorMano = transform.position;
     }
 
     void GuardarEnHeap(Vector3 num)
@@ -51,6 +52,7 @@ public class LanzadorSinMando : MonoBehaviour
             Lanzar(posAnteriores[0]);
         }       
         tiempoAVelocidadLanzamiento = 0f;
+        posAnteriores.Clear();
     }
 
     void Lanzar(Vector3 direccion)
