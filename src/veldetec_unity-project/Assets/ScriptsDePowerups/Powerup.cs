@@ -684,7 +684,7 @@ public class Powerup : MonoBehaviour
         }
 
         RaycastHit hit;
-        if (Physics.Raycast(new Ray(transform.position, -Vector3.up), out hit, LayerMask.NameToLayer("suelo")))
+        if (Physics.Raycast(new Ray(transform.position, -Vector3.up), out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer("suelo")))
         {
             float distanciaSuelo = 3 - hit.distance;
 
