@@ -874,7 +874,7 @@ public class ControladorMenuProgresoOnline : ControladorPantallaMenuBase
 
     private void SetInfoEvento()
     {
-        if (infoServidor.datosObtenidosOk)
+        if (infoServidor.datosObtenidosOk && infoServidor.infoServidor.eventosActuales[2].nombreEvento != null)
         {
             nombresEventos = new string[3];
             string[] ni = new string[3];
