@@ -678,7 +678,7 @@ public class ControladorInfoScroll : MonoBehaviour
             mensaje = LanguageManager.instance.DameTexto("#Contact");
             string textoInfo = "";
             Sprite spriteI = Sprite.Create((Texture2D)cIS.imagenDeServer[0], new Rect(0.0f, 0.0f, cIS.imagenDeServer[0].width, cIS.imagenDeServer[0].height), Vector2.zero);
-            if (cIS.datosObtenidosOk)
+            if (cIS.datosObtenidosOk && cIS.infoServidor.eventosActuales[2].nombreEvento != null)
             {
                 string datosProcesor = LanguageManager.instance.DameTexto("#DailyEventDescription").Split('!')[1];
                 textoInfo = datosProcesor.TrimStart() + cIS.infoServidor.eventosActuales[0].nombreEvento.Split('~')[0] + ", " + cIS.infoServidor.eventosActuales[1].nombreEvento.Split('~')[0] + " " + LanguageManager.instance.DameTexto("#And") + " " + cIS.infoServidor.eventosActuales[2].nombreEvento.Split('~')[0];
