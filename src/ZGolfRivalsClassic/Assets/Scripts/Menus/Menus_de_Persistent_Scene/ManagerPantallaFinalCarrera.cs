@@ -1300,7 +1300,7 @@ public class ManagerPantallaFinalCarrera : ManagerPantallaBase
                 devolver = new Sprite[3] { spritesFusiones[28], spritesPowerUpsBase[8], spritesPowerUpsBase[7] };
                 break;
             case 30:
-                devolver = new Sprite[3] { spritesFusiones[29], spritesPowerUpsBase[6], spritesPowerUpsBase[4] };
+                devolver = new Sprite[3] { spritesFusiones[29], spritesPowerUpsBase[8], spritesPowerUpsBase[4] };
                 break;
             case 31:
                 devolver = new Sprite[3] { spritesFusiones[30], spritesPowerUpsBase[1], spritesPowerUpsBase[4] };
