@@ -507,6 +507,7 @@ namespace IRDS.Game
             min = Mathf.FloorToInt((actualTime - (hour * 3600)) / 60);
             sec = Mathf.FloorToInt((actualTime - (hour * 3600) - (min * 60)));
             fraction = Mathf.FloorToInt((actualTime - (hour * 3600) - (min * 60) - (sec))*100f);
+            timeCounter = null;
 
             if (day == 0)
             {
@@ -517,7 +518,7 @@ namespace IRDS.Game
             {
                 timeCounter = string.Format("{0:00}:{1:00}:{2:00}", min, sec, fraction);
             }
-            else
+            else if (day != 0)
             {
                 timeCounter = string.Format("{0:00}:{1:00}:{2:00}:{3:00}:{4:00}", day, hour, min, sec, fraction);
             }
