@@ -310,7 +310,7 @@ public partial class ColisionesCoche : MonoBehaviour
 				}
 				if (num10 > 0.01f)
 				{
-					if (AccionesJugador.instance.gas < -0.1f)
+					if ((this.bEsUnCocheDeLaIA ? this.m_VehicelCtl.throttleInput : AccionesJugador.instance.gas) < -0.1f)
 					{
 						a = Vector3.up * this.m_VehicelCtl.steerInput * 4.5f;
 					}
