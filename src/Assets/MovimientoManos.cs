@@ -2645,7 +2645,7 @@ public void InstanciarMartilloAlCambiarDECamara()
                         GameManager.instance.movimientoManos.ScriptBazokaJugador.indicadorCoche[i].gameObject.SetActive(false);
                         GameManager.instance.movimientoManos.ScriptBazokaJugador.cocheTarget[i] = null;
                     }
-                    if (GameManager.instance.movimientoManos.ScriptBazokaMarioneta.indicadorCoche[i])
+                    if (GameManager.instance.movimientoManos.ScriptBazokaMarioneta && GameManager.instance.movimientoManos.ScriptBazokaMarioneta.indicadorCoche[i])
                     {
                         GameManager.instance.movimientoManos.ScriptBazokaMarioneta.indicadorCoche[i].gameObject.SetActive(false);
                         GameManager.instance.movimientoManos.ScriptBazokaMarioneta.cocheTarget[i] = null;
