@@ -1239,7 +1239,7 @@ public class RemapingControles : MonoBehaviour
 			if (player.GetAnyButton())
 			{
 				Controller controller = player.controllers.GetLastActiveController();
-				if (joystickActual == controller.id)
+				if (controller.id == (joystickActivo != null && controller.type == ControllerType.Joystick ? joystickActivo.id : joystickActual))
 				{
 					inputMapper.Stop();
 					ReInput.userDataStore.Save();
