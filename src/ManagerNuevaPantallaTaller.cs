@@ -1076,10 +1076,7 @@ public class ManagerNuevaPantallaTaller : ManagerPantallaBase
         return rotacionNecesaria;
     }
 
-    float tAccesorio;
     float alturaAccesorio;
-    float alturaBaseAccesorio;
-    float escalaBaseAccesorio;
     float escalaAccesorio;
     public AnimationCurve curvaAccesorio;
     public ParticleSystem particulasAccesorio;
@@ -1103,9 +1100,9 @@ public class ManagerNuevaPantallaTaller : ManagerPantallaBase
 
     public IEnumerator AnimacionAccesorioInversa(GameObject accesorio)
     {
-        tAccesorio = 0;
-        alturaBaseAccesorio = accesorio.transform.position.y;
-        escalaBaseAccesorio = accesorio.transform.localScale.x;
+        float tAccesorio = 0;
+        float alturaBaseAccesorio = accesorio.transform.position.y;
+        float escalaBaseAccesorio = accesorio.transform.localScale.x;
         while (tAccesorio < 1)
         {
             tAccesorio += Time.deltaTime * 1;
