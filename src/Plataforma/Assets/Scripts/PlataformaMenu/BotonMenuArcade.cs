@@ -30,6 +30,10 @@ public class BotonMenuArcade : BotonBase
 
     bool mouseOver = false;
 
+    Vector3 escalaClickInicial;
+    Vector3 escalaClickInicial2;
+    Vector3 escalaClickInicial3;
+
     public bool boton_customizeControl = false;
 
     public override void SetFocus(bool enFocus, bool deInicio = false)
@@ -76,6 +80,10 @@ public class BotonMenuArcade : BotonBase
 
     IEnumerator AnimacionClick()
     { 
+        escalaClickInicial = conFocus.transform.localScale;
+        if (extraParaEscalarConClick != null) escalaClickInicial2 = extraParaEscalarConClick.localScale;
+        if (extra2ParaEscalarConClick != null) escalaClickInicial3 = extra2ParaEscalarConClick.localScale;
+
         if(boton_customizeControl)
         {
             accionBoton.Invoke();
@@ -107,6 +115,7 @@ public class BotonMenuArcade : BotonBase
 
         while (t < 1)
         {
+            if (!haciendoAnimacionClick) yield break;
             t += Time.deltaTime * 5;
 
             if (t > 1)
@@ -163,6 +172,14 @@ public class BotonMenuArcade : BotonBase
 
     void OnDisable()
     {
+        if (haciendoAnimacionClick)
+        {
+            haciendoAnimacionClick = false;
+            conFocus.transform.localScale = escalaClickInicial;
+            sinFocus.transform.localScale = escalaClickInicial;
+            if (extraParaEscalarConClick != null) extraParaEscalarConClick.localScale = escalaClickInicial2;
+            if (extra2ParaEscalarConClick != null) extra2ParaEscalarConClick.localScale = escalaClickInicial3;
+        }
         SetFocus(false);
     }
 
