@@ -180,7 +180,9 @@ public partial class ColisionesCoche : MonoBehaviour {
 			{
 				foreach(int key in PartidaSync.instance.datosCoches.Keys)
 				{
-					GameObject obj=PartidaSync.instance.DameCochePhotonView(key).gameObject;
+					PhotonView pv=PartidaSync.instance.DameCochePhotonView(key);
+					if(!pv) continue;
+					GameObject obj=pv.gameObject;
 					if(obj!=gameObject && Vector3.Distance(transform.position,obj.transform.position)<30)
 					{
 						if(m_cochePhoton.tipoDeCocheOnline==CochePhoton.TipoDeCocheOnline.IA || m_cochePhoton.tipoDeCocheOnline==CochePhoton.TipoDeCocheOnline.jugador)
