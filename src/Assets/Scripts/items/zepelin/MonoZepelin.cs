@@ -156,7 +156,8 @@ public class MonoZepelin : MonoBehaviour
     {
         foreach (var item in PartidaSync.instance.datosCoches.Keys)
         {
-            if (PartidaSync.instance.DameCochePhotonView(item).gameObject == coche)
+            PhotonView pv = PartidaSync.instance.DameCochePhotonView(item);
+            if (pv && pv.gameObject == coche)
             {
                 int AuxWp = PartidaSync.instance.datosCoches[coche.GetComponent<PhotonView>().viewID].waypointActual;
                 AuxWp += 150;
