@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Game.Tests
 {
-    // Issue 8: the smallest circuit the race code needs (iRDS with a loop of waypoints), its race managers, and karts built as the kart prefab holds them.
+    // The smallest circuit the race code needs (iRDS with a loop of waypoints), its race managers, and karts built as the kart prefab holds them.
     public abstract class I8_PruebaCarrera : I8_Prueba
     {
         protected const float Radio = 50f;

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace Game.Tests
 {
-    // Issue 8 tests: the race's persistent managers as the first scene holds them, and the race's static state put back after each test.
+    // The race's persistent managers as the first scene holds them, and the race's static state put back after each test.
     public abstract class I8_Prueba : PruebaMotor, IDisposable
     {
         public new void Dispose()
