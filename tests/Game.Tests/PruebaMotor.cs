@@ -21,7 +21,7 @@ namespace Game.Tests
         {
             Engine.Reset();
             Engine.SetPersistentDataPath(carpetaDatos);
-            I6_Menu.IdiomaNuevo();
+            EscenaMenu.IdiomaNuevo();
             foreach (var t in new[] { typeof(Config), typeof(Debugs) })
                 foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     if (!f.IsLiteral && !f.IsInitOnly) estaticos.Add((f, Copia(f.GetValue(null))));
