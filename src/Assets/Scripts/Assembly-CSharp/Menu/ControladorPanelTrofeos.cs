@@ -31,8 +31,8 @@ public class ControladorPanelTrofeos : MonoBehaviour
 		this.particulasNuevoTrofeoOnline = this.panelOnline.transform.Find("Trofeos/ParticulasDesbloqueo").GetComponent<ParticleSystem>();
 		this.pistasTrofeosOffline = new ControladorPanelTrofeos.PistaPanelTrofeos[22];
 		this.pistasTrofeosOnline = new ControladorPanelTrofeos.PistaPanelTrofeos[22];
-		Transform transform = this.panelOffline.transform.Find("Trofeos");
-		Transform transform2 = this.panelOnline.transform.Find("Trofeos");
+		Transform trofeosOffline = this.panelOffline.transform.Find("Trofeos");
+		Transform trofeosOnline = this.panelOnline.transform.Find("Trofeos");
 		this.popUpMonedas = base.transform.Find("PopUpMonedas").GetComponent<Animator>();
 		this.txt_PremioDinero = base.transform.Find("PopUpMonedas/Image/TextoDinero").GetComponent<TextMeshProUGUI>();
 		this.popUpTodoOros = base.transform.Find("PopUpTodoOros").GetComponent<Animator>();
@@ -44,19 +44,19 @@ public class ControladorPanelTrofeos : MonoBehaviour
 		for (int i = 0; i < 22; i++)
 		{
 			this.pistasTrofeosOffline[i].idCircuito = i + 1;
-			this.pistasTrofeosOffline[i].trofeoFacil = transform.GetChild(i + 1).Find("TrofeoFacil").GetComponent<Image>();
-			this.pistasTrofeosOffline[i].trofeoNormal = transform.GetChild(i + 1).Find("TrofeoNormal").GetComponent<Image>();
-			this.pistasTrofeosOffline[i].trofeoDificil = transform.GetChild(i + 1).Find("TrofeoHard").GetComponent<Image>();
-			this.pistasTrofeosOffline[i].trofeoAchilles = transform.GetChild(i + 1).Find("TrofeoAchilles").GetComponent<Image>();
+			this.pistasTrofeosOffline[i].trofeoFacil = trofeosOffline.GetChild(i + 1).Find("TrofeoFacil").GetComponent<Image>();
+			this.pistasTrofeosOffline[i].trofeoNormal = trofeosOffline.GetChild(i + 1).Find("TrofeoNormal").GetComponent<Image>();
+			this.pistasTrofeosOffline[i].trofeoDificil = trofeosOffline.GetChild(i + 1).Find("TrofeoHard").GetComponent<Image>();
+			this.pistasTrofeosOffline[i].trofeoAchilles = trofeosOffline.GetChild(i + 1).Find("TrofeoAchilles").GetComponent<Image>();
 			if (!this.achillesActivado)
 			{
 				this.pistasTrofeosOffline[i].trofeoAchilles.gameObject.SetActive(false);
 			}
 			this.pistasTrofeosOnline[i].idCircuito = i + 1;
-			this.pistasTrofeosOnline[i].trofeoFacil = transform2.GetChild(i + 1).Find("TrofeoFacil").GetComponent<Image>();
-			this.pistasTrofeosOnline[i].trofeoNormal = transform2.GetChild(i + 1).Find("TrofeoNormal").GetComponent<Image>();
-			this.pistasTrofeosOnline[i].trofeoDificil = transform2.GetChild(i + 1).Find("TrofeoHard").GetComponent<Image>();
-			this.pistasTrofeosOnline[i].trofeoAchilles = transform2.GetChild(i + 1).Find("TrofeoAchilles").GetComponent<Image>();
+			this.pistasTrofeosOnline[i].trofeoFacil = trofeosOnline.GetChild(i + 1).Find("TrofeoFacil").GetComponent<Image>();
+			this.pistasTrofeosOnline[i].trofeoNormal = trofeosOnline.GetChild(i + 1).Find("TrofeoNormal").GetComponent<Image>();
+			this.pistasTrofeosOnline[i].trofeoDificil = trofeosOnline.GetChild(i + 1).Find("TrofeoHard").GetComponent<Image>();
+			this.pistasTrofeosOnline[i].trofeoAchilles = trofeosOnline.GetChild(i + 1).Find("TrofeoAchilles").GetComponent<Image>();
 		}
 		this.fondoTrofeosAchillesOffline = this.panelOffline.transform.GetChild(0).GetChild(1).gameObject;
 		this.fondoTrofeosAchillesOnline = this.panelOnline.transform.GetChild(0).GetChild(1).gameObject;
@@ -107,57 +107,57 @@ public class ControladorPanelTrofeos : MonoBehaviour
 			this.panelOffline.SetActive(false);
 			this.panelOnline.SetActive(true);
 		}
-		int[] array = new int[3];
-		array[0] = -1;
-		int[] array2 = new int[3];
-		array2[0] = -1;
+		int[] circuitoTrofeo = new int[3];
+		circuitoTrofeo[0] = -1;
+		int[] dificultadTrofeo = new int[3];
+		dificultadTrofeo[0] = -1;
 		if (this.modoDeLasCopas == ControladorPanelTrofeos.ModoCopas.offline)
 		{
 			if (this.m_ControladorMenu.tengoQueMostrarTrofeos)
 			{
 				this.m_ControladorMenu.tengoQueMostrarTrofeos = false;
-				array[0] = PersistentDataManager.GetInt("UltimoCircuitoJugado", -1);
-				array2[0] = PersistentDataManager.GetInt("UltimaDificultadJugada", -1);
-				switch (array2[0])
+				circuitoTrofeo[0] = PersistentDataManager.GetInt("UltimoCircuitoJugado", -1);
+				dificultadTrofeo[0] = PersistentDataManager.GetInt("UltimaDificultadJugada", -1);
+				switch (dificultadTrofeo[0])
 				{
 				case 1:
-					this.particulasNuevoTrofeoOffline.transform.position = this.pistasTrofeosOffline[array[0]].trofeoFacil.transform.position;
+					this.particulasNuevoTrofeoOffline.transform.position = this.pistasTrofeosOffline[circuitoTrofeo[0]].trofeoFacil.transform.position;
 					break;
 				case 2:
-					this.particulasNuevoTrofeoOffline.transform.position = this.pistasTrofeosOffline[array[0]].trofeoNormal.transform.position;
+					this.particulasNuevoTrofeoOffline.transform.position = this.pistasTrofeosOffline[circuitoTrofeo[0]].trofeoNormal.transform.position;
 					break;
 				case 3:
-					this.particulasNuevoTrofeoOffline.transform.position = this.pistasTrofeosOffline[array[0]].trofeoDificil.transform.position;
+					this.particulasNuevoTrofeoOffline.transform.position = this.pistasTrofeosOffline[circuitoTrofeo[0]].trofeoDificil.transform.position;
 					break;
 				case 4:
-					this.particulasNuevoTrofeoOffline.transform.position = this.pistasTrofeosOffline[array[0]].trofeoAchilles.transform.position;
+					this.particulasNuevoTrofeoOffline.transform.position = this.pistasTrofeosOffline[circuitoTrofeo[0]].trofeoAchilles.transform.position;
 					break;
 				}
 				this.flechaAlante.bloqueado = true;
 				this.flechaAtras.bloqueado = true;
-				base.StartCoroutine(this.AnimacionTrofeoNuevo(Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuito(array[0] + 1, array2[0])));
+				base.StartCoroutine(this.AnimacionTrofeoNuevo(Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuito(circuitoTrofeo[0] + 1, dificultadTrofeo[0])));
 			}
-			bool flag = true;
+			bool todoOros = true;
 			if (PersistentDataManager.GetInt("heMostradoFelicitacionPorTodoOros", 0) > 0)
 			{
-				flag = false;
+				todoOros = false;
 			}
 			for (int j = 0; j < 22; j++)
 			{
-				int num = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuito(j + 1, 1);
-				int num2 = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuito(j + 1, 2);
-				int num3 = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuito(j + 1, 3);
-				int num4 = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuito(j + 1, 4);
-				this.pistasTrofeosOffline[j].trofeoFacil.sprite = this.m_ControladorMenu.spriteTrofeos[num];
-				this.pistasTrofeosOffline[j].trofeoNormal.sprite = this.m_ControladorMenu.spriteTrofeos[num2];
-				this.pistasTrofeosOffline[j].trofeoDificil.sprite = this.m_ControladorMenu.spriteTrofeos[num3];
-				this.pistasTrofeosOffline[j].trofeoAchilles.sprite = this.m_ControladorMenu.spriteTrofeos[num4];
-				if (num + num2 + num3 < 9)
+				int estrellasFacil = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuito(j + 1, 1);
+				int estrellasNormal = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuito(j + 1, 2);
+				int estrellasDificil = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuito(j + 1, 3);
+				int estrellasAchilles = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuito(j + 1, 4);
+				this.pistasTrofeosOffline[j].trofeoFacil.sprite = this.m_ControladorMenu.spriteTrofeos[estrellasFacil];
+				this.pistasTrofeosOffline[j].trofeoNormal.sprite = this.m_ControladorMenu.spriteTrofeos[estrellasNormal];
+				this.pistasTrofeosOffline[j].trofeoDificil.sprite = this.m_ControladorMenu.spriteTrofeos[estrellasDificil];
+				this.pistasTrofeosOffline[j].trofeoAchilles.sprite = this.m_ControladorMenu.spriteTrofeos[estrellasAchilles];
+				if (estrellasFacil + estrellasNormal + estrellasDificil < 9)
 				{
-					flag = false;
+					todoOros = false;
 				}
 			}
-			if (flag)
+			if (todoOros)
 			{
 				this.hayQueMostrarFelicitacionPorTodoOros = true;
 				return;
@@ -168,26 +168,26 @@ public class ControladorPanelTrofeos : MonoBehaviour
 		{
 			if (this.m_ControladorMenu.tengoQueMostrarTrofeos && Progreso.PlayerProgreso.instance.numeroTrofeosOnline > 0)
 			{
-				array[this.posicionTrofeoActual] = Progreso.PlayerProgreso.instance.circuitoDeLaCopa[this.posicionTrofeoActual];
-				array2[this.posicionTrofeoActual] = Progreso.PlayerProgreso.instance.posicionDeLaCopa[this.posicionTrofeoActual];
-				switch (array2[this.posicionTrofeoActual] + 1)
+				circuitoTrofeo[this.posicionTrofeoActual] = Progreso.PlayerProgreso.instance.circuitoDeLaCopa[this.posicionTrofeoActual];
+				dificultadTrofeo[this.posicionTrofeoActual] = Progreso.PlayerProgreso.instance.posicionDeLaCopa[this.posicionTrofeoActual];
+				switch (dificultadTrofeo[this.posicionTrofeoActual] + 1)
 				{
 				case 1:
-					this.particulasNuevoTrofeoOnline.transform.position = this.pistasTrofeosOnline[array[this.posicionTrofeoActual] - 1].trofeoFacil.transform.position;
+					this.particulasNuevoTrofeoOnline.transform.position = this.pistasTrofeosOnline[circuitoTrofeo[this.posicionTrofeoActual] - 1].trofeoFacil.transform.position;
 					break;
 				case 2:
-					this.particulasNuevoTrofeoOnline.transform.position = this.pistasTrofeosOnline[array[this.posicionTrofeoActual] - 1].trofeoNormal.transform.position;
+					this.particulasNuevoTrofeoOnline.transform.position = this.pistasTrofeosOnline[circuitoTrofeo[this.posicionTrofeoActual] - 1].trofeoNormal.transform.position;
 					break;
 				case 3:
-					this.particulasNuevoTrofeoOnline.transform.position = this.pistasTrofeosOnline[array[this.posicionTrofeoActual] - 1].trofeoDificil.transform.position;
+					this.particulasNuevoTrofeoOnline.transform.position = this.pistasTrofeosOnline[circuitoTrofeo[this.posicionTrofeoActual] - 1].trofeoDificil.transform.position;
 					break;
 				case 4:
-					this.particulasNuevoTrofeoOnline.transform.position = this.pistasTrofeosOnline[array[this.posicionTrofeoActual] - 1].trofeoAchilles.transform.position;
+					this.particulasNuevoTrofeoOnline.transform.position = this.pistasTrofeosOnline[circuitoTrofeo[this.posicionTrofeoActual] - 1].trofeoAchilles.transform.position;
 					break;
 				}
 				this.flechaAlante.bloqueado = true;
 				this.flechaAtras.bloqueado = true;
-				base.StartCoroutine(this.AnimacionTrofeoNuevo(Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuitoOnline(array[this.posicionTrofeoActual], array2[this.posicionTrofeoActual])));
+				base.StartCoroutine(this.AnimacionTrofeoNuevo(Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuitoOnline(circuitoTrofeo[this.posicionTrofeoActual], dificultadTrofeo[this.posicionTrofeoActual])));
 				this.posicionTrofeoActual++;
 			}
 			else
@@ -205,27 +205,27 @@ public class ControladorPanelTrofeos : MonoBehaviour
 					this.controladorMenuConBotones.estaPermitidoVolverAtras = true;
 				}
 			}
-			bool flag2 = true;
+			bool todoOros = true;
 			if (PersistentDataManager.GetInt("heMostradoFelicitacionPorTodoOros", 0) > 0)
 			{
-				flag2 = false;
+				todoOros = false;
 			}
 			for (int k = 0; k < 22; k++)
 			{
-				int num5 = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuitoOnline(k + 1, 0);
-				int num6 = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuitoOnline(k + 1, 1);
-				int num7 = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuitoOnline(k + 1, 2);
-				int num8 = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuitoOnline(k + 1, 3);
-				this.pistasTrofeosOnline[k].trofeoFacil.sprite = this.m_ControladorMenu.spriteTrofeos[num5];
-				this.pistasTrofeosOnline[k].trofeoNormal.sprite = this.m_ControladorMenu.spriteTrofeos[num6];
-				this.pistasTrofeosOnline[k].trofeoDificil.sprite = this.m_ControladorMenu.spriteTrofeos[num7];
-				this.pistasTrofeosOnline[k].trofeoAchilles.sprite = this.m_ControladorMenu.spriteTrofeos[num8];
-				if (num5 + num6 + num7 < 9)
+				int estrellasFacil = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuitoOnline(k + 1, 0);
+				int estrellasNormal = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuitoOnline(k + 1, 1);
+				int estrellasDificil = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuitoOnline(k + 1, 2);
+				int estrellasAchilles = Progreso.PlayerProgreso.instance.DimeEstrellasGanadasEnCircuitoOnline(k + 1, 3);
+				this.pistasTrofeosOnline[k].trofeoFacil.sprite = this.m_ControladorMenu.spriteTrofeos[estrellasFacil];
+				this.pistasTrofeosOnline[k].trofeoNormal.sprite = this.m_ControladorMenu.spriteTrofeos[estrellasNormal];
+				this.pistasTrofeosOnline[k].trofeoDificil.sprite = this.m_ControladorMenu.spriteTrofeos[estrellasDificil];
+				this.pistasTrofeosOnline[k].trofeoAchilles.sprite = this.m_ControladorMenu.spriteTrofeos[estrellasAchilles];
+				if (estrellasFacil + estrellasNormal + estrellasDificil < 9)
 				{
-					flag2 = false;
+					todoOros = false;
 				}
 			}
-			if (flag2)
+			if (todoOros)
 			{
 				this.hayQueMostrarFelicitacionPorTodoOros = true;
 				return;
@@ -246,7 +246,7 @@ public class ControladorPanelTrofeos : MonoBehaviour
 		this.m_ControladorMenu.barraSuperior.SetEstadoBarraSuperior(ControladorBarraSuperior.EstadosBarraSuperior.Nada);
 		PersistentDataManager.SetInt("heMostradoFelicitacionPorTodoOros", 1);
 		this.hayQueMostrarFelicitacionPorTodoOros = false;
-		this.m_ControladorMenu.pantallasMenu[7].GetComponent<ControladorMenuTaller>().ActivarAchilles(true);
+		this.m_ControladorMenu.pantallasMenu[(int)ControladorMenu.EstadosMenu.Taller].GetComponent<ControladorMenuTaller>().ActivarAchilles(true);
 		yield break;
 	}
 
@@ -255,12 +255,11 @@ public class ControladorPanelTrofeos : MonoBehaviour
 		float t = 0f;
 		this.popUpNuevoTrofeo.SetActive(true);
 		this.trofeoAnimacion.GetComponent<Image>().sprite = this.m_ControladorMenu.spriteTrofeos[calidadTrofeo];
-		int num = calidadTrofeo;
-		if (num != 1)
+		if (calidadTrofeo != 1)
 		{
-			if (num != 2)
+			if (calidadTrofeo != 2)
 			{
-				if (num == 3)
+				if (calidadTrofeo == 3)
 				{
 					this.txt_NuevoTrofeo.text = LanguageManager.instance.DameTexto("#CopaDeOroConseguida", this.txt_NuevoTrofeo, false, false);
 				}
