@@ -59,14 +59,14 @@ public partial class ColisionesCoche : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = !this.m_VehicelCtl.wheelsGrounded[0] && !this.m_VehicelCtl.wheelsGrounded[1];
-		bool flag2 = !this.m_VehicelCtl.wheelsGrounded[2] && !this.m_VehicelCtl.wheelsGrounded[3];
+		bool ruedasDelanterasEnElAire = !this.m_VehicelCtl.wheelsGrounded[0] && !this.m_VehicelCtl.wheelsGrounded[1];
+		bool ruedasTraserasEnElAire = !this.m_VehicelCtl.wheelsGrounded[2] && !this.m_VehicelCtl.wheelsGrounded[3];
 		if (this.m_VehicelCtl.pisandoCespedoTierra)
 		{
 			this.m_VehicelCtl.maxDriveForce = 40000f;
 			return;
 		}
-		if ((flag2 || flag) && !this.estoyEnTurbo && !this.derrapeActivado)
+		if ((ruedasTraserasEnElAire || ruedasDelanterasEnElAire) && !this.estoyEnTurbo && !this.derrapeActivado)
 		{
 			return;
 		}
@@ -80,7 +80,7 @@ public partial class ColisionesCoche : MonoBehaviour
 			{
 				this.acumuladorDerrapeParaParticulas = 1f;
 			}
-			float num = Vector3.SignedAngle(base.transform.forward, this.miRigidBody.velocity, Vector3.up);
+			float anguloDerrape = Vector3.SignedAngle(base.transform.forward, this.miRigidBody.velocity, Vector3.up);
 			if (this.configKart.soyJugador)
 			{
 				if (!this.haLlegadoAlMaximo && this.acumuladorDerrapeParaParticulas > 0.5f)
@@ -90,8 +90,8 @@ public partial class ColisionesCoche : MonoBehaviour
 				}
 				GameManager.instance.ForceFeedback(GameManager.ForceFeedbackCase.Derrape, this.acumuladorDerrapeParaParticulas, -1f);
 			}
-			float d = 0f;
-			if (Mathf.Abs(num) > 90f)
+			float giroAnimacionDerrape = 0f;
+			if (Mathf.Abs(anguloDerrape) > 90f)
 			{
 				if (this.particulasDerrape != null)
 				{
@@ -108,9 +108,9 @@ public partial class ColisionesCoche : MonoBehaviour
 				}
 				PartidaSync.instance.SetDerrape(this.m_PhotonView.viewID, 0);
 				this.m_cochePhoton.derrape = 0;
-				if (num > 60f)
+				if (anguloDerrape > 60f)
 				{
-					d = 1f;
+					giroAnimacionDerrape = 1f;
 					if (this.particulasDerrape != null)
 					{
 						this.particulasDerrape.UpdateParticulas(this.acumuladorDerrapeParaParticulas, -3f);
@@ -118,9 +118,9 @@ public partial class ColisionesCoche : MonoBehaviour
 					PartidaSync.instance.SetDerrape(this.m_PhotonView.viewID, -300);
 					this.m_cochePhoton.derrape = -300;
 				}
-				else if (num < -60f)
+				else if (anguloDerrape < -60f)
 				{
-					d = -1f;
+					giroAnimacionDerrape = -1f;
 					if (this.particulasDerrape != null)
 					{
 						this.particulasDerrape.UpdateParticulas(this.acumuladorDerrapeParaParticulas, 3f);
@@ -130,49 +130,49 @@ public partial class ColisionesCoche : MonoBehaviour
 				}
 				else
 				{
-					d = num * 1f / 60f;
+					giroAnimacionDerrape = anguloDerrape * 1f / 60f;
 					if (this.particulasDerrape != null)
 					{
-						this.particulasDerrape.UpdateParticulas(this.acumuladorDerrapeParaParticulas, num * 1f / 60f / 20f);
+						this.particulasDerrape.UpdateParticulas(this.acumuladorDerrapeParaParticulas, anguloDerrape * 1f / 60f / 20f);
 					}
-					int num2 = (int)(num * 1f / 60f / 20f * 100f);
-					PartidaSync.instance.SetDerrape(this.m_PhotonView.viewID, num2);
-					this.m_cochePhoton.derrape = num2;
+					int derrapeOnline = (int)(anguloDerrape * 1f / 60f / 20f * 100f);
+					PartidaSync.instance.SetDerrape(this.m_PhotonView.viewID, derrapeOnline);
+					this.m_cochePhoton.derrape = derrapeOnline;
 				}
 			}
-			this.gradoDeGiroAnimacionDerrapeActual = Mathf.Lerp(this.gradoDeGiroAnimacionDerrapeActual, d, Time.deltaTime * 5f);
+			this.gradoDeGiroAnimacionDerrapeActual = Mathf.Lerp(this.gradoDeGiroAnimacionDerrapeActual, giroAnimacionDerrape, Time.deltaTime * 5f);
 			this.m_Animator.SetFloat(gradoDerrape, this.gradoDeGiroAnimacionDerrapeActual);
-			num = Mathf.Abs(num);
-			float d2 = num * this.DameFuerzaDeEmpuje() * 0.4f;
-			if (num > 15f)
+			anguloDerrape = Mathf.Abs(anguloDerrape);
+			float empujeDerrape = anguloDerrape * this.DameFuerzaDeEmpuje() * 0.4f;
+			if (anguloDerrape > 15f)
 			{
 				this.tiempoDerrapado += Time.deltaTime;
 			}
 			if (!this.bEsUnCocheDeLaIA)
 			{
-				float d3 = 1f;
-				if (num < 90f && num > 10f && Mathf.Abs(this.m_VehicelCtl.steerInput) > 0.05f)
+				float multiplicadorGiro = 1f;
+				if (anguloDerrape < 90f && anguloDerrape > 10f && Mathf.Abs(this.m_VehicelCtl.steerInput) > 0.05f)
 				{
 					if (this.vel < 7f)
 					{
-						d3 = 2f;
+						multiplicadorGiro = 2f;
 					}
 					if (this.m_VehicelCtl.brakeInput > 0.5f)
 					{
-						d3 += 2f;
+						multiplicadorGiro += 2f;
 					}
-					Vector3 force = this.m_VehicelCtl.steerInput * Vector3.up * this.DameFuerzaDeTorque() * d3 * Time.deltaTime * 40f * (1f - this.dañosPorChoque);
+					Vector3 force = this.m_VehicelCtl.steerInput * Vector3.up * this.DameFuerzaDeTorque() * multiplicadorGiro * Time.deltaTime * 40f * (1f - this.dañosPorChoque);
 					this.miRigidBody.AddTorque(force);
 				}
-				Vector3 force2 = AccionesJugador.instance.gas * Vector3.ProjectOnPlane(base.transform.forward, Vector3.up) * (this.DameFuerzaDeEmpuje() + d2) * Time.deltaTime * 50f / d3 * (1f - this.dañosPorChoque);
+				Vector3 force2 = AccionesJugador.instance.gas * Vector3.ProjectOnPlane(base.transform.forward, Vector3.up) * (this.DameFuerzaDeEmpuje() + empujeDerrape) * Time.deltaTime * 50f / multiplicadorGiro * (1f - this.dañosPorChoque);
 				this.miRigidBody.AddForce(force2);
 			}
 			else
 			{
 				this.anguloGiroIA = this.m_VehicelCtl.steerInput;
-				Vector3 force3 = Vector3.ProjectOnPlane(base.transform.forward, Vector3.up) * (this.DameFuerzaDeEmpuje() + d2) * Time.deltaTime * 40f * (1f - this.dañosPorChoque);
+				Vector3 force3 = Vector3.ProjectOnPlane(base.transform.forward, Vector3.up) * (this.DameFuerzaDeEmpuje() + empujeDerrape) * Time.deltaTime * 40f * (1f - this.dañosPorChoque);
 				this.miRigidBody.AddForce(force3);
-				if (num < 90f)
+				if (anguloDerrape < 90f)
 				{
 					if (Mathf.Abs(this.m_VehicelCtl.steerInput) > 0.05f)
 					{
@@ -190,34 +190,32 @@ public partial class ColisionesCoche : MonoBehaviour
 					this.direccionVolanteAnteriorParaDetectarSiLaIAHaceElTonto = this.m_VehicelCtl.steerInput;
 				}
 			}
-			float num3 = this.velocidadAlEmpezar;
 			if (this.dañosPorChoque < 0.05f)
 			{
 				if (this.bEsUnCocheDeLaIA)
 				{
-					if (this.miRigidBody.velocity.magnitude > num3)
+					if (this.miRigidBody.velocity.magnitude > this.velocidadAlEmpezar)
 					{
 						this.miRigidBody.velocity *= 0.98f;
 					}
 				}
-				else if (this.miRigidBody.velocity.magnitude > num3)
+				else if (this.miRigidBody.velocity.magnitude > this.velocidadAlEmpezar)
 				{
 					this.miRigidBody.velocity *= 0.95f;
 				}
 			}
-			float num4 = this.velocidadMaximaBase;
-			if (this.velocidadAlEmpezar + 0.2f < num4)
+			if (this.velocidadAlEmpezar + 0.2f < this.velocidadMaximaBase)
 			{
 				this.velocidadAlEmpezar += 0.1f;
 			}
-			this.velocidadAlEmpezar = Mathf.Min(30f, num4);
+			this.velocidadAlEmpezar = Mathf.Min(30f, this.velocidadMaximaBase);
 			if (!this.bEsUnCocheDeLaIA)
 			{
 				if (!AccionesJugador.instance.frenoDeMano)
 				{
 					this.DesactivarDerrape(true, false);
 				}
-				else if (this.miRigidBody.velocity.magnitude < 2f || num < 15f)
+				else if (this.miRigidBody.velocity.magnitude < 2f || anguloDerrape < 15f)
 				{
 					this.DesactivarDerrape(false, true);
 				}
@@ -228,10 +226,10 @@ public partial class ColisionesCoche : MonoBehaviour
 			this.haLlegadoAlMaximo = false;
 			if ((GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarrera || GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarreraDeEspera) && this.estadoActualVehiculo == ColisionesCoche.EstadoVehiculo.normal)
 			{
-				bool flag3 = Vector3.Angle(this.miRigidBody.velocity, this.miRigidBody.transform.forward) > 90f;
-				if (!AccionesJugador.instance.frenoDeMano && AccionesJugador.instance.freno > 0.7f && (!flag3 || this.miRigidBody.velocity.magnitude < 1f))
+				bool marchaAtras = Vector3.Angle(this.miRigidBody.velocity, this.miRigidBody.transform.forward) > 90f;
+				if (!AccionesJugador.instance.frenoDeMano && AccionesJugador.instance.freno > 0.7f && (!marchaAtras || this.miRigidBody.velocity.magnitude < 1f))
 				{
-					if (flag3)
+					if (marchaAtras)
 					{
 						this.miRigidBody.AddForce(this.miRigidBody.transform.forward * -1f, ForceMode.VelocityChange);
 					}
@@ -240,7 +238,7 @@ public partial class ColisionesCoche : MonoBehaviour
 						this.miRigidBody.AddForce(this.miRigidBody.transform.forward * -0.09f, ForceMode.VelocityChange);
 					}
 				}
-				if (flag3 && !AccionesJugador.instance.frenoDeMano && Mathf.Abs(AccionesJugador.instance.giroHorizontal) > 0.7f && this.miRigidBody.velocity.magnitude > 1f && AccionesJugador.instance.freno > 0.7f && this.miRigidBody.angularVelocity.magnitude > 0.5f && this.miRigidBody.angularVelocity.magnitude < 5f)
+				if (marchaAtras && !AccionesJugador.instance.frenoDeMano && Mathf.Abs(AccionesJugador.instance.giroHorizontal) > 0.7f && this.miRigidBody.velocity.magnitude > 1f && AccionesJugador.instance.freno > 0.7f && this.miRigidBody.angularVelocity.magnitude > 0.5f && this.miRigidBody.angularVelocity.magnitude < 5f)
 				{
 					if (AccionesJugador.instance.giroHorizontal < 0f)
 					{
@@ -261,60 +259,60 @@ public partial class ColisionesCoche : MonoBehaviour
 		{
 			if (Vector3.Angle(this.miRigidBody.velocity, this.miRigidBody.transform.forward) < 90f)
 			{
-				Vector3 vector = this.miRigidBody.angularVelocity;
-				float num5 = this.m_VehicelCtl.steerInput;
-				if (Mathf.Abs(num5) < 0.1f)
+				Vector3 velocidadAngular = this.miRigidBody.angularVelocity;
+				float giro = this.m_VehicelCtl.steerInput;
+				if (Mathf.Abs(giro) < 0.1f)
 				{
-					num5 *= 0.7f;
+					giro *= 0.7f;
 				}
-				else if (Mathf.Abs(num5) < 0.15f)
+				else if (Mathf.Abs(giro) < 0.15f)
 				{
-					num5 *= 0.75f;
+					giro *= 0.75f;
 				}
-				else if (Mathf.Abs(num5) < 0.2f)
+				else if (Mathf.Abs(giro) < 0.2f)
 				{
-					num5 *= 0.8f;
+					giro *= 0.8f;
 				}
-				else if (Mathf.Abs(num5) < 0.25f)
+				else if (Mathf.Abs(giro) < 0.25f)
 				{
-					num5 *= 0.85f;
+					giro *= 0.85f;
 				}
-				else if (Mathf.Abs(num5) < 0.3f)
+				else if (Mathf.Abs(giro) < 0.3f)
 				{
-					num5 *= 0.9f;
+					giro *= 0.9f;
 				}
-				else if (Mathf.Abs(num5) < 0.35f)
+				else if (Mathf.Abs(giro) < 0.35f)
 				{
-					num5 *= 0.95f;
+					giro *= 0.95f;
 				}
-				Vector3 a = Vector3.up * num5 * 2.5f;
-				float num10;
-				float num6;
+				Vector3 giroBuscado = Vector3.up * giro * 2.5f;
+				float pesoAyudaGiro;
+				float pesoAyudaGiroMaximo;
 				if (this.vel > 35f)
 				{
-					num6 = (num10 = 0.4f);
+					pesoAyudaGiroMaximo = (pesoAyudaGiro = 0.4f);
 				}
 				else
 				{
-					num10 = (this.vel - 5f) / 30f * 0.4f;
-					num6 = 0.4f;
+					pesoAyudaGiro = (this.vel - 5f) / 30f * 0.4f;
+					pesoAyudaGiroMaximo = 0.4f;
 				}
-				if (num10 > num6)
+				if (pesoAyudaGiro > pesoAyudaGiroMaximo)
 				{
-					num10 = num6;
+					pesoAyudaGiro = pesoAyudaGiroMaximo;
 				}
-				float num7 = 1f;
+				float multiplicadorPlatano = 1f;
 				if (this.corutinaRestaurarPlatano != null)
 				{
-					num7 = 2f;
+					multiplicadorPlatano = 2f;
 				}
-				if (num10 > 0.01f)
+				if (pesoAyudaGiro > 0.01f)
 				{
 					if ((this.bEsUnCocheDeLaIA ? this.m_VehicelCtl.throttleInput : AccionesJugador.instance.gas) < -0.1f)
 					{
-						a = Vector3.up * this.m_VehicelCtl.steerInput * 4.5f;
+						giroBuscado = Vector3.up * this.m_VehicelCtl.steerInput * 4.5f;
 					}
-					Vector3 angularVelocity = (vector * (1f - num10) + a * num10 * num7) * (1f - this.dañosPorChoque);
+					Vector3 angularVelocity = (velocidadAngular * (1f - pesoAyudaGiro) + giroBuscado * pesoAyudaGiro * multiplicadorPlatano) * (1f - this.dañosPorChoque);
 					this.miRigidBody.angularVelocity = angularVelocity;
 				}
 			}
@@ -328,38 +326,38 @@ public partial class ColisionesCoche : MonoBehaviour
 			}
 			else if (this.m_VehicelCtl.onGround || this.estoyEnTurbo)
 			{
-				Vector3 vector2 = 0.04f * this.miRigidBody.velocity.magnitude * gasActual * new Vector3(base.transform.forward.x, 0f, base.transform.forward.z) * (1f - this.dañosPorChoque);
-				this.miRigidBody.velocity += vector2;
+				Vector3 impulso = 0.04f * this.miRigidBody.velocity.magnitude * gasActual * new Vector3(base.transform.forward.x, 0f, base.transform.forward.z) * (1f - this.dañosPorChoque);
+				this.miRigidBody.velocity += impulso;
 			}
-			float d4 = 0.18f;
+			float reduccionPorGiro = 0.18f;
 			if (this.bEsUnCocheDeLaIA)
 			{
-				d4 = 0f;
+				reduccionPorGiro = 0f;
 			}
-			float num8 = this.miRigidBody.angularVelocity.magnitude * this.velocidadMaximaBase * d4;
-			float num9 = this.velocidadMaximaBase - num8;
+			float perdidaVelocidadPorGiro = this.miRigidBody.angularVelocity.magnitude * this.velocidadMaximaBase * reduccionPorGiro;
+			float velocidadMaxima = this.velocidadMaximaBase - perdidaVelocidadPorGiro;
 			if (this.estadoActualVehiculo == ColisionesCoche.EstadoVehiculo.maxi || this.estadoActualVehiculo == ColisionesCoche.EstadoVehiculo.maxiInvencible)
 			{
-				num9 = this.velocidadMaximaBase * 1.05f - num8 * 0.5f;
+				velocidadMaxima = this.velocidadMaximaBase * 1.05f - perdidaVelocidadPorGiro * 0.5f;
 			}
 			if (this.estadoActualVehiculo == ColisionesCoche.EstadoVehiculo.mini)
 			{
-				num9 = this.velocidadMaximaBase * 0.5f - num8 * 0.3f;
+				velocidadMaxima = this.velocidadMaximaBase * 0.5f - perdidaVelocidadPorGiro * 0.3f;
 			}
 			if (this.estoyEnTurbo && !this.turboPorSalida)
 			{
 				if (this.turboMaxi)
 				{
-					num9 = this.velocidadMaximaBase * 1.5f - num8 * 0.5f;
+					velocidadMaxima = this.velocidadMaximaBase * 1.5f - perdidaVelocidadPorGiro * 0.5f;
 				}
 				else
 				{
-					num9 = this.velocidadMaximaBase * 1.35f - num8 * 0.5f;
+					velocidadMaxima = this.velocidadMaximaBase * 1.35f - perdidaVelocidadPorGiro * 0.5f;
 				}
 			}
-			if (this.miRigidBody.velocity.magnitude > num9)
+			if (this.miRigidBody.velocity.magnitude > velocidadMaxima)
 			{
-				this.miRigidBody.velocity = this.miRigidBody.velocity * (num9 / this.miRigidBody.velocity.magnitude);
+				this.miRigidBody.velocity = this.miRigidBody.velocity * (velocidadMaxima / this.miRigidBody.velocity.magnitude);
 			}
 		}
 	}
