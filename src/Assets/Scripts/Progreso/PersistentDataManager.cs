@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Threading.Tasks;
 using UnityEngine;
 
 // Los datos guardados del juego: se guardan en PlayerPrefs y sobreviven a un reinicio.
