@@ -586,30 +586,30 @@ public partial class ColisionesCoche : MonoBehaviour
 
         if (miPosicion == 1)
         {
-            int num = UnityEngine.Random.Range(0, 100);
-            if (num < 5)
+            int tirada = UnityEngine.Random.Range(0, 100);
+            if (tirada < 5)
             {
                 powerUpObtenido = Powerup.TipoPowerup.gallina;
             }
-            else if (num < 22)
+            else if (tirada < 22)
             {
                 powerUpObtenido = Powerup.TipoPowerup.pocionmini;
             }
-            else if (num < 48)
+            else if (tirada < 48)
             {
 
                 powerUpObtenido = Powerup.TipoPowerup.escudo;
 
-            }else if(num < 51)
+            }else if(tirada < 51)
             {
                 powerUpObtenido = Powerup.TipoPowerup.martillo;
             }
-            else if (num < 55)
+            else if (tirada < 55)
             {
                 powerUpObtenido = Powerup.TipoPowerup.bazoka;
             }
 
-            else if (num < 75)
+            else if (tirada < 75)
             {
                 powerUpObtenido = Powerup.TipoPowerup.platano;
             }
@@ -622,51 +622,51 @@ public partial class ColisionesCoche : MonoBehaviour
         else if (miPosicion > 1 && miPosicion < PartidaSync.instance.datosCoches.Count)
         {
 
-            int num = UnityEngine.Random.Range(0, 100);
+            int tirada = UnityEngine.Random.Range(0, 100);
 
             if (powerupIAActualMano == Powerup.TipoPowerup.bazoka && meHaTocadoLaAyudaDePutearAlPrimero == false && UnityEngine.Random.Range(0,100)<40)
             {
                 meHaTocadoLaAyudaDePutearAlPrimero = true;
-                num = 57;
+                tirada = 57;
             }
 
             if (powerupIAActualMano == Powerup.TipoPowerup.brirero && meHaTocadoLaAyudaDePutearAlPrimero == false && UnityEngine.Random.Range(0, 100) < 40)
             {
                 meHaTocadoLaAyudaDePutearAlPrimero = true;
-                num = 77;
+                tirada = 77;
             }
 
-            if (num < 20)
+            if (tirada < 20)
             {
                 powerUpObtenido = Powerup.TipoPowerup.gallina;
             }
-            else if (num < 30)
+            else if (tirada < 30)
             {
                 powerUpObtenido = Powerup.TipoPowerup.pocionmaxi;
             }
-            else if (num < 37)
+            else if (tirada < 37)
             {
                 powerUpObtenido = Powerup.TipoPowerup.pocionmini;
             }
-            else if (num < 47)
+            else if (tirada < 47)
             {
 
                 powerUpObtenido = Powerup.TipoPowerup.escudo;
 
             }
-            else if (num < 58)
+            else if (tirada < 58)
             {
                 powerUpObtenido = Powerup.TipoPowerup.brirero;
             }
-            else if (num < 63)
+            else if (tirada < 63)
             {
                 powerUpObtenido = Powerup.TipoPowerup.martillo;
             }
-            else if (num < 75)
+            else if (tirada < 75)
             {
                 powerUpObtenido = Powerup.TipoPowerup.bazoka;
             }
-            else if (num < 85)
+            else if (tirada < 85)
             {
                 powerUpObtenido = Powerup.TipoPowerup.platano;
             }
@@ -678,24 +678,24 @@ public partial class ColisionesCoche : MonoBehaviour
         else
         {
 
-            int num = UnityEngine.Random.Range(0, 100);
-            if (num < 15)
+            int tirada = UnityEngine.Random.Range(0, 100);
+            if (tirada < 15)
             {
                 powerUpObtenido = Powerup.TipoPowerup.gallina;
             }
-            else if (num < 20)
+            else if (tirada < 20)
             {
                 powerUpObtenido = Powerup.TipoPowerup.pocionmaxi;
             }
-            else if (num < 25)
+            else if (tirada < 25)
             {
                 powerUpObtenido = Powerup.TipoPowerup.pocionmini;
             }
-            else if (num < 75)
+            else if (tirada < 75)
             {
                 powerUpObtenido = Powerup.TipoPowerup.brirero;
             }
-            else if (num < 80)
+            else if (tirada < 80)
             {
                 powerUpObtenido = Powerup.TipoPowerup.martillo;
             }

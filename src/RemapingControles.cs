@@ -1271,17 +1271,17 @@ public class RemapingControles : MonoBehaviour
 
     private void DialogResultCallback(int queueActionId, RemapingControles.UserResponse response)
 	{
-		foreach (RemapingControles.QueueEntry current in this.actionQueue)
+		foreach (RemapingControles.QueueEntry entrada in this.actionQueue)
 		{
-			if (current.id == queueActionId)
+			if (entrada.id == queueActionId)
 			{
 				if (response != RemapingControles.UserResponse.Cancel)
 				{
-					current.Confirm(response);
+					entrada.Confirm(response);
 				}
 				else
 				{
-					current.Cancel();
+					entrada.Cancel();
 				}
 				break;
 			}
@@ -1346,11 +1346,11 @@ public class RemapingControles : MonoBehaviour
     {
         if (ReInput.controllers.IsControllerAssigned(args.controllerType, args.controllerId))
         {
-            foreach (Player current in ReInput.players.AllPlayers)
+            foreach (Player jugador in ReInput.players.AllPlayers)
             {
-                if (current.controllers.ContainsController(args.controllerType, args.controllerId))
+                if (jugador.controllers.ContainsController(args.controllerType, args.controllerId))
                 {
-                    ReInput.userDataStore.LoadControllerData(current.id, args.controllerType, args.controllerId);
+                    ReInput.userDataStore.LoadControllerData(jugador.id, args.controllerType, args.controllerId);
                 }
             }
         }
@@ -1374,11 +1374,11 @@ public class RemapingControles : MonoBehaviour
         {
             if (ReInput.controllers.IsControllerAssigned(args.controllerType, args.controllerId))
             {
-                foreach (Player current in ReInput.players.AllPlayers)
+                foreach (Player jugador in ReInput.players.AllPlayers)
                 {
-                    if (current.controllers.ContainsController(args.controllerType, args.controllerId))
+                    if (jugador.controllers.ContainsController(args.controllerType, args.controllerId))
                     {
-                        ReInput.userDataStore.SaveControllerData(current.id, args.controllerType, args.controllerId);
+                        ReInput.userDataStore.SaveControllerData(jugador.id, args.controllerType, args.controllerId);
                     }
                 }
             }
@@ -1414,9 +1414,9 @@ public class RemapingControles : MonoBehaviour
         }
         this.ClearWorkingVars();
         this.Open();
-        foreach (Joystick current in ReInput.controllers.Joysticks)
+        foreach (Joystick joystick in ReInput.controllers.Joysticks)
         {
-            this.actionQueue.Enqueue(new RemapingControles.FallbackJoystickIdentification(current.id, current.name));
+            this.actionQueue.Enqueue(new RemapingControles.FallbackJoystickIdentification(joystick.id, joystick.name));
         }
     }
 
@@ -1460,9 +1460,9 @@ public class RemapingControles : MonoBehaviour
         {
             get
             {
-                int num = RemapingControles.QueueEntry.uidCounter;
-                RemapingControles.QueueEntry.uidCounter = num + 1;
-                return num;
+                int idActual = RemapingControles.QueueEntry.uidCounter;
+                RemapingControles.QueueEntry.uidCounter = idActual + 1;
+                return idActual;
             }
         }
 

@@ -1713,13 +1713,13 @@ public class SeleccionArcade : MonoBehaviour
     {
         if (!inicio)
         {
-            int a = (int)Progreso.PlayerProgreso.instance.rampaDinamicas;
-            a++;
-            if (a > 2)
+            int estadoRampas = (int)Progreso.PlayerProgreso.instance.rampaDinamicas;
+            estadoRampas++;
+            if (estadoRampas > 2)
             {
-                 a = 0;
+                 estadoRampas = 0;
             }
-            Progreso.PlayerProgreso.instance.rampaDinamicas = (PlayerProgreso.EstadoRampasDinamicas)a;
+            Progreso.PlayerProgreso.instance.rampaDinamicas = (PlayerProgreso.EstadoRampasDinamicas)estadoRampas;
             PersistentDataManager.SetInt("RampasDinamicas", (int)Progreso.PlayerProgreso.instance.rampaDinamicas);
         }
         if(Progreso.PlayerProgreso.instance.rampaDinamicas == PlayerProgreso.EstadoRampasDinamicas.Moviendose)

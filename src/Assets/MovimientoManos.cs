@@ -649,13 +649,13 @@ public class MovimientoManos : MonoBehaviour
             List<IRDS.AI.IRDSCarControllerAI> cars = new List<IRDS.AI.IRDSCarControllerAI>();
             foreach (int viewID in PartidaSync.instance.datosCoches.Keys)
             {
-                IRDS.AI.IRDSCarControllerAI a = PartidaSync.instance.DameCochePhotonView(viewID).GetComponent<IRDS.AI.IRDSCarControllerAI>();
-                if (a)
+                IRDS.AI.IRDSCarControllerAI controladorIA = PartidaSync.instance.DameCochePhotonView(viewID).GetComponent<IRDS.AI.IRDSCarControllerAI>();
+                if (controladorIA)
                 {
-                    if (!a.GetEndRace())
+                    if (!controladorIA.GetEndRace())
                     {
-                        if (!cars.Contains(a))
-                            cars.Add(a);
+                        if (!cars.Contains(controladorIA))
+                            cars.Add(controladorIA);
                         totalPersonasMenosLocal++;
                     }
                 }
@@ -688,13 +688,13 @@ public class MovimientoManos : MonoBehaviour
             {
 				foreach (int viewID in PartidaSync.instance.datosCoches.Keys)
 				{
-					IRDS.AI.IRDSCarControllerAI a = PartidaSync.instance.DameCochePhotonView(viewID).GetComponent<IRDS.AI.IRDSCarControllerAI>();
-					if (a)
+					IRDS.AI.IRDSCarControllerAI controladorIA = PartidaSync.instance.DameCochePhotonView(viewID).GetComponent<IRDS.AI.IRDSCarControllerAI>();
+					if (controladorIA)
 					{
-						if (!a.GetEndRace())
+						if (!controladorIA.GetEndRace())
 						{
-							if (!cars.Contains(a))
-								cars.Add(a);
+							if (!cars.Contains(controladorIA))
+								cars.Add(controladorIA);
 							totalPersonasMenosLocal++;
 						}
 					}

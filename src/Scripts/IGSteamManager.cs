@@ -235,9 +235,9 @@ public class IGSteamManager : LogrosRecords {
 
         for (int i = 0; i < achives; ++i)
         {
-            bool b = false;
-            Steamworks.SteamUserStats.GetAchievement(Steamworks.SteamUserStats.GetAchievementName((uint)i), out b);
-            if (b)
+            bool logroConseguido = false;
+            Steamworks.SteamUserStats.GetAchievement(Steamworks.SteamUserStats.GetAchievementName((uint)i), out logroConseguido);
+            if (logroConseguido)
             {
                 contador++;
             }
@@ -284,34 +284,34 @@ public class IGSteamManager : LogrosRecords {
     {
         try
         {
-            int a = -1;
+            int idImagenAvatar = -1;
 
             switch (tipoAvatar)
             {
                 case TipoAvatar.peque:
-                    a = Steamworks.SteamFriends.GetSmallFriendAvatar(usuario);
+                    idImagenAvatar = Steamworks.SteamFriends.GetSmallFriendAvatar(usuario);
                     break;
                 case TipoAvatar.medio:
-                    a = Steamworks.SteamFriends.GetMediumFriendAvatar(usuario);
+                    idImagenAvatar = Steamworks.SteamFriends.GetMediumFriendAvatar(usuario);
                     break;
                 case TipoAvatar.grande:
-                    a = Steamworks.SteamFriends.GetLargeFriendAvatar(usuario);
+                    idImagenAvatar = Steamworks.SteamFriends.GetLargeFriendAvatar(usuario);
                     break;
             }
 
-            if (a == -1)
+            if (idImagenAvatar == -1)
                 return null;
 
             uint alto;
             uint ancho;
 
-            bool b = Steamworks.SteamUtils.GetImageSize(a, out alto, out ancho);
+            bool exito = Steamworks.SteamUtils.GetImageSize(idImagenAvatar, out alto, out ancho);
 
-            if (b && alto > 0 && ancho > 0)
+            if (exito && alto > 0 && ancho > 0)
             {
                 byte[] image = new byte[alto * ancho * 4];
 
-                b = Steamworks.SteamUtils.GetImageRGBA(a, image, (int)(alto * ancho * 4));
+                exito = Steamworks.SteamUtils.GetImageRGBA(idImagenAvatar, image, (int)(alto * ancho * 4));
 
                 byte[] invertida = new byte[image.Length];
                 int fila = (int)alto * 4;

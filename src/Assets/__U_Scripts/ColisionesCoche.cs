@@ -86,14 +86,14 @@ public partial class ColisionesCoche : MonoBehaviour
                             currentWaypoint = PartidaSync.instance.datosCoches[PartidaSync.instance.miPhotonViewID].waypointActual;
                         }
 
-                        int num = vueltaActual;
+                        int vueltaAMostrar = vueltaActual;
 
                         if (m_cochePhoton.finCarrera)
                         {
-                            num = Config.numeroVueltas[Config.numeroActualDeCarrera - 1];
+                            vueltaAMostrar = Config.numeroVueltas[Config.numeroActualDeCarrera - 1];
                         }
 
-                        indicadores.ActualizarVuelta(num);
+                        indicadores.ActualizarVuelta(vueltaAMostrar);
                         indicadores.ActualizarPosicion(PartidaSync.instance.datosCoches[PartidaSync.instance.miPhotonViewID].posicion);
 
                     }

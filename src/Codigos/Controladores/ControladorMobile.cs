@@ -2137,7 +2137,7 @@ IEnumerator VolverAlMenu()
                         packRanksImg[bucle].sprite = Iconos[0];
                     }
 
-                    string num = "";
+                    string textoRango = "";
                     //miramos que no sea mil o más el rango para controlar el masiveRang
                     if (rango.ToString().Length > 2)
                     {
@@ -2149,10 +2149,10 @@ IEnumerator VolverAlMenu()
                     //Añade el 0 delante si el rango es menos a 10.
                     if (rango < 10)
                     {
-                        num += "0";
+                        textoRango += "0";
                     }
-                    num += rango;
-                    packRanksText[bucle].text = num;
+                    textoRango += rango;
+                    packRanksText[bucle].text = textoRango;
                     packRanksText[bucle].gameObject.SetActive(true);
 
                     //cogemos el nombre del piloto
@@ -2225,7 +2225,7 @@ IEnumerator VolverAlMenu()
                 packRanksImg[0].sprite = Iconos[0];
             }
 
-            string num = "";
+            string textoRango = "";
             //miramos que no sea mil o más el rango para controlar el masiveRang
             if (rango.ToString().Length > 2)
             {
@@ -2237,11 +2237,11 @@ IEnumerator VolverAlMenu()
             //Añade el 0 delante si el rango es menos a 10.
             if (rango < 10)
             {
-                num += "0";
+                textoRango += "0";
             }
-            num += rango;
+            textoRango += rango;
 
-            packRanksText[0].text = num;
+            packRanksText[0].text = textoRango;
             jugadores[0].text = Progreso.PlayerProgreso.instance.GetNombreDelJugador();
 
             Sprite nuevoSpriteP, nuevoSpriteS;

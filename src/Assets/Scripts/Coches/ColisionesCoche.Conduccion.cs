@@ -395,18 +395,18 @@ public partial class ColisionesCoche : MonoBehaviour
 		}
 		if (Config.hacerRespawnsALaMinimaQueFalle != Config.TipoRespawn.No && !this.bEsUnCocheDeLaIA && (GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarrera || GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarreraDeEspera) && this.tiempoParaQueNoInicieRespawnBestiaAlIniciarLaCarrera > 2f)
 		{
-			bool flag = false;
+			bool hacerRespawn = false;
 			PartidaSync.DatosOnlineKart datosOnlineKart = PartidaSync.instance.datosCoches[this.m_PhotonView.viewID];
-			int num;
+			int waypointActual;
 			if (this.iRDSNavigateTWaypoints)
 			{
-				num = this.iRDSNavigateTWaypoints.currentWaypointS;
+				waypointActual = this.iRDSNavigateTWaypoints.currentWaypointS;
 			}
 			else
 			{
-				num = datosOnlineKart.waypointActual;
+				waypointActual = datosOnlineKart.waypointActual;
 			}
-			if (num == this.oldwaypoint && !this.m_cochePhoton.estoyEnTurboDePuntos)
+			if (waypointActual == this.oldwaypoint && !this.m_cochePhoton.estoyEnTurboDePuntos)
 			{
 				this.tiempoEnElMismoWaypoint += Time.deltaTime;
 			}
@@ -414,50 +414,50 @@ public partial class ColisionesCoche : MonoBehaviour
 			{
 				this.tiempoEnElMismoWaypoint = 0f;
 			}
-			bool flag2 = !PhotonNetwork.isMasterClient;
-			float num2 = flag2 ? 1.5f : 1f;
-			float num3 = 2f;
-			int num4 = 10;
+			bool noSoyMaster = !PhotonNetwork.isMasterClient;
+			float tiempoMaximoEnMismoWaypoint = noSoyMaster ? 1.5f : 1f;
+			float margenTrasUltimoChoque = 2f;
+			int maxWaypointsEnDireccionContraria = 10;
 			if (Config.hacerRespawnsALaMinimaQueFalle == Config.TipoRespawn.Low)
 			{
-				num4 = 10;
-				num2 = (flag2 ? 1.5f : 1f);
-				num3 = 2f;
+				maxWaypointsEnDireccionContraria = 10;
+				tiempoMaximoEnMismoWaypoint = (noSoyMaster ? 1.5f : 1f);
+				margenTrasUltimoChoque = 2f;
 			}
 			if (Config.hacerRespawnsALaMinimaQueFalle == Config.TipoRespawn.High)
 			{
-				num4 = 6;
-				num2 = (flag2 ? 1f : 0.5f);
-				num3 = 3f;
+				maxWaypointsEnDireccionContraria = 6;
+				tiempoMaximoEnMismoWaypoint = (noSoyMaster ? 1f : 0.5f);
+				margenTrasUltimoChoque = 3f;
 			}
 			if (Config.hacerRespawnsALaMinimaQueFalle == Config.TipoRespawn.Max)
 			{
-				num4 = 3;
-				num2 = 0f;
-				num3 = 4f;
+				maxWaypointsEnDireccionContraria = 3;
+				tiempoMaximoEnMismoWaypoint = 0f;
+				margenTrasUltimoChoque = 4f;
 			}
 			if (this.tiempoalterminarRespawn + 1f > Time.time)
 			{
 				this.tiempoDelUltimoChoque = 0f;
 			}
-			if (this.tiempoEnElMismoWaypoint > num2 && this.tiempoDelUltimoChoque + num3 > Time.time && !this.m_cochePhoton.estoyEnTurboDePuntos)
+			if (this.tiempoEnElMismoWaypoint > tiempoMaximoEnMismoWaypoint && this.tiempoDelUltimoChoque + margenTrasUltimoChoque > Time.time && !this.m_cochePhoton.estoyEnTurboDePuntos)
 			{
-				flag = true;
+				hacerRespawn = true;
 				this.tiempoEnElMismoWaypoint = 0f;
 				this.tiempoDelUltimoChoque = 0f;
 			}
 			if (GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarrera && !this.m_cochePhoton.estoyEnTurboDePuntos)
 			{
-				if (num < this.oldwaypoint)
+				if (waypointActual < this.oldwaypoint)
 				{
 					this.waypointsEnDireccionContraria++;
-					if (this.waypointsEnDireccionContraria > num4)
+					if (this.waypointsEnDireccionContraria > maxWaypointsEnDireccionContraria)
 					{
-						flag = true;
+						hacerRespawn = true;
 						this.waypointsEnDireccionContraria = 0;
 					}
 				}
-				else if (num != this.oldwaypoint && this.waypointsEnDireccionContraria > 0)
+				else if (waypointActual != this.oldwaypoint && this.waypointsEnDireccionContraria > 0)
 				{
 					this.waypointsEnDireccionContraria--;
 				}
@@ -466,8 +466,8 @@ public partial class ColisionesCoche : MonoBehaviour
 			{
 				this.waypointsEnDireccionContraria = 0;
 			}
-			this.oldwaypoint = num;
-			if (flag && this.respawnCor == null && !this.m_cochePhoton.estoyEnTurboDePuntos)
+			this.oldwaypoint = waypointActual;
+			if (hacerRespawn && this.respawnCor == null && !this.m_cochePhoton.estoyEnTurboDePuntos)
 			{
 				this.respawnCor = base.StartCoroutine(this.RespawnEnNSegundos(0f, false, -1));
 			}
@@ -494,8 +494,8 @@ public partial class ColisionesCoche : MonoBehaviour
 	{
 		if (!this.finCarrera && (GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarrera || GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.EnCarreraDeEspera) && !Debugs.kDebugDeshabilitarRespawnIAPorQuieto && !this.m_cochePhoton.sufriendoExplosionBomba && !this.m_cochePhoton.sufriendoRecolocarPorGolpe && this.estadoActualVehiculo != ColisionesCoche.EstadoVehiculo.amartillado && this.estadoActualVehiculo != ColisionesCoche.EstadoVehiculo.respawn && !this.m_VehicelCtl.estoyHaciendoRespawn)
 		{
-			float num = 0.1f;
-			if (Mathf.Abs(base.transform.InverseTransformDirection(this.miRigidBody.velocity).z) < num && !this.m_cochePhoton.estoyEnTurboDePuntos && ((!Debugs.kDebugDeshabilitarRespawnIAPorQuieto && this.bEsUnCocheDeLaIA) || (!Debugs.kDebugDeshabilitarRespawnJugadorPorQuieto && !this.bEsUnCocheDeLaIA)))
+			float velocidadMinimaParado = 0.1f;
+			if (Mathf.Abs(base.transform.InverseTransformDirection(this.miRigidBody.velocity).z) < velocidadMinimaParado && !this.m_cochePhoton.estoyEnTurboDePuntos && ((!Debugs.kDebugDeshabilitarRespawnIAPorQuieto && this.bEsUnCocheDeLaIA) || (!Debugs.kDebugDeshabilitarRespawnJugadorPorQuieto && !this.bEsUnCocheDeLaIA)))
 			{
 				if (this.m_VehicelCtl.throttleInput > 0.1f || this.bEsUnCocheDeLaIA)
 				{
@@ -641,16 +641,16 @@ public partial class ColisionesCoche : MonoBehaviour
 		{
 			base.StartCoroutine(this.ComprobadorRadio());
 		}
-		int num = 0;
+		int indiceRueda = 0;
 		foreach (WheelCollider wheelCollider in this.configKart.collidersRuedas)
 		{
 			wheelCollider.radius = this.kRadioColliderRuedasMini;
-			this.oldSuspensionDistance[num] = wheelCollider.suspensionDistance;
-			this.oldMassWheels[num] = wheelCollider.mass;
-			this.oldWheelDampingRate[num] = wheelCollider.wheelDampingRate;
+			this.oldSuspensionDistance[indiceRueda] = wheelCollider.suspensionDistance;
+			this.oldMassWheels[indiceRueda] = wheelCollider.mass;
+			this.oldWheelDampingRate[indiceRueda] = wheelCollider.wheelDampingRate;
 			JointSpring suspensionSpring = wheelCollider.suspensionSpring;
-			this.oldSpring[num] = suspensionSpring.spring;
-			num++;
+			this.oldSpring[indiceRueda] = suspensionSpring.spring;
+			indiceRueda++;
 		}
 		if (this.soyFormula1)
 		{
@@ -665,27 +665,27 @@ public partial class ColisionesCoche : MonoBehaviour
 
 	public void ColisionConOtro(Vector3 velocidadCocheEmisor, Vector3 velocidadCocheReceptor, ColisionesCoche colisionesCocheDelObjetivo, Vector3 posReceptor, Vector3 posEmisor, bool soyJugador, bool juegoOnline = false)
 	{
-		float num = Vector3.Angle(velocidadCocheReceptor, velocidadCocheEmisor);
-		if (num > 180f)
+		float anguloEntreVelocidades = Vector3.Angle(velocidadCocheReceptor, velocidadCocheEmisor);
+		if (anguloEntreVelocidades > 180f)
 		{
-			num = 360f - num;
+			anguloEntreVelocidades = 360f - anguloEntreVelocidades;
 		}
-		float num2 = Vector3.Angle(velocidadCocheEmisor, posReceptor - posEmisor);
-		if (num2 > 180f)
+		float anguloHaciaReceptor = Vector3.Angle(velocidadCocheEmisor, posReceptor - posEmisor);
+		if (anguloHaciaReceptor > 180f)
 		{
-			num2 = 360f - num2;
+			anguloHaciaReceptor = 360f - anguloHaciaReceptor;
 		}
-		if (num2 < 90f && colisionesCocheDelObjetivo.dañosPorChoque < 0.1f && velocidadCocheEmisor.magnitude > 5f)
+		if (anguloHaciaReceptor < 90f && colisionesCocheDelObjetivo.dañosPorChoque < 0.1f && velocidadCocheEmisor.magnitude > 5f)
 		{
 			if (soyJugador && juegoOnline && !this.configKart.soyJugador)
 			{
-				colisionesCocheDelObjetivo.miRigidBody.AddForce(velocidadCocheEmisor * 40f * (10f + num * 0.1f), ForceMode.Impulse);
+				colisionesCocheDelObjetivo.miRigidBody.AddForce(velocidadCocheEmisor * 40f * (10f + anguloEntreVelocidades * 0.1f), ForceMode.Impulse);
 				colisionesCocheDelObjetivo.dañosPorChoque = 1.25f;
 				return;
 			}
 			if (colisionesCocheDelObjetivo.bEsUnCocheDeLaIA)
 			{
-				colisionesCocheDelObjetivo.miRigidBody.AddForce(velocidadCocheEmisor * 20f * (10f + num * 0.1f), ForceMode.Impulse);
+				colisionesCocheDelObjetivo.miRigidBody.AddForce(velocidadCocheEmisor * 20f * (10f + anguloEntreVelocidades * 0.1f), ForceMode.Impulse);
 				if (soyJugador)
 				{
 					colisionesCocheDelObjetivo.dañosPorChoque = 0.75f;
