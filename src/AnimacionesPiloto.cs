@@ -583,15 +583,15 @@ public class AnimacionesPiloto : Photon.PunBehaviour
     {
         if (CogerSueloBoolDer == on && Derecha || CogerSueloBoolIzq == on && !Derecha)
             return;
-        int num;
+        int cogerSueloHash;
         if (Derecha)
         {
-            num = CogerSueloDer;
+            cogerSueloHash = CogerSueloDer;
             CogerSueloBoolDer = on;
         }
         else//Es la mano Izquierda
         {
-            num = CogerSueloIzq;
+            cogerSueloHash = CogerSueloIzq;
             CogerSueloBoolIzq = on;
 
             if (miPiloto.cochePhotonAsociado.soyJugador && on && Config.tipoControl == PlayerGenerico.TipoControlesVR.soloCabeza)//Hago esto porque el IK de esta mano no está teniendo peso
@@ -612,10 +612,10 @@ public class AnimacionesPiloto : Photon.PunBehaviour
                 }
             }
         }
-        miPiloto.miAnimator.SetBool(num, on);
+        miPiloto.miAnimator.SetBool(cogerSueloHash, on);
         if (!Config.juegoSinVR && GameManager.instance.tipoCamara == GameManager.TipoCamara.recreativa && miPiloto.cochePhotonAsociado.soyJugador && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)//Arreglo para la Animación de la Mano en la recre
         {
-            miPiloto.miAnimatorRecreativa.SetBool(num, on);
+            miPiloto.miAnimatorRecreativa.SetBool(cogerSueloHash, on);
         }
         CogerSueloBool = CogerSueloBoolDer || CogerSueloBoolIzq;
         if (autoApagar)

@@ -144,25 +144,25 @@ public class InstanciarPlayerPs4 : MonoBehaviour
         if (!Config.juegoSinVR)
         {
 
-            string s = "PlayerPS4";
-            GameObject gameObject = AssetsBundlesManager.instance.ObtenerPrefab("dinamicas", s);
-            gameObject.transform.position = this.posPlayerVR.position;
-            gameObject.transform.eulerAngles = this.posPlayerVR.eulerAngles;
-            gameObject.transform.localScale = this.posPlayerVR.localScale;
+            string nombrePrefab = "PlayerPS4";
+            GameObject goPlayer = AssetsBundlesManager.instance.ObtenerPrefab("dinamicas", nombrePrefab);
+            goPlayer.transform.position = this.posPlayerVR.position;
+            goPlayer.transform.eulerAngles = this.posPlayerVR.eulerAngles;
+            goPlayer.transform.localScale = this.posPlayerVR.localScale;
             Camera.main.gameObject.SetActive(value: false);
-            ControladorPlayerPS4 component = gameObject.GetComponent<ControladorPlayerPS4>();
-            this.camera = component.tCabeza;
+            ControladorPlayerPS4 controladorPlayer = goPlayer.GetComponent<ControladorPlayerPS4>();
+            this.camera = controladorPlayer.tCabeza;
             this.controlesJugadorSofa = (base.gameObject.AddComponent(typeof(ControlJugadorSofaPs4)) as ControlesJugadorSofa);
-            this.controlesJugadorSofa.goPlayer = gameObject;
-            VolumetricFog component2 = component.tCabeza.GetComponent<VolumetricFog>();
-            if (component2)
+            this.controlesJugadorSofa.goPlayer = goPlayer;
+            VolumetricFog nieblaVolumetrica = controladorPlayer.tCabeza.GetComponent<VolumetricFog>();
+            if (nieblaVolumetrica)
             {
-                component2.enabled = false;
+                nieblaVolumetrica.enabled = false;
             }
-            VolumetricFogPosT component3 = component.tCabeza.GetComponent<VolumetricFogPosT>();
-            if (component3)
+            VolumetricFogPosT nieblaVolumetricaPosT = controladorPlayer.tCabeza.GetComponent<VolumetricFogPosT>();
+            if (nieblaVolumetricaPosT)
             {
-                component3.enabled = false;
+                nieblaVolumetricaPosT.enabled = false;
             }
         }
         else
@@ -236,14 +236,14 @@ public class InstanciarPlayerPs4 : MonoBehaviour
     {
         if (Config.juegoSinVR)
         {
-            Vector3 vector = Camera.main.transform.position - this.posCabezaNoVR.position;
-            Camera.main.transform.parent.position -= vector;
+            Vector3 desfaseCamara = Camera.main.transform.position - this.posCabezaNoVR.position;
+            Camera.main.transform.parent.position -= desfaseCamara;
         }
         else
         {
             Vector3 position = this.posCabeza.position;
-            Vector3 vector2 = this.camera.position - position;
-            this.camera.parent.position -= vector2;
+            Vector3 desfaseCamara = this.camera.position - position;
+            this.camera.parent.position -= desfaseCamara;
             float y = -this.camera.localRotation.eulerAngles.y;
             this.camera.parent.rotation = this.posCabeza.rotation;
             this.camera.parent.Rotate(Vector3.up, y);
@@ -255,10 +255,10 @@ public class InstanciarPlayerPs4 : MonoBehaviour
     {
         this.cargaTerminada = false;
         yield return LoadingCamera.instance.ActivarPantallaNegraSync(0.5f);
-        GameObject gameObject = GameObject.Find("DestruirAlIrmeDeLaEscena");
-        if (gameObject)
+        GameObject destruirAlIrmeDeLaEscena = GameObject.Find("DestruirAlIrmeDeLaEscena");
+        if (destruirAlIrmeDeLaEscena)
         {
-            UnityEngine.Object.Destroy(gameObject);
+            UnityEngine.Object.Destroy(destruirAlIrmeDeLaEscena);
         }
         yield return null;
     }
@@ -282,22 +282,22 @@ public class InstanciarPlayerPs4 : MonoBehaviour
 
     private void ElegirTipoDeControl(bool mando, bool move, bool volante, bool rudder)
     {
-        int num = -1;
-        int num2 = -1;
+        int tipoControlDer = -1;
+        int tipoControlIzq = -1;
         if (this.controlesJugadorSofa != null)
         {
-            num = this.controlesJugadorSofa.tipoDeControlDer;
-            num2 = this.controlesJugadorSofa.tipoDeControlIzq;
+            tipoControlDer = this.controlesJugadorSofa.tipoDeControlDer;
+            tipoControlIzq = this.controlesJugadorSofa.tipoDeControlIzq;
         }
         this.imgMandoCON.SetActive(mando);
         this.imgMandoSixasisCON.SetActive(mando && !Config.juegoSinVR);
-        this.imgMoveVolanteCON.SetActive(move && num != 0 && num2 != 0 && volante && !Config.juegoSinVR);
+        this.imgMoveVolanteCON.SetActive(move && tipoControlDer != 0 && tipoControlIzq != 0 && volante && !Config.juegoSinVR);
         this.imgVolanteCON.SetActive(volante);
-        this.imgMovesCON.SetActive(twoMove && num != 1 && num2 != 1 && !Config.juegoSinVR);
-        this.imgMoveRudderCON.SetActive(move && rudder && num != 2 && num2 != 2 && !Config.juegoSinVR);
-        this.imgMoveVolanteSel.SetActive(move && (num == 0 || num2 == 0) && volante && !Config.juegoSinVR);
-        this.imgMovesSel.SetActive(twoMove && (num == 1 || num2 == 1) && !Config.juegoSinVR);
-        this.imgMoveRudderSel.SetActive(move && rudder && (num == 2 || num2 == 2) && !Config.juegoSinVR);
+        this.imgMovesCON.SetActive(twoMove && tipoControlDer != 1 && tipoControlIzq != 1 && !Config.juegoSinVR);
+        this.imgMoveRudderCON.SetActive(move && rudder && tipoControlDer != 2 && tipoControlIzq != 2 && !Config.juegoSinVR);
+        this.imgMoveVolanteSel.SetActive(move && (tipoControlDer == 0 || tipoControlIzq == 0) && volante && !Config.juegoSinVR);
+        this.imgMovesSel.SetActive(twoMove && (tipoControlDer == 1 || tipoControlIzq == 1) && !Config.juegoSinVR);
+        this.imgMoveRudderSel.SetActive(move && rudder && (tipoControlDer == 2 || tipoControlIzq == 2) && !Config.juegoSinVR);
         this.imgMandoDES.SetActive(!mando);
         this.imgMandoSixasisDES.SetActive(!mando || Config.juegoSinVR);
         this.imgMoveVolanteDES.SetActive(!move || !volante || Config.juegoSinVR);

@@ -209,12 +209,12 @@ public class Piloto : PunBehaviour, IPunObservable
 			{
 				if (cochePhotonAsociado != null && cochePhotonAsociado.tVolanteQueIndicaConfigKart != null)
 				{
-					Transform transform = cochePhotonAsociado.tVolanteQueIndicaConfigKart.GetChild(0).Find("Manos");
-					if (!transform)
+					Transform tManos = cochePhotonAsociado.tVolanteQueIndicaConfigKart.GetChild(0).Find("Manos");
+					if (!tManos)
 					{
 						return null;
 					}
-					rendererDeManoQueAgarraVolanteDerecha = transform.GetChild(0).gameObject;
+					rendererDeManoQueAgarraVolanteDerecha = tManos.GetChild(0).gameObject;
 					targetIKParaManoVolanteDcha = new GameObject().transform;
 					targetIKParaManoVolanteDcha.name = "offset-IK";
 					targetIKParaManoVolanteDcha.transform.SetParent(rendererDeManoQueAgarraVolanteDerecha.transform);
@@ -243,8 +243,8 @@ public class Piloto : PunBehaviour, IPunObservable
 			{
 				if (cochePhotonAsociado != null && cochePhotonAsociado.tVolanteQueIndicaConfigKart != null && (bool)GameManager.instance)
 				{
-					Transform transform = cochePhotonAsociado.tVolanteQueIndicaConfigKart.GetChild(0);
-					rendererDeManoQueAgarraVolanteIzquierda = transform.Find("Manos").GetChild(1).gameObject;
+					Transform tModeloVolante = cochePhotonAsociado.tVolanteQueIndicaConfigKart.GetChild(0);
+					rendererDeManoQueAgarraVolanteIzquierda = tModeloVolante.Find("Manos").GetChild(1).gameObject;
 					targetIKParaManoVolanteIzda = new GameObject().transform;
 					targetIKParaManoVolanteIzda.name = "offset-IK";
 					targetIKParaManoVolanteIzda.transform.SetParent(rendererDeManoQueAgarraVolanteIzquierda.transform);
@@ -404,7 +404,7 @@ public class Piloto : PunBehaviour, IPunObservable
 				manoNegraParaRivalOnlineIzda.transform.localPosition = Vector3.zero;
 				manoNegraParaRivalOnlineIzda.transform.localEulerAngles = Vector3.zero;
 			}
-			transform.localScale = Vector3.one * 1.158f;
+			transform.localScale = Vector3.one * kEscalaPilotoEnMundo;
 			while (!cochePhotonAsociado.helperManoDerVolanteFantasmaOnline && !limbCabeza && GameManager.instance.manoRaymanDcha == null)
 			{
 				yield return WaitsForCorutines.dameEspera(0.1f);
@@ -495,23 +495,23 @@ public class Piloto : PunBehaviour, IPunObservable
 				{
 					yield return null;
 				}
-				Animator component = GameManager.instance.configKartJugador.piloto.GetComponent<Animator>();
-				AnimatorOverrideController animatorOverrideController = new AnimatorOverrideController(component.runtimeAnimatorController);
-				List<KeyValuePair<AnimationClip, AnimationClip>> list = new List<KeyValuePair<AnimationClip, AnimationClip>>();
+				Animator animatorPiloto = GameManager.instance.configKartJugador.piloto.GetComponent<Animator>();
+				AnimatorOverrideController animatorOverrideController = new AnimatorOverrideController(animatorPiloto.runtimeAnimatorController);
+				List<KeyValuePair<AnimationClip, AnimationClip>> sustituciones = new List<KeyValuePair<AnimationClip, AnimationClip>>();
 				AnimationClip[] animationClips = animatorOverrideController.animationClips;
 				foreach (AnimationClip animationClip in animationClips)
 				{
 					if (animationClip.name.Contains("Coger Lambo"))
 					{
-						list.Add(new KeyValuePair<AnimationClip, AnimationClip>(animationClip, cogerLamboNoVR));
+						sustituciones.Add(new KeyValuePair<AnimationClip, AnimationClip>(animationClip, cogerLamboNoVR));
 					}
 					if (animationClip.name.Contains("Mano Levantada"))
 					{
-						list.Add(new KeyValuePair<AnimationClip, AnimationClip>(animationClip, manoLevantadaNoVR));
+						sustituciones.Add(new KeyValuePair<AnimationClip, AnimationClip>(animationClip, manoLevantadaNoVR));
 					}
 				}
-				animatorOverrideController.ApplyOverrides(list);
-				component.runtimeAnimatorController = animatorOverrideController;
+				animatorOverrideController.ApplyOverrides(sustituciones);
+				animatorPiloto.runtimeAnimatorController = animatorOverrideController;
 			}
 		}
 		PonerMaterialEquipo();
@@ -602,31 +602,31 @@ public class Piloto : PunBehaviour, IPunObservable
 				rendererDeManoQueAgarraPowerUpIzquierda.material = material;
 			}
 		}
-		int num = 1;
+		int numCasco = 1;
 		int id = base.GetComponent<PhotonView>().viewID;
 		if (PhotonNetwork.isMasterClient)
 		{
 			if (GameManager.instance.cascosCoches.ContainsKey(id))
 			{
-				GameManager.instance.cascosCoches[id] = num;
+				GameManager.instance.cascosCoches[id] = numCasco;
 			}
 			else
 			{
-				GameManager.instance.cascosCoches.Add(id, num);
+				GameManager.instance.cascosCoches.Add(id, numCasco);
 			}
 		}
 		if (cabezaRara != null)
 		{
 			UnityEngine.Object.Destroy(cabezaRara);
 		}
-		cabezaRara = GameManager.instance.gestorMejoras.DameMiCasco(GameManager.instance.gestorMejoras.DimeMiEquipo(cochePhotonAsociado.miTipoDeCoche), num, cochePhotonAsociado.cascoPiloto);
+		cabezaRara = GameManager.instance.gestorMejoras.DameMiCasco(GameManager.instance.gestorMejoras.DimeMiEquipo(cochePhotonAsociado.miTipoDeCoche), numCasco, cochePhotonAsociado.cascoPiloto);
 		cabezaRara.SetActive(value: true);
 		cabezaRara.transform.parent = huesoCabeza;
 		cabezaRara.transform.position = huesoCabeza.position;
 		cabezaRara.transform.localEulerAngles = Vector3.zero;
 		cabezaRara.transform.localScale = new Vector3(1f, 1f, 1f);
-		LODGroup component = cochePhotonAsociado.GetComponent<LODGroup>();
-		LOD[] lODs = component.GetLODs();
+		LODGroup lodCoche = cochePhotonAsociado.GetComponent<LODGroup>();
+		LOD[] lODs = lodCoche.GetLODs();
 		for (int l = 0; l < 3; l++)
 		{
 			Renderer[] renderers = lODs[l].renderers;
@@ -647,18 +647,18 @@ public class Piloto : PunBehaviour, IPunObservable
 			}
 			else
 			{
-				Renderer[] array = new Renderer[renderers.Length + 1];
+				Renderer[] renderersConPiloto = new Renderer[renderers.Length + 1];
 				for (int n = 0; n < renderers.Length; n++)
 				{
-					array[n] = renderers[n];
+					renderersConPiloto[n] = renderers[n];
 				}
-				array[renderers.Length] = grupoLodPiloto.transform.GetChild(l).GetComponent<Renderer>();
-				lODs[l].renderers = array;
+				renderersConPiloto[renderers.Length] = grupoLodPiloto.transform.GetChild(l).GetComponent<Renderer>();
+				lODs[l].renderers = renderersConPiloto;
 			}
 		}
-		component.SetLODs(lODs);
-		component.RecalculateBounds();
-		StartCoroutine(DestruirCosasDespuesDeUnFrame(component));
+		lodCoche.SetLODs(lODs);
+		lodCoche.RecalculateBounds();
+		StartCoroutine(DestruirCosasDespuesDeUnFrame(lodCoche));
 	}
 
 	private IEnumerator DestruirCosasDespuesDeUnFrame(LODGroup lodCoche)
@@ -671,38 +671,38 @@ public class Piloto : PunBehaviour, IPunObservable
 			UnityEngine.Object.Destroy(grupoLodPiloto.transform.GetChild(2).gameObject);
 			if (!cochePhotonAsociado.soyDelorean)
 			{
-				Transform transform = null;
+				Transform tRuedas = null;
 				if ((bool)base.transform.parent)
 				{
-					transform = base.transform.root.Find("Ruedas");
+					tRuedas = base.transform.root.Find("Ruedas");
 				}
-				if ((bool)transform)
+				if ((bool)tRuedas)
 				{
-					MeshRenderer[] componentsInChildren = transform.GetComponentsInChildren<MeshRenderer>();
-					miConfigKart.renderersRuedas = new MeshRenderer[componentsInChildren.Length];
-					miConfigKart.renderersRuedas = componentsInChildren;
+					MeshRenderer[] renderersRuedas = tRuedas.GetComponentsInChildren<MeshRenderer>();
+					miConfigKart.renderersRuedas = new MeshRenderer[renderersRuedas.Length];
+					miConfigKart.renderersRuedas = renderersRuedas;
 				}
 			}
 			if ((bool)miConfigKart)
 			{
 				miConfigKart.renderersCarroceria = new MeshRenderer[1];
-				Transform transform2 = null;
+				Transform tCarroceria = null;
 				if ((bool)base.transform.parent)
 				{
-					transform2 = base.transform.parent.Find("LODsCarroceria/LOD0/Carroceria");
+					tCarroceria = base.transform.parent.Find("LODsCarroceria/LOD0/Carroceria");
 				}
-				if ((bool)transform2)
+				if ((bool)tCarroceria)
 				{
-					miConfigKart.renderersCarroceria[0] = transform2.GetComponent<MeshRenderer>();
+					miConfigKart.renderersCarroceria[0] = tCarroceria.GetComponent<MeshRenderer>();
 				}
 			}
 		}
 		else
 		{
-			Transform transform3 = cochePhotonAsociado.transform.Find("RotadorParaAnimacionesCarroceria/Retrovisores");
-			if ((bool)transform3)
+			Transform tRetrovisores = cochePhotonAsociado.transform.Find("RotadorParaAnimacionesCarroceria/Retrovisores");
+			if ((bool)tRetrovisores)
 			{
-				UnityEngine.Object.Destroy(transform3.gameObject);
+				UnityEngine.Object.Destroy(tRetrovisores.gameObject);
 			}
 		}
 	}
@@ -812,7 +812,7 @@ public class Piloto : PunBehaviour, IPunObservable
 
 	private void Update()
 	{
-		float num = 0f;
+		float velocidadAnimacion = 0f;
 		if ((bool)cochePhotonAsociado && cochePhotonAsociado.soyJugador && !Config.juegoSinVR && GameManager.instance.tipoCamara != GameManager.TipoCamara.primeraPersona)
 		{
 			Vector3 localEulerAngles = GameManager.instance.tCabeza.localEulerAngles;
@@ -866,14 +866,14 @@ public class Piloto : PunBehaviour, IPunObservable
 				}
 				if ((bool)cochePhotonAsociado && (bool)photonVoiceSpeaker)
 				{
-					TimeSpan timeSpan = new TimeSpan(DateTime.Now.Ticks - photonVoiceSpeaker.LastRecvTime);
-					bool flag = timeSpan.TotalSeconds < 1.0;
-					if (flag != activado || !primeraActivado)
+					TimeSpan tiempoSinRecibirVoz = new TimeSpan(DateTime.Now.Ticks - photonVoiceSpeaker.LastRecvTime);
+					bool recibiendoVoz = tiempoSinRecibirVoz.TotalSeconds < 1.0;
+					if (recibiendoVoz != activado || !primeraActivado)
 					{
-						cochePhotonAsociado.ActivarDesactivarVozOnline(flag);
+						cochePhotonAsociado.ActivarDesactivarVozOnline(recibiendoVoz);
 					}
 					primeraActivado = true;
-					activado = flag;
+					activado = recibiendoVoz;
 				}
 			}
 			if (!cochePhotonAsociado)
@@ -895,7 +895,7 @@ public class Piloto : PunBehaviour, IPunObservable
 				switch (estadoPilotoSegunRed)
 				{
 				case EstadoPiloto.normal:
-					base.transform.localScale = Vector3.one * 1.158f;
+					base.transform.localScale = Vector3.one * kEscalaPilotoEnMundo;
 					grupoLodPiloto.SetActive(value: true);
 					if ((bool)cabezaRara)
 					{
@@ -908,7 +908,7 @@ public class Piloto : PunBehaviour, IPunObservable
 					}
 					break;
 				case EstadoPiloto.invisible:
-					base.transform.localScale = Vector3.one * 1.158f;
+					base.transform.localScale = Vector3.one * kEscalaPilotoEnMundo;
 					grupoLodPiloto.SetActive(value: false);
 					if (!EsPilotoDeIA())
 					{
@@ -917,7 +917,7 @@ public class Piloto : PunBehaviour, IPunObservable
 					}
 					break;
 				case EstadoPiloto.maxi:
-					base.transform.localScale = Vector3.one * 1.158f * 2f;
+					base.transform.localScale = Vector3.one * kEscalaPilotoEnMundo * 2f;
 					grupoLodPiloto.SetActive(value: true);
 					if ((bool)cabezaRara)
 					{
@@ -930,7 +930,7 @@ public class Piloto : PunBehaviour, IPunObservable
 					}
 					break;
 				case EstadoPiloto.mini:
-					base.transform.localScale = Vector3.one * 1.158f * 0.5f;
+					base.transform.localScale = Vector3.one * kEscalaPilotoEnMundo * 0.5f;
 					grupoLodPiloto.SetActive(value: true);
 					if ((bool)cabezaRara)
 					{
@@ -970,7 +970,7 @@ public class Piloto : PunBehaviour, IPunObservable
 				if (!Powerup.PowerupDelTipoMartillo(powerupActualMano))
 				{
 					ticksConMartilloInstanciadoSinEstadoCoherente++;
-					if (ticksConMartilloInstanciadoSinEstadoCoherente >= 10)
+					if (ticksConMartilloInstanciadoSinEstadoCoherente >= kTicksLimiteMartilloConEstadoIncoherente)
 					{
 						UnityEngine.Object.Destroy(martilloPorEventoOnline);
 						martilloPorEventoOnline = null;
@@ -1001,13 +1001,13 @@ public class Piloto : PunBehaviour, IPunObservable
 			}
 			else if ((bool)cochePhotonAsociado && !photonVoiceRecorder)
 			{
-				bool flag2 = false;
-				if (flag2 != activado || !primeraActivado)
+				bool transmitiendoVoz = false;
+				if (transmitiendoVoz != activado || !primeraActivado)
 				{
-					cochePhotonAsociado.ActivarDesactivarVozOnline(flag2);
+					cochePhotonAsociado.ActivarDesactivarVozOnline(transmitiendoVoz);
 				}
 				primeraActivado = true;
-				activado = flag2;
+				activado = transmitiendoVoz;
 			}
 			if ((bool)m_vehicle)
 			{
@@ -1047,15 +1047,15 @@ public class Piloto : PunBehaviour, IPunObservable
 			{
 				if (miConfigKart.soyJugador && GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona)
 				{
-					num = 1f;
+					velocidadAnimacion = 1f;
 				}
 				else
 				{
-					num = (0f - base.transform.InverseTransformDirection(miConfigKart.miRigidBody.velocity).x) / 10f;
+					velocidadAnimacion = (0f - base.transform.InverseTransformDirection(miConfigKart.miRigidBody.velocity).x) / 10f;
 				}
 				if (!GameManager.instance.enPodio)
 				{
-					miAnimator.SetFloat(velocidadHash, num);
+					miAnimator.SetFloat(velocidadHash, velocidadAnimacion);
 				}
 			}
 			if (!EsPilotoDeIA() && GameManager.instance.estadoActualDelJuego == GameManager.estadosDelJuego.FinDeCarrera)
@@ -1078,7 +1078,7 @@ public class Piloto : PunBehaviour, IPunObservable
 	{
 		if (estado)
 		{
-			base.transform.localScale = Vector3.one * 1.158f;
+			base.transform.localScale = Vector3.one * kEscalaPilotoEnMundo;
 			grupoLodPiloto.SetActive(value: false);
 			if ((bool)cabezaRara)
 			{
@@ -1092,7 +1092,7 @@ public class Piloto : PunBehaviour, IPunObservable
 		}
 		else
 		{
-			base.transform.localScale = Vector3.one * 1.158f;
+			base.transform.localScale = Vector3.one * kEscalaPilotoEnMundo;
 			grupoLodPiloto.SetActive(value: true);
 			if ((bool)cabezaRara)
 			{
@@ -1108,7 +1108,7 @@ public class Piloto : PunBehaviour, IPunObservable
 
 	private void ActualizarLimbsFantasma(bool limbCab, bool limbDer, bool limbIzq)
 	{
-		float num = 0.016f;
+		float pasoInterpolacion = 0.016f;
 		if (limbCab && (bool)limbCabeza)
 		{
 			if (!limbCabeza.enabled || limbCabeza.solver.IKPositionWeight != pesoIKPositionCabezaSegunRed)
@@ -1182,22 +1182,19 @@ public class Piloto : PunBehaviour, IPunObservable
 		}
 		if ((bool)tTargetAuxiliarLimbIKCabeza)
 		{
-			posicionTargetLimbIKCabezaActual = Vector3.Lerp(posicionTargetLimbIKCabezaActual, posicionTargetLimbIKCabezaCorrecta, num * 10f);
+			posicionTargetLimbIKCabezaActual = Vector3.Lerp(posicionTargetLimbIKCabezaActual, posicionTargetLimbIKCabezaCorrecta, pasoInterpolacion * 10f);
 			tTargetAuxiliarLimbIKCabeza.position = base.transform.position + posicionTargetLimbIKCabezaActual;
-			tTargetAuxiliarLimbIKCabeza.rotation = Quaternion.Lerp(tTargetAuxiliarLimbIKCabeza.rotation, rotacionTargetLimbIKCabezaCorrecta, num * 10f);
+			tTargetAuxiliarLimbIKCabeza.rotation = Quaternion.Lerp(tTargetAuxiliarLimbIKCabeza.rotation, rotacionTargetLimbIKCabezaCorrecta, pasoInterpolacion * 10f);
 		}
 		if ((bool)cochePhotonAsociado.helperManoDerVolanteFantasmaOnline && (bool)tTargetAuxiliarLimbIKManoDcha)
 		{
 			if (Powerup.PowerupDelTipoMartillo(powerupActualManoSegunRed))
 			{
-				num *= 2f;
+				pasoInterpolacion *= 2f;
 			}
-			posicionTargetLimbIKManoDchaActual = Vector3.Lerp(posicionTargetLimbIKManoDchaActual, posicionTargetLimbIKManoDchaCorrecta, num * 10f);
-			Transform transform = tTargetAuxiliarLimbIKManoDcha;
-			Vector3 position2 = base.transform.position;
-			Vector3 vector2 = posicionTargetLimbIKManoDchaActual;
-			transform.position = position2 + vector2;
-			tTargetAuxiliarLimbIKManoDcha.rotation = Quaternion.Lerp(tTargetAuxiliarLimbIKManoDcha.rotation, rotacionTargetLimbIKManoDchaCorrecta, num * 10f);
+			posicionTargetLimbIKManoDchaActual = Vector3.Lerp(posicionTargetLimbIKManoDchaActual, posicionTargetLimbIKManoDchaCorrecta, pasoInterpolacion * 10f);
+			tTargetAuxiliarLimbIKManoDcha.position = base.transform.position + posicionTargetLimbIKManoDchaActual;
+			tTargetAuxiliarLimbIKManoDcha.rotation = Quaternion.Lerp(tTargetAuxiliarLimbIKManoDcha.rotation, rotacionTargetLimbIKManoDchaCorrecta, pasoInterpolacion * 10f);
 			cochePhotonAsociado.helperManoDerVolanteFantasmaOnline.position = tTargetAuxiliarLimbIKManoDcha.position;
 			cochePhotonAsociado.helperManoDerVolanteFantasmaOnline.rotation = tTargetAuxiliarLimbIKManoDcha.rotation;
 		}
@@ -1205,14 +1202,11 @@ public class Piloto : PunBehaviour, IPunObservable
 		{
 			if (Powerup.PowerupDelTipoMartillo(powerupActualManoSegunRed))
 			{
-				num *= 2f;
+				pasoInterpolacion *= 2f;
 			}
-			posicionTargetLimbIKManoIzdaActual = Vector3.Lerp(posicionTargetLimbIKManoIzdaActual, posicionTargetLimbIKManoIzdaCorrecta, num * 10f);
-			Transform transform2 = tTargetAuxiliarLimbIKManoIzda;
-			Vector3 position3 = base.transform.position;
-			Vector3 vector3 = posicionTargetLimbIKManoIzdaActual;
-			transform2.position = position3 + vector3;
-			tTargetAuxiliarLimbIKManoIzda.rotation = Quaternion.Lerp(tTargetAuxiliarLimbIKManoIzda.rotation, rotacionTargetLimbIKManoIzdaCorrecta, num * 10f);
+			posicionTargetLimbIKManoIzdaActual = Vector3.Lerp(posicionTargetLimbIKManoIzdaActual, posicionTargetLimbIKManoIzdaCorrecta, pasoInterpolacion * 10f);
+			tTargetAuxiliarLimbIKManoIzda.position = base.transform.position + posicionTargetLimbIKManoIzdaActual;
+			tTargetAuxiliarLimbIKManoIzda.rotation = Quaternion.Lerp(tTargetAuxiliarLimbIKManoIzda.rotation, rotacionTargetLimbIKManoIzdaCorrecta, pasoInterpolacion * 10f);
 			cochePhotonAsociado.helperManoIzqVolanteFantasmaOnline.position = tTargetAuxiliarLimbIKManoIzda.position;
 			cochePhotonAsociado.helperManoIzqVolanteFantasmaOnline.rotation = tTargetAuxiliarLimbIKManoIzda.rotation;
 		}
@@ -1232,9 +1226,9 @@ public class Piloto : PunBehaviour, IPunObservable
 		if (cabezaRara != null)
 		{
 			cabezaRara.layer = LayerMask.NameToLayer("coche");
-			foreach (Transform item in cabezaRara.transform)
+			foreach (Transform hijo in cabezaRara.transform)
 			{
-				item.gameObject.layer = LayerMask.NameToLayer("coche");
+				hijo.gameObject.layer = LayerMask.NameToLayer("coche");
 			}
 		}
 		limbCabeza.solver.target = null;
@@ -1278,8 +1272,8 @@ public class Piloto : PunBehaviour, IPunObservable
 
 	public void ActivarLimbsIK(bool activarlosParaMarioneta = false)
 	{
-		bool flag = false;
-		bool flag2 = false;
+		bool apagarYEncenderManoDcha = false;
+		bool apagarYEncenderManoIzda = false;
 		if (activarlosParaMarioneta)
 		{
 			tCabezaRemota.gameObject.SetActive(value: true);
@@ -1367,12 +1361,12 @@ public class Piloto : PunBehaviour, IPunObservable
 					if (limbManoDcha.solver.target != GameManager.instance.manoRaymanDcha.tHelperIK)
 					{
 						limbManoDcha.solver.target = GameManager.instance.manoRaymanDcha.tHelperIK;
-						flag = true;
+						apagarYEncenderManoDcha = true;
 					}
 					if (limbManoIzda.solver.target != GameManager.instance.manoRaymanIzda.tHelperIK)
 					{
 						limbManoIzda.solver.target = GameManager.instance.manoRaymanIzda.tHelperIK;
-						flag2 = true;
+						apagarYEncenderManoIzda = true;
 					}
 				}
 				else if (Config.modoZurdo)
@@ -1380,12 +1374,12 @@ public class Piloto : PunBehaviour, IPunObservable
 					if (limbManoDcha.solver.target != targetIKParaManoVolanteDcha)
 					{
 						limbManoDcha.solver.target = targetIKParaManoVolanteDcha;
-						flag = true;
+						apagarYEncenderManoDcha = true;
 					}
 					if (limbManoIzda.solver.target != tHelperIKManoRemotaIzda)
 					{
 						limbManoIzda.solver.target = tHelperIKManoRemotaIzda;
-						flag2 = true;
+						apagarYEncenderManoIzda = true;
 					}
 				}
 				else
@@ -1396,7 +1390,7 @@ public class Piloto : PunBehaviour, IPunObservable
 						{
 							limbManoDcha.solver.target = tHelperIKManoRemotaDcha;
 						}
-						flag = true;
+						apagarYEncenderManoDcha = true;
 					}
 					if (limbManoIzda.solver.target != targetIKParaManoVolanteIzda)
 					{
@@ -1404,7 +1398,7 @@ public class Piloto : PunBehaviour, IPunObservable
 						{
 							limbManoIzda.solver.target = targetIKParaManoVolanteIzda;
 						}
-						flag2 = true;
+						apagarYEncenderManoIzda = true;
 					}
 				}
 				break;
@@ -1448,7 +1442,7 @@ public class Piloto : PunBehaviour, IPunObservable
 						if (limbManoIzda.solver.target != GameManager.instance.manoRaymanIzda.tHelperIK)
 						{
 							limbManoIzda.solver.target = GameManager.instance.manoRaymanIzda.tHelperIK;
-							flag2 = true;
+							apagarYEncenderManoIzda = true;
 						}
 					}
 					else
@@ -1466,23 +1460,23 @@ public class Piloto : PunBehaviour, IPunObservable
 						if (limbManoIzda.solver.target != targetIKParaManoVolanteIzda)
 						{
 							limbManoIzda.solver.target = targetIKParaManoVolanteIzda;
-							flag2 = true;
+							apagarYEncenderManoIzda = true;
 						}
 					}
 					if (limbManoDcha.solver.target != GameManager.instance.manoRaymanDcha.tHelperIK)
 					{
 						limbManoDcha.solver.target = GameManager.instance.manoRaymanDcha.tHelperIK;
-						flag = true;
+						apagarYEncenderManoDcha = true;
 					}
 					if (GameManager.instance.tipoCamara == GameManager.TipoCamara.recreativa && miConfigKart.soyJugador && Config.tipoControl == PlayerGenerico.TipoControlesVR.soloCabeza)
 					{
 						DesactivarLimbsIK(desactivarManoDerecha: true, desactivarManoIzquierda: false);
-						Transform transform = GameManager.instance.scriptVolanteDiosParaReferenciasRecreativa.helperManoCuerpo;
+						Transform padre = GameManager.instance.scriptVolanteDiosParaReferenciasRecreativa.helperManoCuerpo;
 						if (Config.juegoSinVR)
 						{
-							transform = GameManager.instance.movimientoManos.tHelperManoDcha;
+							padre = GameManager.instance.movimientoManos.tHelperManoDcha;
 						}
-						GameManager.instance.manoRaymanDcha.transform.SetParent(transform);
+						GameManager.instance.manoRaymanDcha.transform.SetParent(padre);
 						GameManager.instance.manoRaymanDcha.transform.localPosition = new Vector3(0f, 0f, 0f);
 						GameManager.instance.manoRaymanDcha.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
 					}
@@ -1511,7 +1505,7 @@ public class Piloto : PunBehaviour, IPunObservable
 						if (limbManoIzda.solver.target != GameManager.instance.manoRaymanIzda.tHelperIK)
 						{
 							limbManoIzda.solver.target = GameManager.instance.manoRaymanIzda.tHelperIK;
-							flag2 = true;
+							apagarYEncenderManoIzda = true;
 						}
 						GameManager.instance.manoRaymanDcha.miRenderer.enabled = true;
 					}
@@ -1535,18 +1529,18 @@ public class Piloto : PunBehaviour, IPunObservable
 						if (limbManoIzda.solver.target != targetIKParaManoVolanteIzda)
 						{
 							limbManoIzda.solver.target = targetIKParaManoVolanteIzda;
-							flag2 = true;
+							apagarYEncenderManoIzda = true;
 						}
 					}
 					if (limbManoDcha.solver.IKPositionWeight != 1f)
 					{
 						limbManoDcha.solver.IKPositionWeight = 1f;
-						flag = true;
+						apagarYEncenderManoDcha = true;
 					}
 					if (limbManoIzda.solver.IKPositionWeight != 1f)
 					{
 						limbManoIzda.solver.IKPositionWeight = 1f;
-						flag2 = true;
+						apagarYEncenderManoIzda = true;
 					}
 					if (GameManager.instance.tipoCamara == GameManager.TipoCamara.recreativa && miConfigKart.soyJugador && Config.tipoControl == PlayerGenerico.TipoControlesVR.soloCabeza)
 					{
@@ -1571,13 +1565,13 @@ public class Piloto : PunBehaviour, IPunObservable
 						if (limbManoDcha.solver.target != GameManager.instance.manoRaymanDcha.tHelperIK)
 						{
 							limbManoDcha.solver.target = GameManager.instance.manoRaymanDcha.tHelperIK;
-							flag = true;
+							apagarYEncenderManoDcha = true;
 						}
 					}
 					else if (limbManoDcha.solver.target != targetIKParaManoVolanteDcha)
 					{
 						limbManoDcha.solver.target = targetIKParaManoVolanteDcha;
-						flag = true;
+						apagarYEncenderManoDcha = true;
 					}
 				}
 				break;
@@ -1622,7 +1616,7 @@ public class Piloto : PunBehaviour, IPunObservable
 				limbCabeza.solver.target = tHelperIKCabezaRemota;
 			}
 		}
-		apagar = StartCoroutine(ApagarYEncenderIKDebidoABug(flag, flag2));
+		apagar = StartCoroutine(ApagarYEncenderIKDebidoABug(apagarYEncenderManoDcha, apagarYEncenderManoIzda));
 	}
 
 	public void CambiarPesosIK(float valorDer = -1f, float valorIzq = -1f)
@@ -1715,19 +1709,19 @@ public class Piloto : PunBehaviour, IPunObservable
 				}
 				if (limbManoDcha.solver.target != null)
 				{
-					Vector3 vector = limbManoDcha.solver.target.position;
+					Vector3 posicionManoDcha = limbManoDcha.solver.target.position;
 					if (!limbManoDcha.enabled || limbManoDcha.solver.GetIKPositionWeight() < 1f)
 					{
 						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
 						{
-							vector = GameManager.instance.manoRaymanDcha.transform.position;
+							posicionManoDcha = GameManager.instance.manoRaymanDcha.transform.position;
 						}
 						else
 						{
-							vector = ((!raymanManoRemotaDcha) ? base.transform.position : raymanManoRemotaDcha.transform.position);
+							posicionManoDcha = ((!raymanManoRemotaDcha) ? base.transform.position : raymanManoRemotaDcha.transform.position);
 						}
 					}
-					stream.SendNext(vector - base.transform.position);
+					stream.SendNext(posicionManoDcha - base.transform.position);
 				}
 				else
 				{
@@ -1735,19 +1729,19 @@ public class Piloto : PunBehaviour, IPunObservable
 				}
 				if (limbManoIzda.solver.target != null)
 				{
-					Vector3 vector2 = limbManoIzda.solver.target.position;
+					Vector3 posicionManoIzda = limbManoIzda.solver.target.position;
 					if (!limbManoIzda.enabled || limbManoIzda.solver.GetIKPositionWeight() < 1f)
 					{
 						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
 						{
-							vector2 = GameManager.instance.manoRaymanIzda.transform.position;
+							posicionManoIzda = GameManager.instance.manoRaymanIzda.transform.position;
 						}
 						else
 						{
-							vector2 = ((!raymanManoRemotaIzda) ? base.transform.position : raymanManoRemotaIzda.transform.position);
+							posicionManoIzda = ((!raymanManoRemotaIzda) ? base.transform.position : raymanManoRemotaIzda.transform.position);
 						}
 					}
-					stream.SendNext(vector2 - base.transform.position);
+					stream.SendNext(posicionManoIzda - base.transform.position);
 				}
 				else
 				{
@@ -1761,26 +1755,26 @@ public class Piloto : PunBehaviour, IPunObservable
 				{
 					stream.SendNext(Quaternion.identity);
 				}
-				bool flag = GameManager.instance.tipoCamara != GameManager.TipoCamara.primeraPersona;
+				bool noEsPrimeraPersona = GameManager.instance.tipoCamara != GameManager.TipoCamara.primeraPersona;
 				if (limbManoDcha.solver.target != null)
 				{
-					Quaternion quaternion = limbManoDcha.solver.target.rotation;
+					Quaternion rotacionManoDcha = limbManoDcha.solver.target.rotation;
 					if (!limbManoDcha.enabled || limbManoDcha.solver.GetIKPositionWeight() < 1f)
 					{
 						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
 						{
-							quaternion = GameManager.instance.manoRaymanDcha.transform.rotation;
+							rotacionManoDcha = GameManager.instance.manoRaymanDcha.transform.rotation;
 						}
 						else
 						{
-							quaternion = ((!raymanManoRemotaDcha) ? base.transform.rotation : raymanManoRemotaDcha.transform.rotation);
+							rotacionManoDcha = ((!raymanManoRemotaDcha) ? base.transform.rotation : raymanManoRemotaDcha.transform.rotation);
 						}
 					}
-					else if (flag)
+					else if (noEsPrimeraPersona)
 					{
-						quaternion = limbManoDcha.solver.target.rotation;
+						rotacionManoDcha = limbManoDcha.solver.target.rotation;
 					}
-					stream.SendNext(quaternion);
+					stream.SendNext(rotacionManoDcha);
 				}
 				else
 				{
@@ -1788,23 +1782,23 @@ public class Piloto : PunBehaviour, IPunObservable
 				}
 				if (limbManoIzda.solver.target != null)
 				{
-					Quaternion quaternion2 = limbManoIzda.solver.target.rotation;
+					Quaternion rotacionManoIzda = limbManoIzda.solver.target.rotation;
 					if (!limbManoIzda.enabled || limbManoIzda.solver.GetIKPositionWeight() < 1f)
 					{
 						if (GameManager.instance.tipoCamara == GameManager.TipoCamara.primeraPersona && Config.tipoControl != PlayerGenerico.TipoControlesVR.soloCabeza)
 						{
-							quaternion2 = GameManager.instance.manoRaymanIzda.transform.rotation;
+							rotacionManoIzda = GameManager.instance.manoRaymanIzda.transform.rotation;
 						}
 						else
 						{
-							quaternion2 = ((!raymanManoRemotaIzda) ? base.transform.rotation : raymanManoRemotaIzda.transform.rotation);
+							rotacionManoIzda = ((!raymanManoRemotaIzda) ? base.transform.rotation : raymanManoRemotaIzda.transform.rotation);
 						}
 					}
-					else if (flag)
+					else if (noEsPrimeraPersona)
 					{
-						quaternion2 = limbManoIzda.solver.target.rotation;
+						rotacionManoIzda = limbManoIzda.solver.target.rotation;
 					}
-					stream.SendNext(quaternion2);
+					stream.SendNext(rotacionManoIzda);
 				}
 				else
 				{
@@ -1815,8 +1809,8 @@ public class Piloto : PunBehaviour, IPunObservable
 			stream.SendNext((int)manoQueAgarraPowerupParaOwner);
 			return;
 		}
-		object obj = stream.ReceiveNext();
-		idPhotonVIewCocheAsociadoSegunRed = (int)obj;
+		object idCocheAsociado = stream.ReceiveNext();
+		idPhotonVIewCocheAsociadoSegunRed = (int)idCocheAsociado;
 		posicionPilotoCorrecta = (Vector3)stream.ReceiveNext();
 		rotacionPilotoCorrecta = (Quaternion)stream.ReceiveNext();
 		estadoPilotoSegunRed = (EstadoPiloto)stream.ReceiveNext();
@@ -1926,7 +1920,7 @@ public class Piloto : PunBehaviour, IPunObservable
 		raymanManoRemotaDcha.JugadorLanzaPowerup();
 		GameManager.instance.manoRaymanDcha.JugadorLanzaPowerup();
 		GameManager.instance.misionContadorPowerupsUsados++;
-		GameObject original = null;
+		GameObject prefabPowerup = null;
 		Transform tPowerup = null;
 		if (miConfigKart.EsDeIA() == 0)
 		{
@@ -1943,45 +1937,45 @@ public class Piloto : PunBehaviour, IPunObservable
 		case Powerup.TipoPowerup.gallinaBazoka:
 		case Powerup.TipoPowerup.gallinaHielo:
 		case Powerup.TipoPowerup.gallinaEscudo:
-			original = GameManager.instance.movimientoManos.prefabGallina;
+			prefabPowerup = GameManager.instance.movimientoManos.prefabGallina;
 			tPowerup = raymanManoRemotaDcha.tGallina;
 			break;
 		case Powerup.TipoPowerup.platano:
 		case Powerup.TipoPowerup.platanoBrirero:
 		case Powerup.TipoPowerup.platanoPocionmaxi:
-			original = GameManager.instance.movimientoManos.prefabPlatano;
+			prefabPowerup = GameManager.instance.movimientoManos.prefabPlatano;
 			tPowerup = raymanManoRemotaDcha.tPlatano;
 			break;
 		case Powerup.TipoPowerup.pocionmaxi:
-			original = GameManager.instance.movimientoManos.prefabPocionMaxi;
+			prefabPowerup = GameManager.instance.movimientoManos.prefabPocionMaxi;
 			tPowerup = raymanManoRemotaDcha.tPocimaMaxi;
 			break;
 		case Powerup.TipoPowerup.pocionmini:
-			original = GameManager.instance.movimientoManos.prefabPocionMini;
+			prefabPowerup = GameManager.instance.movimientoManos.prefabPocionMini;
 			tPowerup = raymanManoRemotaDcha.tPocimaMini;
 			break;
 		case Powerup.TipoPowerup.brirero:
 		case Powerup.TipoPowerup.brireropocionmaxi:
 		case Powerup.TipoPowerup.brireroEscudo:
-			original = GameManager.instance.movimientoManos.prefabLata;
+			prefabPowerup = GameManager.instance.movimientoManos.prefabLata;
 			tPowerup = raymanManoRemotaDcha.tLata;
 			break;
 		case Powerup.TipoPowerup.escudo:
 		case Powerup.TipoPowerup.escudoPocionmaxi:
 		case Powerup.TipoPowerup.escudoPocionmini:
 		case Powerup.TipoPowerup.escudoBrireroPocionmini:
-			original = GameManager.instance.movimientoManos.prefabEscudo;
+			prefabPowerup = GameManager.instance.movimientoManos.prefabEscudo;
 			tPowerup = raymanManoRemotaDcha.tEscudo;
 			break;
 		case Powerup.TipoPowerup.tocho:
-			original = GameManager.instance.movimientoManos.prefabTocho;
+			prefabPowerup = GameManager.instance.movimientoManos.prefabTocho;
 			tPowerup = raymanManoRemotaDcha.tTocho;
 			break;
 		case Powerup.TipoPowerup.hielo:
 		case Powerup.TipoPowerup.hieloBrirero:
 		case Powerup.TipoPowerup.hieloPocionmaxi:
 		case Powerup.TipoPowerup.hieloEscudo:
-			original = GameManager.instance.movimientoManos.prefabHielo;
+			prefabPowerup = GameManager.instance.movimientoManos.prefabHielo;
 			tPowerup = raymanManoRemotaDcha.tHielo;
 			break;
 		case Powerup.TipoPowerup.platanoEscudo:
@@ -1989,7 +1983,7 @@ public class Piloto : PunBehaviour, IPunObservable
 		case Powerup.TipoPowerup.platanoHielo:
 			return;
 		default:
-			original = GameManager.instance.movimientoManos.prefabGallina;
+			prefabPowerup = GameManager.instance.movimientoManos.prefabGallina;
 			tPowerup = raymanManoRemotaDcha.tGallina;
 			break;
 		}
@@ -1997,64 +1991,64 @@ public class Piloto : PunBehaviour, IPunObservable
 		{
 			Debug.Break();
 		}
-		int num;
+		int waypointActual;
 		if (PhotonNetwork.isMasterClient)
 		{
-			num = cochePhotonAsociado.miConfigKart.miColisionesCoche.m_carControllerAI.NavigateTWaypoints.currentWaypointS;
+			waypointActual = cochePhotonAsociado.miConfigKart.miColisionesCoche.m_carControllerAI.NavigateTWaypoints.currentWaypointS;
 		}
 		else
 		{
-			num = PartidaSync.instance.datosCoches[cochePhotonAsociado.photonView.viewID].waypointActual;
+			waypointActual = PartidaSync.instance.datosCoches[cochePhotonAsociado.photonView.viewID].waypointActual;
 		}
-		int num2 = ((GameManager.instance.waypointsTotales.Length <= 550) ? (num + 5) : (num + 10));
-		if (num2 >= GameManager.instance.waypointsTotales.Length)
+		int waypointReferencia = ((GameManager.instance.waypointsTotales.Length <= 550) ? (waypointActual + 5) : (waypointActual + 10));
+		if (waypointReferencia >= GameManager.instance.waypointsTotales.Length)
 		{
-			num2 -= GameManager.instance.waypointsTotales.Length;
+			waypointReferencia -= GameManager.instance.waypointsTotales.Length;
 		}
-		Vector3 position = GameManager.instance.waypointsTotales[num].position;
-		Vector3 vector = GameManager.instance.waypointsTotales[num2].position - position;
-		Vector3 vector2 = vector;
-		vector2 = Vector3.ProjectOnPlane(vector2, Vector3.up);
-		Vector3 normalized = Vector3.ProjectOnPlane(miConfigKart.transform.TransformDirection(direccionLanzamientoConBotones.normalized), Vector3.up).normalized;
-		float num3 = Vector3.Angle(vector2.normalized, normalized);
-		if (num3 > 60f && num3 < 120f)
+		Vector3 position = GameManager.instance.waypointsTotales[waypointActual].position;
+		Vector3 direccionCircuito = GameManager.instance.waypointsTotales[waypointReferencia].position - position;
+		Vector3 direccionCircuitoPlana = direccionCircuito;
+		direccionCircuitoPlana = Vector3.ProjectOnPlane(direccionCircuitoPlana, Vector3.up);
+		Vector3 direccionLanzamientoPlana = Vector3.ProjectOnPlane(miConfigKart.transform.TransformDirection(direccionLanzamientoConBotones.normalized), Vector3.up).normalized;
+		float angulo = Vector3.Angle(direccionCircuitoPlana.normalized, direccionLanzamientoPlana);
+		if (angulo > 60f && angulo < 120f)
 		{
-			vector = Vector3.zero;
+			direccionCircuito = Vector3.zero;
 		}
-		else if (num3 >= 120f)
+		else if (angulo >= 120f)
 		{
-			num2 = ((GameManager.instance.waypointsTotales.Length <= 550) ? (num - 5) : (num - 10));
-			if (num2 < 0)
+			waypointReferencia = ((GameManager.instance.waypointsTotales.Length <= 550) ? (waypointActual - 5) : (waypointActual - 10));
+			if (waypointReferencia < 0)
 			{
-				num2 = GameManager.instance.waypointsTotales.Length + num2;
+				waypointReferencia = GameManager.instance.waypointsTotales.Length + waypointReferencia;
 			}
-			vector = GameManager.instance.waypointsTotales[num2].position - position;
+			direccionCircuito = GameManager.instance.waypointsTotales[waypointReferencia].position - position;
 		}
-		vector2 = vector;
-		vector2.y = 0f;
-		num3 = Vector3.Angle(vector, vector2);
-		if (vector.y < 0f)
+		direccionCircuitoPlana = direccionCircuito;
+		direccionCircuitoPlana.y = 0f;
+		angulo = Vector3.Angle(direccionCircuito, direccionCircuitoPlana);
+		if (direccionCircuito.y < 0f)
 		{
-			num3 *= -1f;
+			angulo *= -1f;
 		}
-		num3 *= -1f;
-		num3 *= 0.5f;
-		num3 += 3f;
-		Vector3 vector3 = miConfigKart.transform.TransformDirection(direccionLanzamientoConBotones);
-		vector3 = Quaternion.AngleAxis(num3, miConfigKart.transform.right) * vector3.normalized;
-		GameObject gameObject = GameManager.instance.movimientoManos.InstanciarPowerup(original, tPowerup.position, vector3, 40f);
-		gameObject.transform.localScale = Vector3.one * 3f;
-		ColliderAtaquePowerup componentInChildren = gameObject.GetComponentInChildren<ColliderAtaquePowerup>();
-		componentInChildren.tipo = pwALanzar;
-		componentInChildren.idPhotonLanzador = cochePhotonAsociado.photonView.viewID;
-		componentInChildren.tLanzador = cochePhotonAsociado.transform;
+		angulo *= -1f;
+		angulo *= 0.5f;
+		angulo += 3f;
+		Vector3 direccionLanzamientoMundo = miConfigKart.transform.TransformDirection(direccionLanzamientoConBotones);
+		direccionLanzamientoMundo = Quaternion.AngleAxis(angulo, miConfigKart.transform.right) * direccionLanzamientoMundo.normalized;
+		GameObject powerupLanzado = GameManager.instance.movimientoManos.InstanciarPowerup(prefabPowerup, tPowerup.position, direccionLanzamientoMundo, 40f);
+		powerupLanzado.transform.localScale = Vector3.one * 3f;
+		ColliderAtaquePowerup colliderAtaque = powerupLanzado.GetComponentInChildren<ColliderAtaquePowerup>();
+		colliderAtaque.tipo = pwALanzar;
+		colliderAtaque.idPhotonLanzador = cochePhotonAsociado.photonView.viewID;
+		colliderAtaque.tLanzador = cochePhotonAsociado.transform;
 		if (Powerup.PowerupDelTipoPlatano(pwALanzar) || Powerup.PowerupDelTipoPocionMini(pwALanzar) || Powerup.PowerupDelTipoEscudo(pwALanzar) || (Powerup.PowerupDelTipoHielo(pwALanzar) && pwALanzar != Powerup.TipoPowerup.hieloPocionmaxi))
 		{
-			AgarrarPowerupSuelo componentInChildren2 = gameObject.GetComponentInChildren<AgarrarPowerupSuelo>();
-			if ((bool)componentInChildren2)
+			AgarrarPowerupSuelo agarrarSuelo = powerupLanzado.GetComponentInChildren<AgarrarPowerupSuelo>();
+			if ((bool)agarrarSuelo)
 			{
-				componentInChildren2.SetHaSidoLanzado();
-				componentInChildren2.tipoPowerup = pwALanzar;
+				agarrarSuelo.SetHaSidoLanzado();
+				agarrarSuelo.tipoPowerup = pwALanzar;
 			}
 		}
 	}
@@ -2074,8 +2068,8 @@ public class Piloto : PunBehaviour, IPunObservable
 			}
 			if ((bool)GameManager.instance && cochePhotonAsociado.soyJugador && Powerup.PowerupDelTipoMartillo(GameManager.instance.movimientoManos.PowerupActualEnMano))
 			{
-				Vector2 vector = AccionesJugador.instance.botonesLanzamiento.direccionStick;
-				animacionesPiloto.OnOffAnimacionMartilloDireccion(new Vector2(vector.y, vector.x));
+				Vector2 direccionStick = AccionesJugador.instance.botonesLanzamiento.direccionStick;
+				animacionesPiloto.OnOffAnimacionMartilloDireccion(new Vector2(direccionStick.y, direccionStick.x));
 				if (AccionesJugador.instance.botonesLanzamiento.direccionStick != Vector2.zero)
 				{
 					animacionesPiloto.OnOffAnimacionMartilloFijo(On: true);

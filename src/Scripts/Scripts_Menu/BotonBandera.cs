@@ -114,7 +114,7 @@ public class BotonBandera : BotonBase
     private IEnumerator AnimacionClick()
     {
     	float t = 0;
-        Vector3 a = Vector3.one;
+        Vector3 escala = Vector3.one;
         Vector3 escalaInicial = transform.localScale;
         while(t < 1f)
         {
@@ -123,8 +123,8 @@ public class BotonBandera : BotonBase
             {
                 t = 1;
             }
-            a = Vector3.Lerp(escalaInicial, escalaInicial * 0.85f, acEnFocus.Evaluate(t));
-            transform.localScale = a;
+            escala = Vector3.Lerp(escalaInicial, escalaInicial * 0.85f, acEnFocus.Evaluate(t));
+            transform.localScale = escala;
             yield return null;
 
         }
@@ -142,21 +142,21 @@ public class BotonBandera : BotonBase
     [ContextMenu("help!")]
     public void BuscaReferencias()
 	{
-			int num = transform.parent.GetSiblingIndex();
-			int num2 = transform.GetSiblingIndex();
+			int fila = transform.parent.GetSiblingIndex();
+			int columna = transform.GetSiblingIndex();
 
-			if(num != 0)
+			if(fila != 0)
 			{
-				botonArriba = transform.parent.parent.GetChild(num-1).GetChild(num2).GetComponent<BotonBase>();
+				botonArriba = transform.parent.parent.GetChild(fila-1).GetChild(columna).GetComponent<BotonBase>();
 			}
-			Debug.Log(num2);
-			if(num2 != 8)
+			Debug.Log(columna);
+			if(columna != 8)
 			{
-				botonDerecha = transform.parent.GetChild(num2+1).GetComponent<BotonBase>();
+				botonDerecha = transform.parent.GetChild(columna+1).GetComponent<BotonBase>();
 			}
-			if(num2 !=0)
+			if(columna !=0)
 			{
-				botonIzquierda = transform.parent.GetChild(num2-1).GetComponent<BotonBase>();
+				botonIzquierda = transform.parent.GetChild(columna-1).GetComponent<BotonBase>();
 			}
 	}
  }

@@ -150,7 +150,7 @@ public class BotonBarraInferor : BotonBase {
 		{
 			haciendoAnimacionClick = true;
 			float t = 0;
-			Vector3 a = Vector3.one;
+			Vector3 escala = Vector3.one;
 			Vector3 escalaInicial = conFocus.transform.localScale;
 			Vector3 escalaFinal = escalaInicial * .85f;
 			Vector3 escalaInicial2 = Vector3.zero;
@@ -174,8 +174,8 @@ public class BotonBarraInferor : BotonBase {
 				{
 					t = 1;
 				}
-				a = Vector3.Lerp(escalaInicial, escalaFinal, acClick.Evaluate(t));
-				conFocus.transform.localScale = a;
+				escala = Vector3.Lerp(escalaInicial, escalaFinal, acClick.Evaluate(t));
+				conFocus.transform.localScale = escala;
 				if (extraParaEscalarConClick != null)
 				{
 					extraParaEscalarConClick.localScale = Vector3.Lerp(escalaInicial2, escalaFinal2, acClick.Evaluate(t));
@@ -215,7 +215,7 @@ public class BotonBarraInferor : BotonBase {
 
 	private void OnMouseOver()
 	{
-		if((int)Config.inputMenu == (int)Config.InputEnMenu.Puntero)
+		if(Config.inputMenu == Config.InputEnMenu.Puntero)
 		{
 			PunteroEncima();
 		}
@@ -223,7 +223,7 @@ public class BotonBarraInferor : BotonBase {
 
 	private void OnMouseExit()
 	{
-		if((int)Config.inputMenu == (int)Config.InputEnMenu.Puntero)
+		if(Config.inputMenu == Config.InputEnMenu.Puntero)
 		{
 			PunteroOut();
 		}
@@ -232,7 +232,7 @@ public class BotonBarraInferor : BotonBase {
 
 	private void OnMouseDown()
 	{
-		if((int)Config.inputMenu == (int)Config.InputEnMenu.Puntero)
+		if(Config.inputMenu == Config.InputEnMenu.Puntero)
 		{
 			EjecutarAccion();
 		}

@@ -428,14 +428,14 @@ namespace Progreso
 
             for (int i = 0; i < 48; i++)
             {
-                int num = 0;
+                int cantidadFusiones = 0;
                 string numStr = "";
                 int indice = i * 10;
                 numStr = fusionesHechasAnterior.Substring(indice, 10); //coger el numero en formato string
-                num = ConvertirSTRINGaINT(numStr); //convertir ese formato string a int
-                fusionesHechas[i] = num;
+                cantidadFusiones = ConvertirSTRINGaINT(numStr); //convertir ese formato string a int
+                fusionesHechas[i] = cantidadFusiones;
                 fusionesHechasAntesDeCarrera[i]
-                    = num; //inicialmente lo igualo, luego en carrera iré cambiando este valor para ir comparando después de cada carrera
+                    = cantidadFusiones; //inicialmente lo igualo, luego en carrera iré cambiando este valor para ir comparando después de cada carrera
             }
 
             DataController.instance
@@ -2348,16 +2348,16 @@ namespace Progreso
             bool paraCarreraRapida = false)
         {
             Coches cocheElegido = TipoDeCocheConEsteCodigo(numCocheSegunCodigo);
-            int num = (int)cocheElegido;
+            int numCocheElegido = (int)cocheElegido;
 
             if (paraCarreraNormal)
             {
-                PersistentDataManager.SetInt("CochePersonal", num);
+                PersistentDataManager.SetInt("CochePersonal", numCocheElegido);
             }
 
             if (paraCarreraRapida)
             {
-                PersistentDataManager.SetInt("CochePersonalCarreraRapida", num);
+                PersistentDataManager.SetInt("CochePersonalCarreraRapida", numCocheElegido);
             }
         }
 
@@ -2732,11 +2732,11 @@ namespace Progreso
 
         public void ComprobarMisionesCarreraAlFinalizar(bool enPodio = false)
         {
-            bool c1 = (!enPodio || (enPodio && ComprobarSiMisionEnPodio(misionFacilQueMeTocaHacer.tipoMisionDatos.tipo)));
-            bool c2 = (!enPodio ||
+            bool comprobarMisionFacil = (!enPodio || (enPodio && ComprobarSiMisionEnPodio(misionFacilQueMeTocaHacer.tipoMisionDatos.tipo)));
+            bool comprobarMisionDificil = (!enPodio ||
                        (enPodio && ComprobarSiMisionEnPodio(misionDificilQueMeTocaHacer.tipoMisionDatos.tipo)));
 
-            if (c1 && ComprobarMision(misionFacilQueMeTocaHacer.tipoMisionDatos.tipo,
+            if (comprobarMisionFacil && ComprobarMision(misionFacilQueMeTocaHacer.tipoMisionDatos.tipo,
                     misionFacilQueMeTocaHacer.parametroN)) //es un boolean que me dice si he cumplido la mision
             {
                 //no pongas un else, que puede modificar el ya completada, poner ya solo esto
@@ -2744,7 +2744,7 @@ namespace Progreso
                     MisionActual.EstadoMision.completadaSinCobrar; //lo cambio a modo completada, y en el scrip LlamarAlPanelMisiones, le pondré el cartelito de que la he completado
             }
 
-            if (c2 && ComprobarMision(misionDificilQueMeTocaHacer.tipoMisionDatos.tipo,
+            if (comprobarMisionDificil && ComprobarMision(misionDificilQueMeTocaHacer.tipoMisionDatos.tipo,
                     misionDificilQueMeTocaHacer.parametroN)) //es un boolean que me dice si he cumplido la mision
             {
                 misionDificilQueMeTocaHacer.estadoMision =
@@ -4105,7 +4105,7 @@ namespace Progreso
 
         public Coches DimeMiCoche()
         {
-            int num = 0;
+            int numCocheGuardado = 0;
             Coches loquedevuelvo = Coches.Bmw;
 
             if (Config.modoDeJuego == Config.ModosDeJuego.carreraOnline && Config.modoEventoOnline)
@@ -4115,16 +4115,16 @@ namespace Progreso
             }
             else if (Config.modoDeJuego == Config.ModosDeJuego.carreraRapida)
             {
-                num = PersistentDataManager.GetInt("CochePersonalCarreraRapida", 28);
+                numCocheGuardado = PersistentDataManager.GetInt("CochePersonalCarreraRapida", 28);
             }
             else
             {
-                num = PersistentDataManager.GetInt("CochePersonal", -1);
+                numCocheGuardado = PersistentDataManager.GetInt("CochePersonal", -1);
             }
 
-            if (num != -1)
+            if (numCocheGuardado != -1)
             {
-                loquedevuelvo = (Coches)num;
+                loquedevuelvo = (Coches)numCocheGuardado;
             }
 
             return loquedevuelvo;

@@ -21,11 +21,11 @@ public class PantallaStart : MonoBehaviour {
 		int anchoActual = Mathf.RoundToInt( Screen.currentResolution.width * 0.75f );
 		int altoActual = Mathf.RoundToInt( Screen.currentResolution.height * 0.75f );
 		PlayerProgreso.instance.resolucionPantalla = new Vector2(anchoActual, altoActual);
-		int num = PersistentDataManager.GetInt("Resolucion", 0);
+		int nivelResolucion = PersistentDataManager.GetInt("Resolucion", 0);
 		float divisor = 1f;
-		if(num == 1) divisor = 2f;
-		else if(num == 2) divisor = 4f;
-		else if(num == 3) divisor = 8f;
+		if(nivelResolucion == 1) divisor = 2f;
+		else if(nivelResolucion == 2) divisor = 4f;
+		else if(nivelResolucion == 3) divisor = 8f;
 
 		divisor = 1f/divisor;
 		anchoActual = (int) (anchoActual * divisor);
