@@ -126,18 +126,18 @@ public class CameraIRDSModificada : MonoBehaviour
 
 	public bool RemoveOpponent(IRDSCarControllInput Opp)
 	{
-		bool b = potentialTarget.Remove(Opp);
+		bool eliminado = potentialTarget.Remove(Opp);
 		initializeViews();
 
 		if (target == null)
 		{
 			changeTarget();
-			return b;
+			return eliminado;
 		}
 		else
 		{
 			targetIndex = FindTargetIndex();
-			return b;
+			return eliminado;
 		}
 	}
 
@@ -809,15 +809,15 @@ public class CameraIRDSModificada : MonoBehaviour
 		AudioAtenuation();
 		if (potentialTarget.Count > 0)
 		{
-			IRDSStatistics obj = FindObjectOfType(typeof(IRDSStatistics)) as IRDSStatistics;
-			int position = obj.GetCurrentCarPosition() - 2;
+			IRDSStatistics estadisticas = FindObjectOfType(typeof(IRDSStatistics)) as IRDSStatistics;
+			int position = estadisticas.GetCurrentCarPosition() - 2;
 
 			if (position < 0)
 			{
-				position = obj.GetAllDrivers().Length - 1;
+				position = estadisticas.GetAllDrivers().Length - 1;
 			}
 
-			changeTarget(obj.GetAllDrivers()[position].GetCarInputs().GetInstanceID());
+			changeTarget(estadisticas.GetAllDrivers()[position].GetCarInputs().GetInstanceID());
 		}
 	}
 

@@ -537,14 +537,14 @@ public class IRDSCarDamage : MonoBehaviour
 
     public bool onMeshRepair(Mesh Meshes, Transform thisTransform, Vector3[] orgMesh)
     {
-        bool flag = false;
+        bool faltaReparar = false;
         Vector3[] verts = Meshes.vertices;
         for (int i = 0; i < verts.Length; i++)
         {
             verts[i] = Vector3.Slerp(verts[i], orgMesh[i], repairDelta);
             if ((verts[i] - orgMesh[i]).magnitude > repairDelta)
             {
-                flag = true;
+                faltaReparar = true;
             }
             else
             {
@@ -553,13 +553,13 @@ public class IRDSCarDamage : MonoBehaviour
         }
         Meshes.vertices = verts;
         Meshes.RecalculateBounds();
-        return flag;
+        return faltaReparar;
     }
 
 
     public bool onTransformRepair(Transform thisTransform, Vector3 orgTransformPosition, Vector3 orgTransformAngle)
     {
-        bool flag = false;
+        bool faltaReparar = false;
 
         Vector3 angles = thisTransform.localEulerAngles;
         if (angles.x > 180) angles.x += -360;
@@ -577,7 +577,7 @@ public class IRDSCarDamage : MonoBehaviour
         Vector3 diffAngle = new Vector3(Mathf.DeltaAngle(orgTransformAngle.x, curAngles.x), Mathf.DeltaAngle(orgTransformAngle.y, curAngles.y), Mathf.DeltaAngle(orgTransformAngle.z, curAngles.z));
         if (diff.magnitude > repairDelta || diffAngle.magnitude > repairDelta)
         {
-            flag = true;
+            faltaReparar = true;
         }
         else
         {
@@ -585,7 +585,7 @@ public class IRDSCarDamage : MonoBehaviour
             thisTransform.localEulerAngles = orgTransformAngle;
         }
 
-        return flag;
+        return faltaReparar;
     }
 
     class Vertices

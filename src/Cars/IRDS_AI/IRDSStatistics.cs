@@ -300,9 +300,9 @@ namespace IRDS.Game
                     float sTime = Time.time;
                     raceStartTime = sTime;
 
-                    foreach (IRDSCarControllerAI obj in OpponentsVar)
+                    foreach (IRDSCarControllerAI piloto in OpponentsVar)
                     {
-                        obj.SetStartTime(sTime);
+                        piloto.SetStartTime(sTime);
                     }
 
                     if(onRaceStart != null)

@@ -2898,9 +2898,9 @@ namespace IRDS.AI {
         nearestObstacleIndex = i;
       }
       s.distanceWeight = mag;
-      float d = Mathf.Abs(Vector3.Dot(myTransform.forward, s.vars.MyTransform.forward));
-      s.width = Mathf.Abs(s.vars.CarWidth * d + s.vars.CarDepth * (1-d));
-      s.depth = Mathf.Abs(s.vars.CarDepth * d + s.vars.CarWidth * (1-d));
+      float alineacion = Mathf.Abs(Vector3.Dot(myTransform.forward, s.vars.MyTransform.forward));
+      s.width = Mathf.Abs(s.vars.CarWidth * alineacion + s.vars.CarDepth * (1-alineacion));
+      s.depth = Mathf.Abs(s.vars.CarDepth * alineacion + s.vars.CarWidth * (1-alineacion));
       float cumWidth = halfCarWidth + s.width/2;
       if (mag > -halfCarDepth)
       {
@@ -4016,8 +4016,8 @@ namespace IRDS.AI {
 
   private void getOpponentWidth(int i)
   {
-    float d = Mathf.Abs(Vector3.Dot(navigateTWaypoint.waypoints[navigateTWaypoint.currentWaypointS].forward, OpponentsVar[i].myTransform.forward));
-    width[i] = Mathf.Abs(OpponentsVar[i].carWidth * d + OpponentsVar[i].carDepth * (1-d));
+    float alineacion = Mathf.Abs(Vector3.Dot(navigateTWaypoint.waypoints[navigateTWaypoint.currentWaypointS].forward, OpponentsVar[i].myTransform.forward));
+    width[i] = Mathf.Abs(OpponentsVar[i].carWidth * alineacion + OpponentsVar[i].carDepth * (1-alineacion));
   }
 
   private void GetOpponents()

@@ -197,8 +197,8 @@ namespace IRDS.Camara
 
         public void AddOpponent(IRDSCarControllInput newOpp)
         {
-            IRDSCarControllerAI component = newOpp.GetComponent<IRDSCarControllerAI>();
-            if (newOpp.Drivetrain || (component != null && component.isExternalCarPhysics))
+            IRDSCarControllerAI controladorIA = newOpp.GetComponent<IRDSCarControllerAI>();
+            if (newOpp.Drivetrain || (controladorIA != null && controladorIA.isExternalCarPhysics))
             {
                 if (!potentialTarget.Contains(newOpp))
                 {
@@ -263,17 +263,17 @@ namespace IRDS.Camara
 
         public void SetTargetPosition()
         {
-            float y = target.eulerAngles.y;
-            float y2 = base.transform.eulerAngles.y;
-            y2 = y;
-            Quaternion quaternion = Quaternion.Euler(0f, externalRotation.y + y2, 0f);
-            float y3 = target.position.y + height;
-            float y4 = base.transform.position.y;
-            y4 = y3;
+            float anguloDeseado = target.eulerAngles.y;
+            float anguloActual = base.transform.eulerAngles.y;
+            anguloActual = anguloDeseado;
+            Quaternion rotacionActual = Quaternion.Euler(0f, externalRotation.y + anguloActual, 0f);
+            float alturaDeseada = target.position.y + height;
+            float alturaActual = base.transform.position.y;
+            alturaActual = alturaDeseada;
             base.transform.position = target.position;
-            base.transform.position -= quaternion * (Vector3.forward * distance);
+            base.transform.position -= rotacionActual * (Vector3.forward * distance);
             Vector3 position = base.transform.position;
-            position.y = y4;
+            position.y = alturaActual;
             base.transform.position = position;
             base.transform.LookAt(target);
             base.transform.localEulerAngles += new Vector3(externalRotation.x, 0f, externalRotation.z);
@@ -314,28 +314,28 @@ namespace IRDS.Camara
             {
                 initialViewSpeed = loadedSettings.initialViewSpeed;
             }
-            int num = 0;
-            IRDSCarControllInput[] array = FindObjectsOfType(typeof(IRDSCarControllInput)) as IRDSCarControllInput[];
-            foreach (IRDSCarControllInput iRDSCarControllInput in array)
+            int indiceCandidato = 0;
+            IRDSCarControllInput[] controlesCoches = FindObjectsOfType(typeof(IRDSCarControllInput)) as IRDSCarControllInput[];
+            foreach (IRDSCarControllInput controlCoche in controlesCoches)
             {
-                IRDSCarControllerAI component = iRDSCarControllInput.GetComponent<IRDSCarControllerAI>();
-                if ((iRDSCarControllInput.Drivetrain || (component != null && component.isExternalCarPhysics)) && !potentialTarget.Contains(iRDSCarControllInput))
+                IRDSCarControllerAI controladorIA = controlCoche.GetComponent<IRDSCarControllerAI>();
+                if ((controlCoche.Drivetrain || (controladorIA != null && controladorIA.isExternalCarPhysics)) && !potentialTarget.Contains(controlCoche))
                 {
-                    potentialTarget.Add(iRDSCarControllInput);
+                    potentialTarget.Add(controlCoche);
                 }
             }
-            num = 0;
+            indiceCandidato = 0;
             if (!target1)
             {
-                foreach (IRDSCarControllInput item in potentialTarget)
+                foreach (IRDSCarControllInput candidato in potentialTarget)
                 {
-                    IRDSCarControllerAI component2 = item.GetComponent<IRDSCarControllerAI>();
-                    if (item.GetComponent<IRDSCarControllInput>().carPilot || (component2 != null && component2.IsPlayer))
+                    IRDSCarControllerAI controladorIA = candidato.GetComponent<IRDSCarControllerAI>();
+                    if (candidato.GetComponent<IRDSCarControllInput>().carPilot || (controladorIA != null && controladorIA.IsPlayer))
                     {
-                        target1 = item.transform;
-                        targetIndex = num;
+                        target1 = candidato.transform;
+                        targetIndex = indiceCandidato;
                     }
-                    num++;
+                    indiceCandidato++;
                 }
                 if (!target1 && potentialTarget.Count > 0)
                 {
@@ -344,15 +344,15 @@ namespace IRDS.Camara
             }
             if (potentialTarget.Count > 0)
             {
-                int num2 = 0;
+                int indiceProfundidad = 0;
                 depthObject = new Transform[potentialTarget.Count];
-                foreach (IRDSCarControllInput item2 in potentialTarget)
+                foreach (IRDSCarControllInput candidato in potentialTarget)
                 {
-                    if ((bool)item2.transform.GetComponentInChildren<IRDSObjectDepthPointFinder>())
+                    if ((bool)candidato.transform.GetComponentInChildren<IRDSObjectDepthPointFinder>())
                     {
-                        depthObject[num2] = item2.GetComponentInChildren<IRDSObjectDepthPointFinder>().transform;
+                        depthObject[indiceProfundidad] = candidato.GetComponentInChildren<IRDSObjectDepthPointFinder>().transform;
                     }
-                    num2++;
+                    indiceProfundidad++;
                 }
             }
             initializeViews();
@@ -480,40 +480,40 @@ namespace IRDS.Camara
         {
             if (Progreso.PlayerProgreso.instance.verticalMobile)
             {
-                float num = 10f;
-                float num2 = 35f;
-                float num3 = 20f;
+                float distanciaDelante = 10f;
+                float desplazamientoAdelante = 35f;
+                float desplazamientoArriba = 20f;
                 if ((bool)GameManager.instance.configKartJugador)
                 {
                     Debug.Log(GameManager.instance.configKartJugador.miRigidBody.velocity.magnitude);
-                    float num4 = Mathf.Clamp(GameManager.instance.configKartJugador.miRigidBody.velocity.magnitude, 0f, 45f) / 45f;
+                    float factorVelocidad = Mathf.Clamp(GameManager.instance.configKartJugador.miRigidBody.velocity.magnitude, 0f, 45f) / 45f;
                     if (anteriorFactorVelocidad == -1f)
                     {
-                        anteriorFactorVelocidad = num4;
+                        anteriorFactorVelocidad = factorVelocidad;
                     }
-                    num4 = Mathf.Lerp(anteriorFactorVelocidad, num4, Time.deltaTime);
-                    anteriorFactorVelocidad = num4;
-                    num *= num4 * 2.2f;
-                    float num5 = 10f + (num2 - 10f) * num4;
-                    float num6 = 10f + (num3 - 10f) * num4;
+                    factorVelocidad = Mathf.Lerp(anteriorFactorVelocidad, factorVelocidad, Time.deltaTime);
+                    anteriorFactorVelocidad = factorVelocidad;
+                    distanciaDelante *= factorVelocidad * 2.2f;
+                    float desplazamientoAdelanteObjetivo = 10f + (desplazamientoAdelante - 10f) * factorVelocidad;
+                    float desplazamientoArribaObjetivo = 10f + (desplazamientoArriba - 10f) * factorVelocidad;
                     if (antiguaX == -1f)
                     {
-                        antiguaX = num2;
+                        antiguaX = desplazamientoAdelante;
                     }
                     if (antiguaY == -1f)
                     {
-                        antiguaY = num3;
+                        antiguaY = desplazamientoArriba;
                     }
-                    num2 = Mathf.Lerp(antiguaX, num5, Time.deltaTime * 0.1f);
-                    num3 = Mathf.Lerp(antiguaY, num6, Time.deltaTime * 0.1f);
-                    antiguaX = num5;
-                    antiguaY = num6;
+                    desplazamientoAdelante = Mathf.Lerp(antiguaX, desplazamientoAdelanteObjetivo, Time.deltaTime * 0.1f);
+                    desplazamientoArriba = Mathf.Lerp(antiguaY, desplazamientoArribaObjetivo, Time.deltaTime * 0.1f);
+                    antiguaX = desplazamientoAdelanteObjetivo;
+                    antiguaY = desplazamientoArribaObjetivo;
                 }
-                Vector3 vector = target.position + target.forward * num;
-                base.transform.position = vector;
-                base.transform.position += Vector3.forward * num2;
-                base.transform.position += Vector3.up * num3;
-                base.transform.LookAt(vector);
+                Vector3 puntoMirada = target.position + target.forward * distanciaDelante;
+                base.transform.position = puntoMirada;
+                base.transform.position += Vector3.forward * desplazamientoAdelante;
+                base.transform.position += Vector3.up * desplazamientoArriba;
+                base.transform.LookAt(puntoMirada);
                 Vector3 eulerAngles = base.transform.eulerAngles;
                 eulerAngles.z = 0f;
                 base.transform.eulerAngles = eulerAngles;
@@ -574,8 +574,8 @@ namespace IRDS.Camara
                         }
                         wasOnRoadMode = true;
                     }
-                    bool flag = distanceSides.sqrMagnitude != 0f;
-                    if (!(distance == 0f) || flag)
+                    bool hayDistanciaLateral = distanceSides.sqrMagnitude != 0f;
+                    if (!(distance == 0f) || hayDistanciaLateral)
                     {
                         if (!overrideFieldOfView && !initialView && cameraViewsTransform.Length > 0)
                         {
@@ -585,37 +585,37 @@ namespace IRDS.Camara
                                 myCamera.fieldOfView += (Mathf.Lerp(cameraViewsTransform[targetIndex, viewIndex].minFieldOfView, cameraViewsTransform[targetIndex, viewIndex].maxFieldOfView, t) - myCamera.fieldOfView) * 0.05f;
                             }
                         }
-                        float num6 = target.eulerAngles.y;
+                        float anguloDeseado = target.eulerAngles.y;
                         if (cameraViewsTransform.Length > 0 && IRDSStatistics.GetCurrentCar() != null && cameraViewsTransform[targetIndex, viewIndex].getRotationFromWaypoints)
                         {
-                            num6 = ((!IRDSStatistics.GetCurrentCar().NavigateTWaypoints.onPits) ? Mathf.LerpAngle(lastRotation, IRDSStatistics.GetCurrentCar().NavigateTWaypoints.waypoints[IRDSStatistics.GetCurrentCar().CurrentWaypointS].eulerAngles.y, rotationDamping * Time.deltaTime * currentDampingSpeedMultiplier) : Mathf.LerpAngle(lastRotation, IRDSWPManager.waypointsPits[IRDSStatistics.GetCurrentCar().CurrentWaypointS].eulerAngles.y, rotationDamping * Time.deltaTime * currentDampingSpeedMultiplier));
-                            lastRotation = num6;
+                            anguloDeseado = ((!IRDSStatistics.GetCurrentCar().NavigateTWaypoints.onPits) ? Mathf.LerpAngle(lastRotation, IRDSStatistics.GetCurrentCar().NavigateTWaypoints.waypoints[IRDSStatistics.GetCurrentCar().CurrentWaypointS].eulerAngles.y, rotationDamping * Time.deltaTime * currentDampingSpeedMultiplier) : Mathf.LerpAngle(lastRotation, IRDSWPManager.waypointsPits[IRDSStatistics.GetCurrentCar().CurrentWaypointS].eulerAngles.y, rotationDamping * Time.deltaTime * currentDampingSpeedMultiplier));
+                            lastRotation = anguloDeseado;
                         }
-                        float num7 = base.transform.eulerAngles.y;
-                        num7 = ((!forzarRotacion) ? Mathf.LerpAngle(num7, num6 + anguloExternoY, rotationDamping * Time.deltaTime * currentDampingSpeedMultiplier) : num6);
+                        float anguloActual = base.transform.eulerAngles.y;
+                        anguloActual = ((!forzarRotacion) ? Mathf.LerpAngle(anguloActual, anguloDeseado + anguloExternoY, rotationDamping * Time.deltaTime * currentDampingSpeedMultiplier) : anguloDeseado);
                         forzarRotacion = false;
-                        Quaternion quaternion = Quaternion.Euler(0f, externalRotation.y + num7, anguloExternoZ);
-                        if (!overridePosition && !flag)
+                        Quaternion rotacionActual = Quaternion.Euler(0f, externalRotation.y + anguloActual, anguloExternoZ);
+                        if (!overridePosition && !hayDistanciaLateral)
                         {
-                            float num8 = target.position.y + height;
-                            float num9 = base.transform.position.y;
+                            float alturaDeseada = target.position.y + height;
+                            float alturaActual = base.transform.position.y;
                             if (forzarPosicion)
                             {
-                                num9 = num8;
+                                alturaActual = alturaDeseada;
                                 forzarPosicion = false;
                             }
                             else
                             {
-                                num9 = Mathf.Lerp(num9, num8, heightDamping * Time.deltaTime * currentDampingSpeedMultiplier);
+                                alturaActual = Mathf.Lerp(alturaActual, alturaDeseada, heightDamping * Time.deltaTime * currentDampingSpeedMultiplier);
                             }
                             if (!GameManager.instance.configKartJugador || !GameManager.instance.configKartJugador.miColisionesCoche || GameManager.instance.miCochePhoton.sufriendoExplosionBomba)
                             {
                                 return;
                             }
                             base.transform.position = target.position;
-                            base.transform.position -= quaternion * (Vector3.forward * distance);
+                            base.transform.position -= rotacionActual * (Vector3.forward * distance);
                             Vector3 position = base.transform.position;
-                            position.y = num9;
+                            position.y = alturaActual;
                             base.transform.position = position;
                         }
                         if (!overrideLookAt && !desactivarRotacion)
@@ -633,7 +633,7 @@ namespace IRDS.Camara
                         localEulerAngles.z = anguloExternoZ;
                         base.transform.localEulerAngles = localEulerAngles;
                         base.transform.localEulerAngles += new Vector3(externalRotation.x, 0f, externalRotation.z);
-                        CollisionDetection(quaternion);
+                        CollisionDetection(rotacionActual);
                         if (overrideLookAt && !desactivarRotacion && !GameManager.instance.miCochePhoton.sufriendoExplosionBomba)
                         {
                             rotY = base.transform.eulerAngles.x;
@@ -665,8 +665,8 @@ namespace IRDS.Camara
                     count += Time.deltaTime;
                     if (count > 0.01f)
                     {
-                        float num = Vector3.Distance(origin, hitInfo.point) - 0.28f;
-                        base.transform.position = target.position - (currentRotation * Vector3.forward * num + new Vector3(0f, 0f - height, 0f));
+                        float distanciaFinal = Vector3.Distance(origin, hitInfo.point) - 0.28f;
+                        base.transform.position = target.position - (currentRotation * Vector3.forward * distanciaFinal + new Vector3(0f, 0f - height, 0f));
                     }
                 }
                 else
@@ -733,8 +733,8 @@ namespace IRDS.Camara
             for (int i = 0; i < potentialTarget.Count; i++)
             {
                 targetIndex = IncreaseIndex(targetIndex, potentialTarget.Count);
-                IRDSCarControllerAI component = potentialTarget[targetIndex].GetComponent<IRDSCarControllerAI>();
-                if (potentialTarget[targetIndex].GetCarPilot() || (component != null && component.IsPlayer))
+                IRDSCarControllerAI controladorIA = potentialTarget[targetIndex].GetComponent<IRDSCarControllerAI>();
+                if (potentialTarget[targetIndex].GetCarPilot() || (controladorIA != null && controladorIA.IsPlayer))
                 {
                     if (!cameraViewsTransform[targetIndex, viewIndex])
                     {
@@ -745,7 +745,7 @@ namespace IRDS.Camara
                     distance = cameraViewsTransform[targetIndex, viewIndex].distance;
                     rotationDamping = cameraViewsTransform[targetIndex, viewIndex].rotationDamping;
                     heightDamping = cameraViewsTransform[targetIndex, viewIndex].heightDamping;
-                    IRDSStatistics.CurrentCar = component;
+                    IRDSStatistics.CurrentCar = controladorIA;
                     target = ((!roadCamera) ? cameraViewsTransform[targetIndex, viewIndex].transform : IRDSStatistics.CurrentCar.transform);
                     targetRigidbody = target.root.GetComponent<Rigidbody>();
                     if (onTargetChanged != null)
@@ -813,14 +813,14 @@ namespace IRDS.Camara
             AudioAtenuation();
             if (potentialTarget.Count > 0)
             {
-                IRDSStatistics obj = FindObjectOfType(typeof(IRDSStatistics)) as IRDSStatistics;
-                int currentCarPosition = obj.GetCurrentCarPosition();
-                int num = currentCarPosition - 2;
-                if (num < 0)
+                IRDSStatistics estadisticas = FindObjectOfType(typeof(IRDSStatistics)) as IRDSStatistics;
+                int currentCarPosition = estadisticas.GetCurrentCarPosition();
+                int posicionObjetivo = currentCarPosition - 2;
+                if (posicionObjetivo < 0)
                 {
-                    num = obj.GetAllDrivers().Length - 1;
+                    posicionObjetivo = estadisticas.GetAllDrivers().Length - 1;
                 }
-                changeTarget(obj.GetAllDrivers()[num].GetCarInputs().GetInstanceID());
+                changeTarget(estadisticas.GetAllDrivers()[posicionObjetivo].GetCarInputs().GetInstanceID());
             }
         }
 
@@ -828,11 +828,11 @@ namespace IRDS.Camara
         {
             if ((bool)GameObject.Find("RoadCamera_Pos"))
             {
-                Transform[] componentsInChildren = GameObject.Find("RoadCamera_Pos").GetComponentsInChildren<Transform>();
+                Transform[] puntosCarretera = GameObject.Find("RoadCamera_Pos").GetComponentsInChildren<Transform>();
                 roadpointsList = new List<Transform>();
-                for (int i = 1; i < componentsInChildren.Length; i++)
+                for (int i = 1; i < puntosCarretera.Length; i++)
                 {
-                    roadpointsList.Add(componentsInChildren[i].transform);
+                    roadpointsList.Add(puntosCarretera[i].transform);
                 }
             }
         }
@@ -843,14 +843,14 @@ namespace IRDS.Camara
             {
                 return;
             }
-            float num = 0f;
-            float num2 = float.MaxValue;
+            float distancia = 0f;
+            float distanciaMinima = float.MaxValue;
             for (int i = 0; i < roadpointsList.Count; i++)
             {
-                num = target.InverseTransformPoint(roadpointsList[i].transform.position).magnitude;
-                if (num < num2)
+                distancia = target.InverseTransformPoint(roadpointsList[i].transform.position).magnitude;
+                if (distancia < distanciaMinima)
                 {
-                    num2 = num;
+                    distanciaMinima = distancia;
                     currentRoadpoint = i;
                 }
             }
@@ -953,36 +953,36 @@ namespace IRDS.Camara
 
         private void initializeViews()
         {
-            int num = 0;
-            int num2 = 0;
-            int num3 = 0;
-            foreach (IRDSCarControllInput potentialTarget in this.potentialTarget)
+            int indiceCandidato = 0;
+            int indiceVista = 0;
+            int maximoVistas = 0;
+            foreach (IRDSCarControllInput candidato in this.potentialTarget)
             {
-                num2 = 0;
-                IRDSCameraPosition[] componentsInChildren = potentialTarget.transform.GetComponentsInChildren<IRDSCameraPosition>();
-                for (int i = 0; i < componentsInChildren.Length; i++)
+                indiceVista = 0;
+                IRDSCameraPosition[] vistasCandidato = candidato.transform.GetComponentsInChildren<IRDSCameraPosition>();
+                for (int i = 0; i < vistasCandidato.Length; i++)
                 {
-                    num2++;
-                    if (num2 > num3)
+                    indiceVista++;
+                    if (indiceVista > maximoVistas)
                     {
-                        num3 = num2;
+                        maximoVistas = indiceVista;
                     }
                 }
-                num++;
+                indiceCandidato++;
             }
-            cameraViewsTransform = new IRDSCameraPosition[this.potentialTarget.Count, num3];
-            num = 0;
-            num2 = 0;
-            foreach (IRDSCarControllInput potentialTarget2 in this.potentialTarget)
+            cameraViewsTransform = new IRDSCameraPosition[this.potentialTarget.Count, maximoVistas];
+            indiceCandidato = 0;
+            indiceVista = 0;
+            foreach (IRDSCarControllInput candidato in this.potentialTarget)
             {
-                num2 = 0;
-                IRDSCameraPosition[] componentsInChildren2 = potentialTarget2.transform.GetComponentsInChildren<IRDSCameraPosition>();
-                foreach (IRDSCameraPosition iRDSCameraPosition in componentsInChildren2)
+                indiceVista = 0;
+                IRDSCameraPosition[] vistasCandidato = candidato.transform.GetComponentsInChildren<IRDSCameraPosition>();
+                foreach (IRDSCameraPosition vista in vistasCandidato)
                 {
-                    cameraViewsTransform[num, num2] = iRDSCameraPosition;
-                    num2++;
+                    cameraViewsTransform[indiceCandidato, indiceVista] = vista;
+                    indiceVista++;
                 }
-                num++;
+                indiceCandidato++;
             }
         }
 

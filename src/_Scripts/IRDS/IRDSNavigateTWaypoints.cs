@@ -101,27 +101,26 @@ namespace IRDS.AI
 			{
 				int currentWaypoint = this.currentWaypointS;
 				int nearestWayppoint = IRDSUtility.IRDSUtility.getNearestWayppoint(IRDSWPManager.waypoints, this.myTransform);
-				int num = 55;
+				int saltoMaximoWaypoints = 55;
 				if (this.waypoints.Count > 550)
 				{
-					num *= 2;
+					saltoMaximoWaypoints *= 2;
 				}
 				if (GameManager.instance.DimeElNumerDelNivel() == 6)
 				{
-					num += 30;
+					saltoMaximoWaypoints += 30;
 				}
-				if (Mathf.Abs(nearestWayppoint - currentWaypoint) > num)
+				if (Mathf.Abs(nearestWayppoint - currentWaypoint) > saltoMaximoWaypoints)
 				{
-					ColisionesCoche component = base.transform.GetComponent<ColisionesCoche>();
-					if (component && component.EstadoActualVehiculo != ColisionesCoche.EstadoVehiculo.respawn)
+					ColisionesCoche colisionesCoche = base.transform.GetComponent<ColisionesCoche>();
+					if (colisionesCoche && colisionesCoche.EstadoActualVehiculo != ColisionesCoche.EstadoVehiculo.respawn)
 					{
-						component.EstadoActualVehiculo = ColisionesCoche.EstadoVehiculo.normal;
-						component.RespawnPlayer(0f, -1, false, false);
+						colisionesCoche.EstadoActualVehiculo = ColisionesCoche.EstadoVehiculo.normal;
+						colisionesCoche.RespawnPlayer(0f, -1, false, false);
 						this.loHeRespawneadoHaciaAtras = true;
 						if (this.heSumadoVuelta)
 						{
-							int lap = this.Lap;
-							this.Lap = lap - 1;
+							this.Lap = this.Lap - 1;
 							if (this.miColisionesCoche && this.miColisionesCoche.configKart.soyJugador)
 							{
 								this.miColisionesCoche.indicadores.ActualizarVuelta(this.Lap);
@@ -148,8 +147,7 @@ namespace IRDS.AI
 		{
 			if (this.puedoHacerLap)
 			{
-				int lap = this.Lap;
-				this.Lap = lap + 1;
+				this.Lap = this.Lap + 1;
 				base.StartCoroutine(this.NoDejarHAcerLapPorUnTiempo());
 			}
 		}
@@ -353,9 +351,9 @@ namespace IRDS.AI
 					}
 				}
 			}
-			int num = (this.currentWaypointS > this.currentWaypointsForSpeed) ? (this.currentWaypointsForSpeed + (this.waypoints.Count - this.currentWaypointS)) : (this.waypoints.Count - this.currentWaypointS - (this.waypoints.Count - this.currentWaypointsForSpeed));
+			int waypointsVelocidadPorDelante = (this.currentWaypointS > this.currentWaypointsForSpeed) ? (this.currentWaypointsForSpeed + (this.waypoints.Count - this.currentWaypointS)) : (this.waypoints.Count - this.currentWaypointS - (this.waypoints.Count - this.currentWaypointsForSpeed));
 			this.lastWaypointsForSpeed = this.currentWaypointsForSpeed;
-			if (num < this.waypoints.Count / 5)
+			if (waypointsVelocidadPorDelante < this.waypoints.Count / 5)
 			{
 				this.currentWaypointsForSpeed++;
 			}
@@ -410,7 +408,7 @@ namespace IRDS.AI
 				this.RelativeWaypointPositionLeftOnCar = this.waypointsLeft[this.currentWaypointLeftOnCar].InverseTransformPoint(center.position);
 				this.RelativeWaypointPositionPrevious = this.waypoints[this.previousWaypoint].InverseTransformPoint(center.position);
 			}
-			bool flag = false;
+			bool avanzaWaypointVuelta = false;
 			if (this.RelativeWaypointPositionLaps.z > 0f && !this.lastWrongWay && !this.m_cochePhoton.estoyEnTurboDePuntos)
 			{
 				if (Mathf.Abs(this.RelativeWaypointPositionLaps.x) < this.lapCounterWidth || this.lapCounterWidth == 0f)
@@ -418,21 +416,21 @@ namespace IRDS.AI
 					if (this.currentWaypointLaps - this.waypoints.Count < 2 || (this.currentWaypointLaps < this.currentWaypointS && Mathf.Abs(this.currentWaypointS - this.currentWaypointLaps) < 30))
 					{
 						this.currentWaypointLaps++;
-						flag = true;
+						avanzaWaypointVuelta = true;
 					}
 					else
 					{
-						ColisionesCoche component = base.GetComponent<ColisionesCoche>();
-						if (component)
+						ColisionesCoche colisionesCoche = base.GetComponent<ColisionesCoche>();
+						if (colisionesCoche)
 						{
-							component.HacerRespawnEnNSegundosSiEsNecesario(0f);
+							colisionesCoche.HacerRespawnEnNSegundosSiEsNecesario(0f);
 						}
 					}
 				}
 				else if (this.currentWaypointLaps != 0 && this.currentWaypointLaps < this.currentWaypointS && this.currentWaypointS - this.currentWaypointLaps < 55 * ((this.waypoints.Count > 550) ? 2 : 1))
 				{
 					this.currentWaypointLaps = this.currentWaypointS;
-					flag = true;
+					avanzaWaypointVuelta = true;
 				}
 				else if (this.currentWaypointLaps != 0 && this.currentWaypointLaps < this.currentWaypointS && this.currentWaypointS - this.currentWaypointLaps >= 55 * ((this.waypoints.Count > 550) ? 2 : 1))
 				{
@@ -442,9 +440,9 @@ namespace IRDS.AI
 					}
 					else if (PhotonNetwork.isMasterClient)
 					{
-						PartidaSync.DatosOnlineKart value = PartidaSync.instance.datosCoches[this.m_cochePhoton.photonView.viewID];
-						value.waypointActual = this.currentWaypointLaps;
-						PartidaSync.instance.datosCoches[this.m_cochePhoton.photonView.viewID] = value;
+						PartidaSync.DatosOnlineKart datosKart = PartidaSync.instance.datosCoches[this.m_cochePhoton.photonView.viewID];
+						datosKart.waypointActual = this.currentWaypointLaps;
+						PartidaSync.instance.datosCoches[this.m_cochePhoton.photonView.viewID] = datosKart;
 						this.m_cochePhoton.EnviarMasterFuerzaRespawn(this.m_cochePhoton.photonView.owner);
 					}
 				}
@@ -454,7 +452,7 @@ namespace IRDS.AI
 				if (this.currentWaypointS - this.currentWaypointLaps < 55 * ((this.waypoints.Count > 550) ? 2 : 1))
 				{
 					this.currentWaypointLaps = this.currentWaypointS;
-					flag = true;
+					avanzaWaypointVuelta = true;
 				}
 				else if (this.currentWaypointS - this.currentWaypointLaps >= 55 * ((this.waypoints.Count > 550) ? 2 : 1))
 				{
@@ -464,14 +462,14 @@ namespace IRDS.AI
 					}
 					else if (PhotonNetwork.isMasterClient)
 					{
-						PartidaSync.DatosOnlineKart value2 = PartidaSync.instance.datosCoches[this.m_cochePhoton.photonView.viewID];
-						value2.waypointActual = this.currentWaypointLaps;
-						PartidaSync.instance.datosCoches[this.m_cochePhoton.photonView.viewID] = value2;
+						PartidaSync.DatosOnlineKart datosKart = PartidaSync.instance.datosCoches[this.m_cochePhoton.photonView.viewID];
+						datosKart.waypointActual = this.currentWaypointLaps;
+						PartidaSync.instance.datosCoches[this.m_cochePhoton.photonView.viewID] = datosKart;
 						this.m_cochePhoton.EnviarMasterFuerzaRespawn(this.m_cochePhoton.photonView.owner);
 					}
 				}
 			}
-			if (flag && this.currentWaypointLaps > this.waypoints.Count - 1)
+			if (avanzaWaypointVuelta && this.currentWaypointLaps > this.waypoints.Count - 1)
 			{
 				this.carControllerAI.UpdateEllapsedTime();
 				this.carControllerAI.TimerStart();
@@ -569,10 +567,10 @@ namespace IRDS.AI
 
 		private void CheckWrongWay()
 		{
-			bool flag = Vector3.Dot(this.waypoints[this.currentWaypointS].forward, (this.carInputs.CarSpeed <= 1f) ? this.myTransform.forward : this.carInputs.body.velocity.normalized) < -0.5f;
-			if (this.OnWrongWay != null && this.lastWrongWay != flag)
+			bool sentidoContrario = Vector3.Dot(this.waypoints[this.currentWaypointS].forward, (this.carInputs.CarSpeed <= 1f) ? this.myTransform.forward : this.carInputs.body.velocity.normalized) < -0.5f;
+			if (this.OnWrongWay != null && this.lastWrongWay != sentidoContrario)
 			{
-				this.lastWrongWay = flag;
+				this.lastWrongWay = sentidoContrario;
 				this.OnWrongWay(this.lastWrongWay);
 			}
 		}
@@ -618,19 +616,16 @@ namespace IRDS.AI
 
 		private void GetCarPositionOnTrack()
 		{
-			float z = this.RelativeWaypointPositionSideways.z;
-			float num = z - this.RelativeWaypointPositionPrevious.z;
-			float num2 = (num == 0f) ? 0f : (z / num);
-			int currentWaypointS = this.currentWaypointS;
-			int num3 = this.previousWaypoint;
-			float num4 = 0f;
-			if (num3 < currentWaypointS)
+			float longitudSegmento = this.RelativeWaypointPositionSideways.z - this.RelativeWaypointPositionPrevious.z;
+			float fraccionSegmento = (longitudSegmento == 0f) ? 0f : (this.RelativeWaypointPositionSideways.z / longitudSegmento);
+			float ajusteDistancia = 0f;
+			if (this.previousWaypoint < this.currentWaypointS)
 			{
-				this.carControllerAI.myDistance = -this.manager.waypointsManager.SegmentDistanceFromStart1[currentWaypointS] + (this.manager.waypointsManager.SegmentDistanceFromStart1[currentWaypointS] - this.manager.waypointsManager.SegmentDistanceFromStart1[num3]) * num2 + num4;
+				this.carControllerAI.myDistance = -this.manager.waypointsManager.SegmentDistanceFromStart1[this.currentWaypointS] + (this.manager.waypointsManager.SegmentDistanceFromStart1[this.currentWaypointS] - this.manager.waypointsManager.SegmentDistanceFromStart1[this.previousWaypoint]) * fraccionSegmento + ajusteDistancia;
 			}
 			else
 			{
-				this.carControllerAI.myDistance = -this.manager.waypointsManager.SegmentDistanceFromStart1[currentWaypointS] + num4;
+				this.carControllerAI.myDistance = -this.manager.waypointsManager.SegmentDistanceFromStart1[this.currentWaypointS] + ajusteDistancia;
 			}
 			if (!this.carControllerAI.GetEndRace())
 			{

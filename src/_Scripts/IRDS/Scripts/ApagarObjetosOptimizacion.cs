@@ -11,12 +11,12 @@ public class ApagarObjetosOptimizacion : MonoBehaviour
 
 	private void Start()
 	{
-		bool flag = false;
+		bool calidadBaja = false;
 		if (ManagerCalidad.Instance.calidadActual == ManagerCalidad.Calidades.baja)
 		{
-			flag = true;
+			calidadBaja = true;
 		}
-		if (flag)
+		if (calidadBaja)
 		{
 			for (int i = 0; i < this.ambientsOclusions.Length; i++)
 			{
@@ -39,12 +39,12 @@ public class ApagarObjetosOptimizacion : MonoBehaviour
 				sharedMaterials[0] = GameManager.instance.circuitoMatLow;
 			}
 			base.transform.Find("Circuito/Circuito").GetComponent<MeshRenderer>().sharedMaterials = sharedMaterials;
-			Transform transform = base.transform.Find("Circuito/PITLANE");
-			if (transform)
+			Transform pitlane = base.transform.Find("Circuito/PITLANE");
+			if (pitlane)
 			{
-				sharedMaterials = transform.GetComponent<MeshRenderer>().sharedMaterials;
+				sharedMaterials = pitlane.GetComponent<MeshRenderer>().sharedMaterials;
 				sharedMaterials[1] = GameManager.instance.circuitoMatLow;
-				transform.GetComponent<MeshRenderer>().sharedMaterials = sharedMaterials;
+				pitlane.GetComponent<MeshRenderer>().sharedMaterials = sharedMaterials;
 			}
 		}
 		else

@@ -194,21 +194,21 @@ public class CamaraiRDSLite : MonoBehaviour
 					if (!this.overrideFieldOfView && !CamaraiRDSLite.initialView)
 					{
 						float t = Mathf.Clamp01(this.targetRigidbody.velocity.magnitude * 1f / 70f);
-						this.myCamera.fieldOfView += (Mathf.Lerp(55f, 72f, t) - this.myCamera.fieldOfView) * 0.05f;
+						this.myCamera.fieldOfView += (Mathf.Lerp(CamaraiRDSLite.kMinFOV, CamaraiRDSLite.kMaxFOV, t) - this.myCamera.fieldOfView) * 0.05f;
 					}
-					float y = this.target.eulerAngles.y;
-					float y2 = base.transform.eulerAngles.y;
-					y2 = Mathf.LerpAngle(y2, y, this.rotationDamping * Time.deltaTime * this.currentDampingSpeedMultiplier);
-					Quaternion quaternion = Quaternion.Euler(0f, this.externalRotation.y + y2, 0f);
+					float anguloDeseado = this.target.eulerAngles.y;
+					float anguloActual = base.transform.eulerAngles.y;
+					anguloActual = Mathf.LerpAngle(anguloActual, anguloDeseado, this.rotationDamping * Time.deltaTime * this.currentDampingSpeedMultiplier);
+					Quaternion rotacionActual = Quaternion.Euler(0f, this.externalRotation.y + anguloActual, 0f);
 					if (!this.overridePosition)
 					{
-						float y3 = this.target.position.y + this.height;
-						float y4 = base.transform.position.y;
-						y4 = Mathf.Lerp(y4, y3, this.heightDamping * Time.deltaTime * this.currentDampingSpeedMultiplier);
+						float alturaDeseada = this.target.position.y + this.height;
+						float alturaActual = base.transform.position.y;
+						alturaActual = Mathf.Lerp(alturaActual, alturaDeseada, this.heightDamping * Time.deltaTime * this.currentDampingSpeedMultiplier);
 						base.transform.position = this.target.position;
-						base.transform.position -= quaternion * (Vector3.forward * this.distance);
+						base.transform.position -= rotacionActual * (Vector3.forward * this.distance);
 						Vector3 position = base.transform.position;
-						position.y = y4;
+						position.y = alturaActual;
 						base.transform.position = position;
 					}
 					if (!this.overrideLookAt)
@@ -223,7 +223,7 @@ public class CamaraiRDSLite : MonoBehaviour
 						}
 					}
 					base.transform.localEulerAngles += new Vector3(this.externalRotation.x, 0f, this.externalRotation.z);
-					this.CollisionDetection(quaternion);
+					this.CollisionDetection(rotacionActual);
 				}
 			}
 		}
@@ -234,14 +234,14 @@ public class CamaraiRDSLite : MonoBehaviour
 		if (!this.overrideCollisionCorrection)
 		{
 			RaycastHit raycastHit;
-			Vector3 a = this.target.transform.position - new Vector3(0f, -this.height, 0f);
-			if (Physics.Linecast(a, base.transform.position, out raycastHit) && raycastHit.transform != null && raycastHit.transform.root != this.target.root)
+			Vector3 origen = this.target.transform.position - new Vector3(0f, -this.height, 0f);
+			if (Physics.Linecast(origen, base.transform.position, out raycastHit) && raycastHit.transform != null && raycastHit.transform.root != this.target.root)
 			{
 				this.count += Time.deltaTime;
 				if (this.count > 0.01f)
 				{
-					float d = Vector3.Distance(a, raycastHit.point) - 0.28f;
-					base.transform.position = this.target.position - (currentRotation * Vector3.forward * d + new Vector3(0f, -this.height, 0f));
+					float distanciaFinal = Vector3.Distance(origen, raycastHit.point) - 0.28f;
+					base.transform.position = this.target.position - (currentRotation * Vector3.forward * distanciaFinal + new Vector3(0f, -this.height, 0f));
 				}
 			}
 			else
