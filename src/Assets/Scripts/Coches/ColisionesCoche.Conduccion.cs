@@ -255,6 +255,7 @@ public partial class ColisionesCoche : MonoBehaviour
 				this.ActivarDerrape();
 			}
 		}
+		float gasActual = this.bEsUnCocheDeLaIA ? this.m_VehicelCtl.throttleInput : AccionesJugador.instance.gas;
 		if (this.vel > 5f || AccionesJugador.instance.gas < -0.1f)
 		{
 			if (Vector3.Angle(this.miRigidBody.velocity, this.miRigidBody.transform.forward) < 90f)
@@ -308,7 +309,7 @@ public partial class ColisionesCoche : MonoBehaviour
 				}
 				if (pesoAyudaGiro > 0.01f)
 				{
-					if ((this.bEsUnCocheDeLaIA ? this.m_VehicelCtl.throttleInput : AccionesJugador.instance.gas) < -0.1f)
+					if (gasActual < -0.1f)
 					{
 						giroBuscado = Vector3.up * this.m_VehicelCtl.steerInput * 4.5f;
 					}
@@ -319,7 +320,6 @@ public partial class ColisionesCoche : MonoBehaviour
 		}
 		if (!this.derrapeActivado && this.miRigidBody.velocity.magnitude > 5f)
 		{
-			float gasActual = this.bEsUnCocheDeLaIA ? this.m_VehicelCtl.throttleInput : AccionesJugador.instance.gas;
 			if (gasActual < -0.1f)
 			{
 				this.miRigidBody.velocity += 0.17f * this.miRigidBody.velocity.magnitude * gasActual * new Vector3(-base.transform.forward.x, 0f, -base.transform.forward.z);
