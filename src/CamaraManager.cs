@@ -400,11 +400,11 @@ public class CamaraManager : MonoBehaviour
                     Utils.SetLayerRecursively(GameManager.instance.configKartJugador.piloto.cabezaRara,
                         LayerMask.NameToLayer("cabezaPiloto"));
                 }
-                else
-                {
-                    if(GameManager.instance.configKartJugador.piloto.cabezaRara)
-                        Utils.SetLayerRecursively(GameManager.instance.configKartJugador.piloto.cabezaRara, LayerMask.NameToLayer("coche"));
-                }
+            }
+            else
+            {
+                if(GameManager.instance.configKartJugador.piloto.cabezaRara)
+                    Utils.SetLayerRecursively(GameManager.instance.configKartJugador.piloto.cabezaRara, LayerMask.NameToLayer("coche"));
             }
         }
         else
