@@ -33,11 +33,6 @@ public class PonerFusionCorrectaEnCajaPwrup : MonoBehaviour
                     return;
                 }
 
-                if (!PlayerProgreso.instance.TengoDesbloqueadaLaFusionDeEStePowerup(Powerup.SaberLaFusionQueDa(GameManager.instance.movimientoManos.PowerupActualEnMano, caja.tipoPowerup)))
-                {
-                    jaula.SetActive(true);
-                }
-
                 if (GameManager.instance.movimientoManos.PowerupActualEnMano == caja.tipoPowerup)
                 {
                     if (Config.powerupsEnCarrera[Config.numeroActualDeCarrera - 1].Length > 1) // si hay mas de uno en la carrera, pues elijo otro
@@ -59,6 +54,11 @@ public class PonerFusionCorrectaEnCajaPwrup : MonoBehaviour
                             caja.tipoPowerup = Config.powerupsEnCarrera[Config.numeroActualDeCarrera - 1][i];
                         }
                     }
+                }
+
+                if (!PlayerProgreso.instance.TengoDesbloqueadaLaFusionDeEStePowerup(Powerup.SaberLaFusionQueDa(GameManager.instance.movimientoManos.PowerupActualEnMano, caja.tipoPowerup)))
+                {
+                    jaula.SetActive(true);
                 }
 
                 switch (caja.tipoPowerup)

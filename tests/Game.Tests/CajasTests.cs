@@ -68,6 +68,7 @@ namespace Game.Tests
             m.MirarQuePowerupMostrar(m.caja);
             Assert.NotEqual(Powerup.TipoPowerup.martillo, m.caja.tipoPowerup);
             Assert.Contains(m.caja.tipoPowerup, Config.powerupsEnCarrera[0]);
+            Assert.True(m.jaula.activeSelf); // the fusion with the box's new power-up is locked
         }
 
         [Fact]
