@@ -399,7 +399,6 @@ namespace Game.Tests
             platano.nube = Hijo(platano.transform, "nube");
             platano.nube.SetActive(false);
             var nube = platano.nube.AddComponent<gestorNubePowerup>();
-            nube.cochePhoton = ia.m_cochePhoton;
             foreach (var n in new[] { "platanos", "martillos", "hipnosis" })
             {
                 var grupo = Hijo(nube.transform, n).transform;
@@ -410,7 +409,8 @@ namespace Game.Tests
             nube.hipnosis = nube.transform.Find("hipnosis");
             ia.powerupIAActualMano = Powerup.TipoPowerup.platanoHielo;
             platano.CambiarAspecto(Powerup.TipoPowerup.hielo);
-            Engine.RunSeconds(1.9f);
+            nube.cochePhoton = ia.m_cochePhoton; // handed on once the cloud is shown: it waits a tenth for its car
+            Engine.RunSeconds(2.0f);
             Assert.True(nube.hipnosis.gameObject.activeSelf);
             Assert.False(nube.platanos.gameObject.activeSelf);
             Assert.Null(Object.FindObjectOfType<MonoLanzadorPlatanos>());

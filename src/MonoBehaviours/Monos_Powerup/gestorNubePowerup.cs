@@ -48,12 +48,12 @@ public class gestorNubePowerup : MonoBehaviour {
 			Debug.Log("ídhzjilvh");
 		}
 
-		soyDeRecreativa = !cochePhoton.soyJugador || (GameManager.instance.tipoCamara == GameManager.TipoCamara.recreativa && padre.parent.name == "pivotManoRayman_v2");
-
 		int cont = 0;
 		while (!cochePhoton) {cont++; if(cont > 15){Debug.LogError("CUIDADO");}
 			yield return espera;
 		}
+
+		soyDeRecreativa = !cochePhoton.soyJugador || (GameManager.instance.tipoCamara == GameManager.TipoCamara.recreativa && padre.parent.name == "pivotManoRayman_v2");
 
 		if(cochePhoton.soyJugador == false){
 			oldRotation = cochePhoton.piloto.manoQueRepresentaPowerupAgarradoDcha.transform.localEulerAngles;
