@@ -24,6 +24,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void En_un_atajo_la_posicion_cuenta_lo_recorrido_de_la_vuelta()
+        {
+            var atajo = new GameObject("Atajo"); // a sub-track inside the circuit, from the waypoint at 90 degrees to the one at 180
+            atajo.SetActive(false);
+            var wps = new GameObject("Waypoints").transform; wps.SetParent(atajo.transform);
+            for (int i = 0; i <= 10; i++) { var t = new GameObject("wp" + i).transform; t.SetParent(wps); t.position = PuntoCircuito(90 + 9 * i) * 0.9f; }
+            var sub = atajo.AddComponent<IRDSWPManager>();
+            sub.subTrack = true; sub.AutoClose = false;
+            atajo.SetActive(true);
+            var jugador = Kart("jugador", 80, true);
+            var rival = Kart("rival", 80, false);
+            IRDSStatistics.SetCurrentCar(jugador);
+            for (float g = 80; g <= 120; g += 5) { Poner(rival, g); if (g <= 90) Poner(jugador, g); Engine.RunFrames(2); }
+            jugador.NavigateTWaypoints.SwitchTrack(1, false, -1);
+            for (int i = 1; i <= 8; i++)
+            {
+                jugador.transform.SetPositionAndRotation(wps.GetChild(i).position, Quaternion.LookRotation(wps.GetChild(i + 1).position - wps.GetChild(i).position));
+                Engine.RunFrames(2);
+            }
+            Assert.Equal(1, jugador.NavigateTWaypoints.currentTrack);
+            Assert.Equal(1, jugador.racePosition);
+        }
+
+        [Fact]
         public void Acelerando_en_sentido_contrario_avisa_de_direccion_equivocada_y_al_girarse_lo_quita()
         {
             var jugador = Kart("jugador", 20, true);

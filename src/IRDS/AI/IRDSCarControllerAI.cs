@@ -2468,11 +2468,11 @@ namespace IRDS.AI {
 
         if (navigateTWaypoint.currentWaypointS > navigateTWaypoint.currentWaypointB)
         {
-          speedDist = (IRDSWPManager.SegmentDistanceFromStart[navigateTWaypoint.waypoints.Count - 1] - IRDSWPManager.SegmentDistanceFromStart[navigateTWaypoint.currentWaypointS] + IRDSWPManager.SegmentDistanceFromStart[navigateTWaypoint.currentWaypointB]);
+          speedDist = (navigateTWaypoint.SegmentDistanceFromStart[navigateTWaypoint.waypoints.Count - 1] - navigateTWaypoint.SegmentDistanceFromStart[navigateTWaypoint.currentWaypointS] + navigateTWaypoint.SegmentDistanceFromStart[navigateTWaypoint.currentWaypointB]);
         }
         else
         {
-          speedDist = (IRDSWPManager.SegmentDistanceFromStart[navigateTWaypoint.currentWaypointB] - IRDSWPManager.SegmentDistanceFromStart[navigateTWaypoint.currentWaypointS]);
+          speedDist = (navigateTWaypoint.SegmentDistanceFromStart[navigateTWaypoint.currentWaypointB] - navigateTWaypoint.SegmentDistanceFromStart[navigateTWaypoint.currentWaypointS]);
         }
 
         if (carInputs.GetCarSpeed() >= targetSpeed)
@@ -2554,7 +2554,7 @@ namespace IRDS.AI {
     else
     {
       Point = Vector3.Lerp(prev, Point,
-        1 - Mathf.Abs(lookAheadDistance + navigateTWaypoint.RelativeWaypointPosition.z) / (IRDSWPManager.SegmentDistanceFromStart[NavigateTWaypoints.currentWaypoint] - IRDSWPManager.SegmentDistanceFromStart[NavigateTWaypoints.currentWaypoint - 1 >= 0 ? NavigateTWaypoints.currentWaypoint - 1 : navigateTWaypoint.waypoints.Count - 1]));
+        1 - Mathf.Abs(lookAheadDistance + navigateTWaypoint.RelativeWaypointPosition.z) / (navigateTWaypoint.SegmentDistanceFromStart[NavigateTWaypoints.currentWaypoint] - navigateTWaypoint.SegmentDistanceFromStart[NavigateTWaypoints.currentWaypoint - 1 >= 0 ? NavigateTWaypoints.currentWaypoint - 1 : navigateTWaypoint.waypoints.Count - 1]));
       if (useOvertakes)
       {
         overtakeFactor = 1;
@@ -2986,7 +2986,7 @@ namespace IRDS.AI {
     {
 
       float distDelta = myDistance - OpponentsVar[i].myDistance;
-      float distDelta1 = -myDistance + (IRDSWPManager.SegmentDistanceFromStart[navigateTWaypoint.waypoints.Count - 1] + OpponentsVar[i].myDistance);
+      float distDelta1 = -myDistance + (IRDSWPManager.SegmentDistanceFromStart[IRDSWPManager.waypoints.Count - 1] + OpponentsVar[i].myDistance);
       if (distDelta1 < distDelta)
       {
         frontDistance[i] = -distDelta1;
@@ -2998,7 +2998,7 @@ namespace IRDS.AI {
     }
     else
     {
-      float distDelta = IRDSWPManager.SegmentDistanceFromStart[navigateTWaypoint.waypoints.Count - 1] + (myDistance - OpponentsVar[i].myDistance);
+      float distDelta = IRDSWPManager.SegmentDistanceFromStart[IRDSWPManager.waypoints.Count - 1] + (myDistance - OpponentsVar[i].myDistance);
       float distDelta1 = -myDistance + OpponentsVar[i].myDistance;
       if (distDelta1 < distDelta)
       {

@@ -618,14 +618,14 @@ namespace IRDS.AI
 		{
 			float longitudSegmento = this.RelativeWaypointPositionSideways.z - this.RelativeWaypointPositionPrevious.z;
 			float fraccionSegmento = (longitudSegmento == 0f) ? 0f : (this.RelativeWaypointPositionSideways.z / longitudSegmento);
-			float ajusteDistancia = 0f;
+			float ajusteDistancia = (this.currentTrack > 0) ? -this.manager.waypointsManager.SegmentDistanceFromStart1[this.manager.mainManager[this.currentTrack - 1].myRealMainTrackInitialWaypoint] : 0f;
 			if (this.previousWaypoint < this.currentWaypointS)
 			{
-				this.carControllerAI.myDistance = -this.manager.waypointsManager.SegmentDistanceFromStart1[this.currentWaypointS] + (this.manager.waypointsManager.SegmentDistanceFromStart1[this.currentWaypointS] - this.manager.waypointsManager.SegmentDistanceFromStart1[this.previousWaypoint]) * fraccionSegmento + ajusteDistancia;
+				this.carControllerAI.myDistance = -this.SegmentDistanceFromStart[this.currentWaypointS] + (this.SegmentDistanceFromStart[this.currentWaypointS] - this.SegmentDistanceFromStart[this.previousWaypoint]) * fraccionSegmento + ajusteDistancia;
 			}
 			else
 			{
-				this.carControllerAI.myDistance = -this.manager.waypointsManager.SegmentDistanceFromStart1[this.currentWaypointS] + ajusteDistancia;
+				this.carControllerAI.myDistance = -this.SegmentDistanceFromStart[this.currentWaypointS] + ajusteDistancia;
 			}
 			if (!this.carControllerAI.GetEndRace())
 			{
